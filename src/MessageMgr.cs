@@ -1,0 +1,7 @@
+public class MessageMgr
+{
+	public static void InitMessage()
+	{
+		 
+	}
+}
