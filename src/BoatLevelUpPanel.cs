@@ -1,5 +1,4 @@
 using UnityEngine;
-using Solteno.Game;
 
 /// <summary>
 /// Panel for upgrading one ship: shows the current level's stats beside the next level's stats and

@@ -1,4 +1,4 @@
-using GamePlayer;
+using static GamePlayer;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -33,7 +33,7 @@ public class callApplicant : MonoBehaviour
         GameUnion.Msg_c2s_AcceptPlayer req = new GameUnion.Msg_c2s_AcceptPlayer();
         req.playerId = playerid;
         req.accept = true;
-        Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.Message.ID.c2s_AcceptPlayer, req);
+        Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.MsgType.eMT_c2s_AcceptPlayer, req);
     }
     //拒绝
     public void OnRefuse(GameObject go)
@@ -41,7 +41,7 @@ public class callApplicant : MonoBehaviour
         GameUnion.Msg_c2s_AcceptPlayer req = new GameUnion.Msg_c2s_AcceptPlayer();
         req.playerId = playerid;
         req.accept = false;
-        Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.Message.ID.c2s_AcceptPlayer, req);
+        Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.MsgType.eMT_c2s_AcceptPlayer, req);
     }
     // 邀请
     public void OnInvite(GameObject go)

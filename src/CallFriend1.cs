@@ -35,7 +35,7 @@ public class CallFriend1 : MonoBehaviour {
             Engine.ShowWaitingUI();
             GameFriendMgr.Msg_c2s_Request check = new GameFriendMgr.Msg_c2s_Request();
             check.player_id = frd.player.id;
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.Friend.GetID(), (int)GameFriendMgr.Msg.c2s_delete_player, check);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.Friend.GetID(), (int)GameFriendMgr.MsgType.eMT_c2s_Remove, check);
           
         }
         else { return; }
@@ -59,7 +59,7 @@ public class CallFriend1 : MonoBehaviour {
         Engine.ShowWaitingUI();
         GameFriendMgr.Msg_c2s_Request my = new GameFriendMgr.Msg_c2s_Request();
         my.player_id = frd.player.id;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.Friend.GetID(), (int)GameFriendMgr.Msg.c2s_bless_player, my);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.Friend.GetID(), (int)GameFriendMgr.MsgType.eMT_c2s_Bless, my);
     }
     /// <summary>
     /// frd must be set through here before any button or press handler runs, because they all read

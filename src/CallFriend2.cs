@@ -34,7 +34,7 @@ public class CallFriend2 : MonoBehaviour {
         GameFriendMgr.Msg_c2s_AcceptPlayer ac = new GameFriendMgr.Msg_c2s_AcceptPlayer();
         ac.player_id = frd.player.id;
         ac.accept = true;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.Friend.GetID(), (int)GameFriendMgr.Msg.c2s_accept_player, ac);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.Friend.GetID(), (int)GameFriendMgr.MsgType.eMT_c2s_Accept, ac);
     }
     public void OnRefuse(GameObject go)
     {
@@ -42,7 +42,7 @@ public class CallFriend2 : MonoBehaviour {
         GameFriendMgr.Msg_c2s_AcceptPlayer rf = new GameFriendMgr.Msg_c2s_AcceptPlayer();
         rf.player_id = frd.player.id;
         rf.accept = false;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.Friend.GetID(), (int)GameFriendMgr.Msg.c2s_accept_player, rf);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.Friend.GetID(), (int)GameFriendMgr.MsgType.eMT_c2s_Accept, rf);
     }
     /// <summary>
     /// No waiting UI is shown here, unlike accept and refuse.
@@ -51,7 +51,7 @@ public class CallFriend2 : MonoBehaviour {
     {
         GameFriendMgr.Msg_c2s_Request cc = new GameFriendMgr.Msg_c2s_Request();
         cc.player_id = frd.player.id;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.Friend.GetID(), (int)GameFriendMgr.Msg.c2s_cancel_request, cc);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.Friend.GetID(), (int)GameFriendMgr.MsgType.eMT_c2s_CancelAsk, cc);
     }
     /// <summary>
     /// A stat other than 0 or 1 leaves both state objects as they were.

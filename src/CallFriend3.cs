@@ -24,7 +24,7 @@ public class CallFriend3 : MonoBehaviour {
         Engine.ShowWaitingUI();
         GameFriendMgr.Msg_c2s_Request check = new GameFriendMgr.Msg_c2s_Request();
         check.player_id = frd.player.id;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.Friend.GetID(), (int)GameFriendMgr.Msg.c2s_request_add_friend, check);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.Friend.GetID(), (int)GameFriendMgr.MsgType.eMT_c2s_Ask, check);
     }
     public void Friendinfo(GameFriendMgr.Friend fri)
     {

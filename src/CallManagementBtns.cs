@@ -1,5 +1,4 @@
 using UnityEngine;
-using Solteno.Game;
 
 /// <summary>
 /// One button in the guild management menu; state picks both its label and what a click opens.

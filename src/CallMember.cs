@@ -1,5 +1,4 @@
 using UnityEngine;
-using Solteno.Game;
 
 /// <summary>
 /// A read-only member row: icon, name, level, and rank text.

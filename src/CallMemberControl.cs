@@ -1,5 +1,4 @@
 using UnityEngine;
-using Solteno.Game;
 
 /// <summary>
 /// A member row with promote and demote buttons, shown according to the local player's rank

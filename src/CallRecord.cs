@@ -31,7 +31,7 @@ public class CallRecord : MonoBehaviour {
     {
         GameWorld.Msg_c2s_PlayVideo my = new GameWorld.Msg_c2s_PlayVideo();
         my.vedioId = thisid.GetID();
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.Msg.c2s_play_video, my);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_PlayVideo, my);
         Engine.ShowWaitingUI();
     }
     /// <summary>
@@ -56,7 +56,7 @@ public class CallRecord : MonoBehaviour {
             my.channel = 0;
             my.vedioId = thisid.GetID();
             my.text = string.Empty;
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.Msg.c2s_share_video, my);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_ShareVideo, my);
             return;
         }
         if (s == DataSet.text("ui_union"))
@@ -65,7 +65,7 @@ public class CallRecord : MonoBehaviour {
             my.channel = 1;
             my.vedioId = thisid.GetID();
             my.text = string.Empty;
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.Msg.c2s_share_video, my);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_ShareVideo, my);
             return;
         }
         if (s == DataSet.text("ui_cancel")) { return; }

@@ -236,7 +236,7 @@ public class CallRobot : MonoBehaviour
 						return;
 					}
 				if(groupsign.spriteName=="21V作战_已阵亡标志"){
-						UIDialog.Open(DataSet.text("ui_this_c_no_fight"),null);
+						UIDialog.Open(DataSet.text("ui_this_c_no_fight"));
 						return;
 					}
 				if (UIFactory.Instance != null) {

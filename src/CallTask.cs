@@ -78,7 +78,7 @@ public class CallTask : MonoBehaviour {
 
                 break;
             case "GotoJJC":
-                if (!GamePlayer.LocalPlayer.open_states[(int)MainTable.FUNCTION_SWITCH.JJC])
+                if (!GamePlayer.LocalPlayer.open_states[(int)GamePlayer.Functions.Arena])
                 {
                     UIDialog.Open(DataSet.text("ui_lv_less"), null, null);
                 }
@@ -91,7 +91,7 @@ public class CallTask : MonoBehaviour {
                 break;
             case "GotoUnion":
 
-                if (!GamePlayer.LocalPlayer.open_states[(int)MainTable.FUNCTION_SWITCH.UNION_FIGHT])
+                if (!GamePlayer.LocalPlayer.open_states[(int)GamePlayer.Functions.Union])
                 {
                     UIDialog.Open(DataSet.text("ui_lv_less"), null, null);
                 }
@@ -104,7 +104,7 @@ public class CallTask : MonoBehaviour {
                 break;
             case "GotoRealTimeJJC":
 
-                if (!GamePlayer.LocalPlayer.open_states[(int)MainTable.FUNCTION_SWITCH.REAL_TIME_JJC])
+                if (!GamePlayer.LocalPlayer.open_states[(int)GamePlayer.Functions.RealTimeArena])
                 {
                     UIDialog.Open(DataSet.text("ui_lv_less"), null, null);
                 }
@@ -119,7 +119,7 @@ public class CallTask : MonoBehaviour {
 
             case "GotoActivity":
 
-                if (!GamePlayer.LocalPlayer.open_states[(int)MainTable.FUNCTION_SWITCH.ACTIVITY])
+                if (!GamePlayer.LocalPlayer.open_states[(int)GamePlayer.Functions.Activity])
                 {
                     UIDialog.Open(DataSet.text("ui_lv_less"), null, null);
                 }
@@ -149,7 +149,7 @@ public class CallTask : MonoBehaviour {
 			    break;
 		    case "GotoSuperEvolution":
             
-                if (!GamePlayer.LocalPlayer.open_states[(int)MainTable.FUNCTION_SWITCH.SUPER_EVOL])
+                if (!GamePlayer.LocalPlayer.open_states[(int)GamePlayer.Functions.SuperEvolution])
                 {
                     UIDialog.Open(DataSet.text("ui_lv_less"), null, null);
                 }
@@ -175,7 +175,7 @@ public class CallTask : MonoBehaviour {
                 UIPilotPanel.Open();
                 break;
             case "GotoVFight":
-                if (!GamePlayer.LocalPlayer.open_states[(int)MainTable.FUNCTION_SWITCH.KNIGHT])
+                if (!GamePlayer.LocalPlayer.open_states[(int)GamePlayer.Functions.VFight])
                 {
                     UIDialog.Open(DataSet.text("ui_lv_less"), null, null);
                 }

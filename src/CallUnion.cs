@@ -1,5 +1,4 @@
 using UnityEngine;
-using Solteno.Game;
 
 /// <summary>
 /// A row in the guild search list with a join button.

@@ -56,7 +56,7 @@ public class Chat : MonoBehaviour {
 		cchat.name = GamePlayer.LocalPlayer.name.ToString ();
 		cchat.channel = 0;
 		cchat.content = words.value.ToString ();
-		Client.Instance.SendMessage (GameWorld.Instance.GetID (), (int)MsgID.msgid_c2s_chat, cchat);
+		Client.Instance.SendMessage (GameWorld.Instance.GetID (), (int)GameWorld.MsgType.eMT_c2s_Chat, cchat);
 		// Clears the input after sending.
 		words.value = null;
 	}

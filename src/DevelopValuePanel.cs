@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Msg;
 using UnityEngine;
 
 /// <summary>
@@ -210,7 +209,7 @@ public class DevelopValuePanel : MonoBehaviour {
     {
 
     }
-    public void OnDevelopAck(Msg.Msg msg)
+    public void OnDevelopAck(Msg msg)
     {
         Engine.HideWaitingUI ();
         GameDriver.Msg_s2c_TrainingAck ack = msg.BodyToObject<GameDriver.Msg_s2c_TrainingAck>();
@@ -233,7 +232,7 @@ public class DevelopValuePanel : MonoBehaviour {
         developbtn.transform.Find("Label").GetComponent<UILabel>().text = DataSet.text("ui_train");
         developbtn.isEnabled = true;
     }
-    public void OnGradeAck(Msg.Msg msg)
+    public void OnGradeAck(Msg msg)
     {
         Engine.HideWaitingUI();
         GameDriver.Msg_s2c_JinShengAck ack = msg.BodyToObject<GameDriver.Msg_s2c_JinShengAck>();

@@ -65,7 +65,7 @@ public class EquipBroken : MonoBehaviour
 				// number of selected ids.
 				int m = p.Count == n.Count ? p.Count : 0;
 				if (m == 0) {
-						UIDialog.Open (DataSet.text ("ui_not_select_eq"), null);
+						UIDialog.Open (DataSet.text ("ui_not_select_eq"));
 						return;
 				}
 				Engine.ShowWaitingUI ();
@@ -121,7 +121,7 @@ public class EquipBroken : MonoBehaviour
 				Engine.HideWaitingUI ();
 				var result = msg.BodyToObject<GamePlayer.Msg_s2c_BreakEquipAck> ();
 				if (string.IsNullOrEmpty (result.error)) {
-						UIDialog.Open (string.Format (DataSet.text ("ui_broken_success_get_1"), cangetkn), null);
+						UIDialog.Open (string.Format (DataSet.text ("ui_broken_success_get_1"), cangetkn));
 						diamp.text = string.Format ("{0}", GamePlayer.LocalPlayer.kn);
 						EqBrokenInfo();
 						// Reset before rebuilding so the new tiles, whose selectnum starts at 0,
@@ -133,7 +133,7 @@ public class EquipBroken : MonoBehaviour
 						
 			
 				} else {
-						UIDialog.Open (DataSet.GetErrorString (result.error), null);
+						UIDialog.Open (DataSet.GetErrorString (result.error));
 				}
 		}
 		public static EquipBroken Instance;

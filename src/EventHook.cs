@@ -1,5 +1,5 @@
-using GameWorld;
-using GamePlayer;
+using static GameWorld;
+using static GamePlayer;
 using UnityEngine;
 
 /// <summary>
@@ -36,7 +36,7 @@ public class EventHook : MonoBehaviour
         Msg_s2c_Chat sc_msg = msg.BodyToObject<Msg_s2c_Chat>();
 
         //世界聊天
-        if (sc_msg.channel == (int)ChatChannel.chatChannel_World)
+        if (sc_msg.channel == (int)GameWorld.ChannelType.World)
         {
             // Only world chat raises this static flag; guild and private messages leave it
             // unchanged.
@@ -79,7 +79,7 @@ public class EventHook : MonoBehaviour
 
             // The static list is updated even when the panel is closed, so the history is complete
             // when it opens. The view is redrawn only if it is showing this channel.
-            if (PopCommunicationPanel.Instance != null && PopCommunicationPanel.s_channel == (int)ChatChannel.chatChannel_World)
+            if (PopCommunicationPanel.Instance != null && PopCommunicationPanel.s_channel == (int)GameWorld.ChannelType.World)
             {
                 // Clearing the input box here means the box is emptied whenever any world message
                 // arrives while this channel is shown, not only the sender's own.
@@ -90,7 +90,7 @@ public class EventHook : MonoBehaviour
 
 
         //公会聊天
-        if (sc_msg.channel == (int)ChatChannel.chatChannel_Union)
+        if (sc_msg.channel == (int)GameWorld.ChannelType.Union)
         {
             PopCommunicationPanel.communitycontentformat detailed_content;
             detailed_content = new PopCommunicationPanel.communitycontentformat();
@@ -118,7 +118,7 @@ public class EventHook : MonoBehaviour
                 PopCommunicationPanel.unioncommunicatelist.Insert(0, detailed_content);
             }
 
-            if (PopCommunicationPanel.Instance != null && PopCommunicationPanel.s_channel == (int)ChatChannel.chatChannel_Union)
+            if (PopCommunicationPanel.Instance != null && PopCommunicationPanel.s_channel == (int)GameWorld.ChannelType.Union)
             {
                 PopCommunicationPanel.Instance.input.value = string.Empty;
                 PopCommunicationPanel.Instance.ShowMsg(PopCommunicationPanel.unioncommunicatelist);
@@ -126,7 +126,7 @@ public class EventHook : MonoBehaviour
         }
 
         //私聊
-        if (sc_msg.channel == (int)ChatChannel.chatchannel_Personal)
+        if (sc_msg.channel == (int)GameWorld.ChannelType.Private)
         {
             PopCommunicationPanel.communitycontentformat detailed_content;
             detailed_content = new PopCommunicationPanel.communitycontentformat();
@@ -171,7 +171,7 @@ public class EventHook : MonoBehaviour
 
             // Private chat redraws without clearing the input box, unlike the world and guild
             // channels.
-            if (PopCommunicationPanel.Instance != null && PopCommunicationPanel.s_channel == (int)ChatChannel.chatchannel_Personal)
+            if (PopCommunicationPanel.Instance != null && PopCommunicationPanel.s_channel == (int)GameWorld.ChannelType.Private)
             {
                 PopCommunicationPanel.Instance.ShowMsg(PopCommunicationPanel.personalcommunicatelist);
             }
@@ -384,12 +384,12 @@ public class EventHook : MonoBehaviour
                     // popup.
                     PopStoragePanel.box_unlock = false;
 
-                    PopGetOnePanel.Open(PopGetOnePanel.uid_popStorage).LoadOneProps(body.data);
+                    PopGetOnePanel.Open(2).LoadOneProps(body.data);
                 }
 
                 if (GainCardPanel.Instance != null)
                 {
-                    PopGetOnePanel.Open(PopGetOnePanel.uid_gainCard).LoadOneProps(body.data);
+                    PopGetOnePanel.Open(0).LoadOneProps(body.data);
                     GainCardPanel.Instance.OnGetCardAck();
                 }
 
@@ -400,12 +400,12 @@ public class EventHook : MonoBehaviour
                 {
                     PopStoragePanel.box_unlock = false;
 
-                    PopGetTenPanel.Open(PopGetTenPanel.uid_popStorage).LoadTenProps(body.data);
+                    PopGetTenPanel.Open(2).LoadTenProps(body.data);
                 }
 
                 if (GainCardPanel.Instance != null)
                 {
-                    PopGetTenPanel.Open(PopGetTenPanel.uid_gainCard).LoadTenProps(body.data);
+                    PopGetTenPanel.Open(0).LoadTenProps(body.data);
                     GainCardPanel.Instance.OnGetCardAck();
                 }
 
@@ -830,14 +830,14 @@ public class EventHook : MonoBehaviour
             {
                 // Logs one draw at 200 in analytics.
                 TDGAItem.OnPurchase("活动抽卡", 1, 200);
-                PopGetOnePanel.Open(PopGetOnePanel.uid_gainCard).LoadOneProps(body.data);
+                PopGetOnePanel.Open(0).LoadOneProps(body.data);
                 NationalDay.Instance.OnHolidayChoukaAck(msg);
             }
             else if (body.data.Length == 10)
             {
                 // A ten draw is logged at 200 * 9 = 1800, the price of nine single draws.
                 TDGAItem.OnPurchase("活动抽卡", 1, 200 * 9);
-                PopGetTenPanel.Open(PopGetTenPanel.uid_gainCard).LoadTenProps(body.data);
+                PopGetTenPanel.Open(0).LoadTenProps(body.data);
                 NationalDay.Instance.OnHolidayChoukaAck(msg);
             }
         }
@@ -1138,14 +1138,14 @@ public class EventHook : MonoBehaviour
             {
                 // Logs one capsule draw at 100 in analytics.
                 TDGAItem.OnPurchase("扭蛋抽卡", 1, 100);
-                PopGetOnePanel.Open(PopGetOnePanel.uid_luckyPrize).LoadOneProps(body.data);
+                PopGetOnePanel.Open(1).LoadOneProps(body.data);
                 UILuckyPrizePanel.Instance.OnLuckyChouJiangAck(msg);
             }
             else if (body.data.Length == 10)
             {
                 // A ten draw is logged at 100 * 9 = 900, nine single prices.
                 TDGAItem.OnPurchase("扭蛋抽卡", 1, 100*9);
-                PopGetTenPanel.Open(PopGetTenPanel.uid_luckyPrize).LoadTenProps(body.data);
+                PopGetTenPanel.Open(1).LoadTenProps(body.data);
                 UILuckyPrizePanel.Instance.OnLuckyChouJiangAck(msg);
             }
         }

@@ -107,22 +107,22 @@ public class Factory
 		switch( (ClassType)classType )
 		{
         case ClassType.CLASS_TYPE_PLAYER:
-            return new cs.GamePlayer();
+            return new GamePlayer();
 
         case ClassType.CLASS_TYPE_WORLD:
-            return new cs.GameWorld();
+            return new GameWorld();
 
         case ClassType.CLASS_TYPE_CARD:
-            return new cs.GameCard();
+            return new GameCard();
 
         case ClassType.CLASS_TYPE_MONSTER:
-            return new cs.GameMonster();
+            return new GameMonster();
 
         case ClassType.CLASS_TYPE_PACKAGE:
-            return new cs.GamePackage();
+            return new GamePackage();
 
         case ClassType.CLASS_TYPE_BATTLESCENE:
-            return new cs.GameBattleScene();
+            return new GameBattleScene();
 
         case ClassType.CLASS_TYPE_BOX:
             {

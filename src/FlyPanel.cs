@@ -1,5 +1,4 @@
 using UnityEngine;
-using Solteno.Game;
 
 /// <summary>
 /// Shows a ship in flight: progress bar, remaining time, event markers and the search cost for

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Solteno.Game;
 
 /// <summary>
 /// Lists flight log entries, newest first, 100 units apart vertically.

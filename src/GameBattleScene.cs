@@ -169,12 +169,12 @@ public class GameBattleScene : GameScene
 				Action action = null;
 				switch (type)
 				{
-				case (int)BattleCommand.Type.SKILL: action = new SkillAction();break;
-				case (int)BattleCommand.Type.STATE:
+				case (int)ActionType.UseSkill: action = new SkillAction();break;
+				case (int)ActionType.AddState:
 				// Adding and removing a state share one action layout.
-				case (int)BattleCommand.Type.REMOVE_STATE: action = new StateAction();break;
-				case (int)BattleCommand.Type.ADD_TUN: action = new AddTunAction();break;
-				case (int)BattleCommand.Type.BATTLE_RESULT: action = new BattleResultAction();break;
+				case (int)ActionType.RemoveState: action = new StateAction();break;
+				case (int)ActionType.AddTun: action = new AddTunAction();break;
+				case (int)ActionType.BattleEnd: action = new BattleResultAction();break;
 					default: break;
 				}
 				if (action != null)

@@ -94,7 +94,7 @@ public partial class GameCard : NetObject, IBattler
 
     public override int GetClassType()
     {
-        return (int)NetObjectType.EnemyCard;
+        return (int)Factory.ClassType.CLASS_TYPE_CARD;
     }
 
     /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Document;
+using static Document;
 
 /// <summary>
 /// Player unit whose stats are copied from a card at creation and then saved and loaded as its own

@@ -1,10 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Common;
-using Deserializer = Document.Deserializer;
-using Serializer = Document.Serializer;
-using PacketHeader = Document.Protocol.PacketHeader;
-using Document.Protocol;
 
 
 /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Document;
+using static Document;
 
 /// <summary>
 /// Enemy unit whose stats are read from monster data each time by monster id instead of being

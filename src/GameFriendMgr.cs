@@ -1,8 +1,4 @@
 using System.Collections.Generic;
-using Deserializer = Document.Deserializer;
-using Document.Protocol;
-using PacketHeader = Document.Protocol.PacketHeader;
-using Serializer = Document.Serializer;
 
 /// <summary>
 /// 好友系统
@@ -170,8 +166,8 @@ public class GameFriendMgr : NetObject
     public class Friend
     {
         public bool blessed;//被祝福了没有，每天最多只能祝福一次
-        public Document.Protocol.PlayerInfo player;
-        public Document.Protocol.CardInfo[] cards;
+        public PlayerInfo player;
+        public CardInfo[] cards;
         public int level;//玩家在竞技场的最高军衔级别，用于战力计算
 
         /// <summary>

@@ -1,11 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Common;
-using Document;
-using Deserializer = Document.Deserializer;
-using Serializer = Document.Serializer;
-using PacketHeader = Document.Protocol.PacketHeader;
-using Document.Protocol;
 
 /// <summary>
 /// 一个PVE关卡战斗组

@@ -1,11 +1,4 @@
 using System;
-using Common;
-using Document;
-using Deserializer = Document.Deserializer;
-using Serializer = Document.Serializer;
-using PacketHeader = Document.Protocol.PacketHeader;
-using Document.Protocol;
-using Document.Protocol.Base._3;
 
 /// <summary>
 /// 一个PVE关卡战斗组的成员

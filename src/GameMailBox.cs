@@ -1,8 +1,4 @@
 using System.Collections.Generic;
-using Deserializer = Document.Deserializer;
-using Serializer = Document.Serializer;
-using PacketHeader = Document.Protocol.PacketHeader;
-using Document.Protocol;
 
 /// <summary>
 /// 邮箱

@@ -1,5 +1,4 @@
 using battle;
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -663,7 +662,7 @@ public abstract class GameMap : ObjectBase
 			// so width and height must be read first.
 			aStar.PassTable = node.get("passtable", new int[aStar.width * aStar.height]);
 			Debug.Log(PlayCamp);
-			long[] array = node.get<long>("actors", new long[0]);
+			long[] array = node.get("actors", new long[0]);
 			aStar._actors = new List<GameActor>();
 			// Actor ids that do not resolve are dropped, so the loaded list can be shorter than
 			// the saved one.

@@ -27,7 +27,7 @@ public class GameMapActivity : GameMapHand
 
 			// A save without "enemys" loads as an empty list, so every Summon call then finds
 			// nothing.
-			long[] ids = node.get<long[]>("enemys", new long[0]);
+			long[] ids = node.get("enemys", new long[0]);
 			enemys = new List<GameEnemy>();
 			for (int i = 0; i < ids.Length; ++i)
 			{
@@ -149,7 +149,7 @@ public class GameMapActivity : GameMapHand
 	protected override void OnPlayActionEnd(battle.Action ac)
 	{
 		base.OnPlayActionEnd(ac);
-		if (ac.type == battle.Action.TYPE.ATTACK)
+		if (ac.type == (int)battle.ActionType.UseSkill)
 		{
 			target = SelectTarget();
 		}
@@ -237,7 +237,7 @@ public class GameMapActivity : GameMapHand
 		// Leaving the map early always reports a failure, without level id or kills.
 		send.result = false;
 
-		Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.c2s_PassActivityLevel, send);
+		Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_PassActivityLevel, send);
 	}
 
 	public override string GetBGS()
@@ -322,7 +322,7 @@ public class GameMapActivity : GameMapHand
 		send.result = (action.winner == PLAYER_GROUP);
 		send.activity_level_id = _activityId;
 		send.kills = kills;
-		Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.c2s_PassActivityLevel, send);
+		Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_PassActivityLevel, send);
 
 		// The waiting UI stays up until OnBattleResult hides it.
 		Engine.ShowWaitingUI();

@@ -131,7 +131,7 @@ public class GameMapArena2 : GameMapHand
 		JSDocument.JSNode js = new JSDocument.JSNode("action", action.data);
 		battle.Action a = LoadAction(js);
 		actions.Add(a);
-		if (a.type == battle.Action.TYPE.WAIT)
+		if (a.type == (int)battle.ActionType.Wait)
 		{
 			operator_time = DataSet.world.arena2_action_time;
 		}
@@ -215,7 +215,7 @@ public class GameMapArena2 : GameMapHand
 		ClearRange();
 
 		// A WAIT action hands control back from auto-battle, so the player picks the next move.
-		if (ac.type == battle.Action.TYPE.WAIT && !IsPlayVideo)
+		if (ac.type == (int)battle.ActionType.Wait && !IsPlayVideo)
 		{
 			IsAIControl = false;
 			SelectMyTarget();
@@ -372,9 +372,9 @@ public class MapInfo
 		{
 			defense = node.get("defense", defense);
 			groupIndex = node.get("groupIndex", groupIndex);
-			cards = node.get<long[]>("cards", cards);
-			hired = node.get<bool>("hired", hired);
-			map = node.get<string>("map", string.Empty);
+			cards = node.get("cards", cards);
+			hired = node.get("hired", hired);
+			map = node.get("map", string.Empty);
 
 			BattlerMap.Clear();
 			Document.SNode[] arr = node.getChildren("BattlerMap");

@@ -63,7 +63,7 @@ public class GameMapDefense : GameMapHand
         
     }
 
-    public override battle.GameBattler Summon(long actorId)
+    public override GameBattler Summon(long actorId)
     {
         foreach (GameEnemy enemy in enemys)
         {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using battle;
-using Document;
 
 public class GameMapFB : GameMapHand
 {
@@ -256,7 +255,7 @@ public class GameMapFB : GameMapHand
                         base.Update();                        
                         if (_gameOver)
                         {                        
-                            _currentScript = TriggerScript(Winner == PLAYER_GROUP ? config_script.ConditionType.Win : config_script.ConditionType.Loss);
+                            _currentScript = TriggerScript(Winner == PLAYER_GROUP ? config_script.ConditionType.Victory : config_script.ConditionType.Failure);
                             step = UpdateStep.End;
                         }
                     }
@@ -471,7 +470,7 @@ public class GameMapFB : GameMapHand
         }
         msg.star = Math.Min(3, Math.Max(1, 3 - _deadCharactorCount));
         msg.kills = kills;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)MessageType.GamePlayer_PassLevel, msg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_PassLevel, msg);
         Engine.ShowWaitingUI();
 
     }
@@ -501,13 +500,13 @@ public class GameMapFB : GameMapHand
             msg.result = true;
             msg.star = 1;
             msg.kills = kills;
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)MessageType.GamePlayer_PassLevel, msg);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_PassLevel, msg);
         }
         else
         {
             GamePlayer.Msg_c2s_PassLevel msg = new GamePlayer.Msg_c2s_PassLevel();
             msg.result = false;
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)MessageType.GamePlayer_PassLevel, msg);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_PassLevel, msg);
         }
     }
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using battle;
-using system;
-using config;
 
 /// <summary>
 /// Preview map where the attacker uses a skill on a fixed dummy defender; the map is flat, so every
@@ -165,6 +163,6 @@ public class GameMapFactory : GameMap
             targets[i].SkillEffect(attacker, skill, result.damages[i]);
         }
 
-        ActionUseSkill(attacker, result);
+        ActionUseSkill(attacker, result, null);
     }
 }

@@ -1,4 +1,3 @@
-using guid;
 using System;
 using battle;
 

@@ -8,7 +8,7 @@ using battle;
 /// </summary>
 public class GameMapMirrorLevel : GameMapHand {
     public override int GetClassType() {
-        return (int)ObjectManager.Type.Map_MirrorLevel;
+        return (int)Factory.ClassType.CLASS_TYPE_MAP_MIRROR_LEVEL;
     }
 
     public override battle.Group LocalPlayerGroup {
@@ -144,7 +144,7 @@ public class GameMapMirrorLevel : GameMapHand {
 
         var msg = new GamePlayer.Msg_c2s_PassMirrorLevel();
         msg.win = action.winner == PLAYER_GROUP;        
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.c2s_PassMirrorLevel, msg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_PassMirrorLevel, msg);
 
         // The waiting UI stays up until OnGetRewardAck hides it.
         Engine.ShowWaitingUI();
@@ -171,7 +171,7 @@ public class GameMapMirrorLevel : GameMapHand {
             }
         }
         else {
-            UIDialog.Open(DataSet.GetErrorString(ack.error), null);
+            UIDialog.Open(DataSet.GetErrorString(ack.error));
         }
     }
     

@@ -8,14 +8,14 @@ public class GameMapStarTrade : GameMapArena
 {
     public override int GetClassType()
     {
-        return (int)ObjectManager.Type.Map_StarTrade;
+        return (int)Factory.ClassType.CLASS_TYPE_STAR_TRADE_MAP;
     }
 
     private void OnLoadFinish()
     {
         // Goes back to the trade panel only if the spare-time feature is open for this player;
         // otherwise it opens the main table.
-        if (GamePlayer.LocalPlayer.open_states[(int)GamePlayer.OpenMotionType.kMotionTypeSpareTime])
+        if (GamePlayer.LocalPlayer.open_states[(int)GamePlayer.Functions.Plane])
         {
             TradePanel.Open();
         }

@@ -9,7 +9,7 @@ public class GameMapUnion : GameMapArena
 {
     public override int GetClassType()
     {
-        return (int)ObjectManager.Type.Map_Union;
+        return (int)Factory.ClassType.CLASS_TYPE_MAP_UNION;
     }
 
     public override void Awake()
@@ -105,7 +105,7 @@ public class GameMapUnion : GameMapArena
     private void OnLoadFinish() {
         // Goes back to the union panel only if the union feature is open; otherwise it opens the
         // main table.
-        if (GamePlayer.LocalPlayer.open_states[(int)GamePlayer.OpenMotionType.kMotionTypeUnion]) {
+        if (GamePlayer.LocalPlayer.open_states[(int)GamePlayer.Functions.Union]) {
             UIUnion.Open();
         }
         else {

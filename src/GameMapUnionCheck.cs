@@ -7,7 +7,7 @@ public class GameMapUnionCheck : GameMap
 {
     public override int GetClassType()
     {
-        return (int)ObjectManager.Type.Map_UnionCheck;
+        return (int)Factory.ClassType.CLASS_TYPE_MAP_UNION_CHECK;
     }
 
     private int _levelId;

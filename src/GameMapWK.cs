@@ -9,7 +9,7 @@ public class GameMapWK : GameMap
 {
     public override int GetClassType()
     {
-        return (int)ObjectManager.Type.Map_WK;
+        return (int)Factory.ClassType.CLASS_TYPE_MAP_WK;
     }
 
     public override string GetBGS()
@@ -68,7 +68,7 @@ public class GameMapWK : GameMap
         // The reward is requested by level id, and the ack arrives in OnGetWKRewardAck.
         GameWorld.Msg_c2s_GetWKReward msg = new GameWorld.Msg_c2s_GetWKReward();
         msg.level = this._levelId;
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.c2s_GetWKReward, msg);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetWKReward, msg);
 
         Engine.ShowWaitingUI();
     }
@@ -101,7 +101,7 @@ public class GameMapWK : GameMap
         }
         else
         {
-            UIDialog.Open(DataSet.GetErrorString(ack.error), null);
+            UIDialog.Open(DataSet.GetErrorString(ack.error));
         }
     }
 }

@@ -7,7 +7,7 @@ public class GameMapWorldBoss : GameMap
 {
     public override int GetClassType()
     {
-        return (int)ObjectManager.Type.Map_WorldBoss;
+        return (int)Factory.ClassType.CLASS_TYPE_MAP_WORLD_BOSS;
     }
 
     public override string GetBGS()

@@ -17,7 +17,7 @@ public class GameNetCharactor : GameNetBattler
 
     public override int GetClassType()
     {
-        return (int)ObjectManager.Type.Net_Charactor;
+        return (int)Factory.ClassType.CLASS_TYPE_NET_CHARACTOR;
     }
 
     // Use this for initialization

@@ -7,7 +7,7 @@ public class GameNetEnemy : GameNetBattler
 {
     public override int GetClassType()
     {
-        return (int)ObjectManager.Type.Net_Enemy;
+        return (int)Factory.ClassType.CLASS_TYPE_NET_ENEMY;
     }
 
     // Use this for initialization

@@ -27,7 +27,7 @@ public class GameNetMap : ObjectBase
 
     public override int GetClassType()
     {
-        return (int)ObjectManager.Type.Net_Map;
+        return (int)Factory.ClassType.CLASS_TYPE_NET_MAP;
     }
 
     public List<GameNetActor> actors;

@@ -1,4 +1,3 @@
-using Document;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Document;
 using UnityEngine;
 
 public class GamePackage : NetObject

@@ -1,6 +1,6 @@
-using Document;
 using System.Collections.Generic;
 using UnityEngine;
+using cs;
 
 public class GamePlane : NetObject
 {
@@ -94,7 +94,7 @@ public class GamePlane : NetObject
 		}
 	}
 	
-	public override void OnSerialize(bool load, Document.Serialize owner, Document.SNode node)
+	public override void OnSerialize(bool load, Serialize owner, Document.SNode node)
 	{
 		base.OnSerialize(load, owner, node);
 		if(load)

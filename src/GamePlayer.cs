@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using MuGame;
 using UnityEngine;
 using ICSharpCode.SharpZipLib.Zip;
 using LitJson;
+using cs;
 
 public class GamePlayer : NetObject
 {

@@ -1,4 +1,3 @@
-using Document;
 using LitJson;
 using UnityEngine;
 

@@ -893,7 +893,7 @@ public class GameWorld : NetObject
 
 	public override int GetClassType()
 	{
-		return (int)NetObject.Type.GameWorld;
+		return (int)Factory.ClassType.CLASS_TYPE_WORLD;
 	}
 
 	/// <summary>
@@ -1104,7 +1104,7 @@ public class GameWorld : NetObject
 			// DataSet.GetErrorString and shown directly in a dialog.
 			case MsgType.eMT_s2c_MsgBox:
 				Msg_s2c_MsgBox m = msg.BodyToObject<Msg_s2c_MsgBox>();
-				UIDialog.Open(DataSet.GetErrorString(m.msg), null);
+				UIDialog.Open(DataSet.GetErrorString(m.msg));
 				break;
 
 			case MsgType.eMT_s2c_LuckyChouJiangAck:
@@ -1148,7 +1148,7 @@ public class GameWorld : NetObject
 				// Resetting to 0 drops the overshoot, so intervals run slightly longer than
 				// client_ping_time and never shorter.
 				ping_timer = 0;
-				Client.Instance.SendMessage(GetID(), (int)(MsgType.eMT_c2s_Ping));
+				Client.Instance.SendMessage(GetID(), (int)(MsgType.eMT_c2s_Ping), null);
 			}
 		}
 	}

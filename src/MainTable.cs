@@ -114,7 +114,7 @@ public class MainTable : MonoBehaviour
             // Slot 0 of the player's own group array is overwritten in place with the first
             // packaged card, so an empty package throws here.
             param.group[0] = GamePlayer.LocalPlayer.Package.cards[0].GetID();   // 编组里添加一张卡
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)Command.c2s_enter_level, param);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_EnterLevel, param);
             // The waiting overlay stays up until OnEnterLevelAck hides it.
             Engine.ShowWaitingUI();
         }
@@ -155,7 +155,7 @@ public class MainTable : MonoBehaviour
 
             // The reply arrives in OnCheckNewInfoAck, which sets the task, sign-in, top-up, boss
             // and event flags and then calls Updatemark.
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)Command.c2s_check_new_info, null);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_CheckNewInfo, null);
             this.RefreshEmail();
 
             // Exactly 14 buttons are wired, so btns must hold at least 14 entries.
@@ -392,7 +392,7 @@ public class MainTable : MonoBehaviour
         }
         else
         {
-            UIDialog.Open(DataSet.GetErrorString(param.result), null);
+            UIDialog.Open(DataSet.GetErrorString(param.result));
         }
     }
 
@@ -429,7 +429,7 @@ public class MainTable : MonoBehaviour
         if (!GamePlayer.LocalPlayer.open_states[10])
         {
             // The error message shows the level that unlocks feature 10.
-            UIDialog.Open(string.Format(DataSet.text("ui_open_lv_yj_1"), DataSet.world.player_functions_open_level[10]), null);
+            UIDialog.Open(string.Format(DataSet.text("ui_open_lv_yj_1"), DataSet.world.player_functions_open_level[10]));
             return;
         }
 
@@ -921,7 +921,7 @@ public class MainTable : MonoBehaviour
         // VIP level 0 cannot enter the shop; only a dialog is shown.
         if (GamePlayer.LocalPlayer.vipLevel == 0)
         {
-            UIDialog.Open(DataSet.text("ui_vip_shop_open_t"), null);
+            UIDialog.Open(DataSet.text("ui_vip_shop_open_t"));
             return;
         }
         MainTable.Close();

@@ -44,7 +44,7 @@ public class MyIAP : PureSingleton<MyIAP>
     {
         MyStoreKit.transactionPurchasedEvent += TakesADelegateIosPaySuccess;
         MyStoreKit.transactionFailedEvent += TakesADelegateIosPayFail;
-        MyStoreKit.productsLoadedEvent += ProductsloaedEvent;
+        MyStoreKit.productsLoadedEvent += p => ProductsloaedEvent((StoreKitProduct[])p);
     }
     public void TransactionComplete()
     {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using cs;
-using Document;
+using static Document;
 
 /// <summary>
 /// Base for entities that are not Unity components. Only their ID registration is shared; the

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using cs;
-using Document;
+using static Document;
 
 /// <summary>
 /// Component counterpart of NetObject; the ID and registry logic is the same.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Solteno.Game;
 
 /// <summary>
 /// Lists join requests.

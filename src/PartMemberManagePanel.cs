@@ -41,11 +41,11 @@ public class PartMemberManagePanel : MonoBehaviour
         for (int index = 0; index < count; index++)
         {
             GameUnion.MemberInfo member = UIUnion.Instance.members[index];
-            if (member.level == (int)GameUnion.UnionLevel.Colonel)
+            if (member.level == (int)GameUnion.LevelType.Colonel)
                 colonelCount++;
-            if (member.level == (int)GameUnion.UnionLevel.Captain)
+            if (member.level == (int)GameUnion.LevelType.Captain)
                 captainCount++;
-            if (member.level == (int)GameUnion.UnionLevel.Member)
+            if (member.level == (int)GameUnion.LevelType.Soldier)
                 memberCount++;
         }
         // Free member places are the cap minus one leader and the maximum colonel and captain

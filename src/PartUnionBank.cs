@@ -1,7 +1,4 @@
 using UnityEngine;
-using ZyGames;
-using com.game.Public.Message;
-using Proto;
 using LitJson;
 
 public class PartUnionBank : MonoBehaviour

@@ -101,7 +101,7 @@ public class PartUnionSetPanel : MonoBehaviour
         // Throws FormatException if the min-level popup value is not an integer.
         req.minLevel = int.Parse(listset[1].value);
 
-        Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.Message.ID.c2s_SetAskInfo, req);
+        Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.MsgType.eMT_c2s_SetAskInfo, req);
         // The waiting UI stays up until OnSetAskInfoAck hides it.
         Engine.ShowWaitingUI();
     }
@@ -119,7 +119,7 @@ public class PartUnionSetPanel : MonoBehaviour
         }
         else
         {
-            UIDialog.Open(DataSet.GetErrorString(ack.error), null);
+            UIDialog.Open(DataSet.GetErrorString(ack.error));
         }
     }
 

@@ -1,5 +1,4 @@
 using System;
-using Document;
 using UnityEngine;
 
 /// <summary>

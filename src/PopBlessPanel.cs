@@ -1,5 +1,5 @@
 using UnityEngine;
-using GamePlayer;
+using static GamePlayer;
 
 public class PopBlessPanel : MonoBehaviour {
     public UIImageButton backbtn;
@@ -36,7 +36,7 @@ public class PopBlessPanel : MonoBehaviour {
             Engine.ShowWaitingUI();
             GameMirrorSystem.Msg_c2s_SetBlessLevel msg = new GameMirrorSystem.Msg_c2s_SetBlessLevel();
             msg.level = blessgrade;
-            Client.Instance.SendMessage(LocalPlayer.mirrorSystem.GetID(), (int)Msg_ID.MSG_MIRROR_SET_BLESS_LEVEL, msg);
+            Client.Instance.SendMessage(LocalPlayer.mirrorSystem.GetID(), (int)GameMirrorSystem.MsgType.eMT_c2s_SetBlessLevel, msg);
         }
         else
             UIDialog.Open("GamePlayer.LocalPlayer.mirrorSystem not exist");

@@ -103,32 +103,32 @@ public class PopBuyPanel : MonoBehaviour
         // closed, otherwise to Shop4.
         if (CallGoods.shoptype == 0 && UIVipShopPanel.Instance == null)
         {
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.Shop0.GetID(), (int)GameShop.Msg_Type_c2s.BuyItem, req);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.Shop0.GetID(), (int)GameShop.MsgType.eMT_c2s_BuyItem, req);
         }
         else if (CallGoods.shoptype == 1)
         {
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.Shop1.GetID(), (int)GameShop.Msg_Type_c2s.BuyItem, req);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.Shop1.GetID(), (int)GameShop.MsgType.eMT_c2s_BuyItem, req);
         }
         else if (CallGoods.shoptype == 2)
         {
             Commom.Debug(string.Format("商场3", new object[0]));
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.Shop2.GetID(), (int)GameShop.Msg_Type_c2s.BuyItem, req);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.Shop2.GetID(), (int)GameShop.MsgType.eMT_c2s_BuyItem, req);
         }
         else if (CallGoods.shoptype == 3)
         {
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.Shop3.GetID(), (int)GameShop.Msg_Type_c2s.BuyItem, req);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.Shop3.GetID(), (int)GameShop.MsgType.eMT_c2s_BuyItem, req);
         }
         else if (UIVipShopPanel.Instance != null)
         {
             //购买vip商品
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.Shop4.GetID(), (int)GameShop.Msg_Type_c2s.BuyItem, req);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.Shop4.GetID(), (int)GameShop.MsgType.eMT_c2s_BuyItem, req);
         }
         else if (DiamondShopPanel.Instance != null)
         {
             // The gem id is kept for the analytics event in DiamondShopPanel.OnBuyAck, and the
             // shop type is reset from -1 to 0.
             DiamondShopPanel.baoshiid = id;
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.Shop5.GetID(), (int)GameShop.Msg_Type_c2s.BuyItem, req);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.Shop5.GetID(), (int)GameShop.MsgType.eMT_c2s_BuyItem, req);
             CallGoods.shoptype = 0;
         }
 

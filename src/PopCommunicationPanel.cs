@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GameWorld;
-using Logic;
+using static GameWorld;
 
 public class PopCommunicationPanel : MonoBehaviour
 {
@@ -144,7 +143,7 @@ public class PopCommunicationPanel : MonoBehaviour
 	{
 		if(input.value==":TestScript")
 		{
-			GameWorld.GameMapFB.s_TestScript=true;
+			GameMapFB.s_TestScript=true;
 		}
         if (input.value == "TestUnionBattle")
         {

@@ -1,4 +1,4 @@
-using GamePlayer;
+using static GamePlayer;
 using UnityEngine;
 
 /// <summary>
@@ -158,7 +158,7 @@ public class PopDropGuidePanel : MonoBehaviour
     this.propsimage.mainTexture = ResourceManager.LoadIcon(DataSet.GetItem(this.id).icon);
     this.propsname.text = DataSet.GetItem(this.id).name;
     this.propsnum.text = string.Format(DataSet.text("ui_c1"), (object) LocalPlayer.Package.ItemNumber(this.id));
-    this.propsdescription.text = GamePlayer.GamePlayer.GetItemDetailInfo(this.id, (GamePlayer.GamePlayer) null);
+    this.propsdescription.text = GamePlayer.GetItemDetailInfo(this.id, (GameCard) null);
     ((Component) this.propsdescription).GetComponent<UIWidget>().ResizeCollider();
     this.jumpline[0].SetActive(false);
     this.jumpline[1].SetActive(false);

@@ -71,7 +71,7 @@ public class PopEquipCompoundPanel : MonoBehaviour
     {
         GamePlayer.Msg_c2s_CompoundEquip req = new GamePlayer.Msg_c2s_CompoundEquip();
         req.id = equipid;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.Message.ID.c2s_CompoundEquip, req);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_CompoundEquip, req);
         // The waiting UI stays up until OnCompoundEquipAck hides it.
         Engine.ShowWaitingUI();
     }
@@ -93,7 +93,7 @@ public class PopEquipCompoundPanel : MonoBehaviour
         }
         else
         {
-            UIDialog.Open(DataSet.GetErrorString(ack.error), null);
+            UIDialog.Open(DataSet.GetErrorString(ack.error));
         }
     }
 

@@ -44,7 +44,7 @@ public class PopNameClickBtns : MonoBehaviour
         Engine.ShowWaitingUI();
         GameFriendMgr.Msg_c2s_Request req = new GameFriendMgr.Msg_c2s_Request();
         req.player_id = this.playerid;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.Friend.GetID(), (int)GameFriendMgr.Msg_Type_c2s.Request, req); 
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.Friend.GetID(), (int)GameFriendMgr.MsgType.eMT_c2s_Ask, req); 
     }
 
     private void OnScreenClick(GameObject go)

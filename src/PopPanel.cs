@@ -85,7 +85,7 @@ public  class PopPanel : MonoBehaviour {
                 msg.card = UIFactory.Instance.equippanel.card.GetID();
                 msg.item = 0;
                 msg.slot = UIFactory.Instance.equippanel.solt;
-                Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (byte)MSG.MSG_C2S_EQUIP, msg);
+                Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_EquipCard, msg);
             }
             else
             {
@@ -103,7 +103,7 @@ public  class PopPanel : MonoBehaviour {
                     msg.card = UIFactory.Instance.equippanel.card.GetID();
                     msg.item = id;
                     msg.slot = UIFactory.Instance.equippanel.solt;
-                    Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (byte)MSG.MSG_C2S_EQUIP, msg);
+                    Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_EquipCard, msg);
                 }
             }
         }
@@ -116,7 +116,7 @@ public  class PopPanel : MonoBehaviour {
                 msg.card = UIFactory.Instance.equippanel.card.GetID();
                 msg.item = 0;
                 msg.slot = UIFactory.Instance.equippanel.solt;
-                Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (byte)MSG.MSG_C2S_EQUIP, msg);
+                Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_EquipCard, msg);
 
             }
             else

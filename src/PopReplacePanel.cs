@@ -48,7 +48,7 @@ public class PopReplacePanel : MonoBehaviour
         // Card and slot come from the equip panel, so that panel must still exist and hold a card
         // when confirm is pressed.
         msg.slot = UIFactory.Instance.equippanel.solt;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgTypes.c2s_Equip, msg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_EquipCard, msg);
     }
 
     void OnDestroy()

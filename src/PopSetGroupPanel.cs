@@ -652,7 +652,7 @@ public class PopSetGroupPanel : MonoBehaviour
             // The request references rtid itself, so the slot IDs are read as they stand when the
             // message is sent.
             msg.group = rtid;
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (ushort)GameWorld.MSG.MSG_C2S_WK_BATTLE, msg);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_WK_Battle, msg);
             Engine.ShowWaitingUI();
         }
         //副本
@@ -664,7 +664,7 @@ public class PopSetGroupPanel : MonoBehaviour
 			// Stored statically, because the acknowledgment handler needs this ID later to pick
 			// the map to load.
 			activity_lvId = msg.activity_level_id;
-			Client.Instance.SendMessage (GamePlayer.LocalPlayer.GetID (), (ushort)GamePlayer.MSG.MSG_C2S_ENTER_ACTIVITY_LEVEL, msg);
+			Client.Instance.SendMessage (GamePlayer.LocalPlayer.GetID (), (int)GamePlayer.MsgType.eMT_c2s_EnterActivityLevel, msg);
 			Engine.ShowWaitingUI ();
             return;
 		}
@@ -674,7 +674,7 @@ public class PopSetGroupPanel : MonoBehaviour
             Engine.ShowWaitingUI();
             GameWorld.Msg_c2s_AttackBoss msg = new GameWorld.Msg_c2s_AttackBoss();
             msg.group = rtid;
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (ushort)GameWorld.MSG.MSG_C2S_ATTACK_BOSS, msg);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_AttackBoss, msg);
             return;
         }
         //贸易
@@ -683,7 +683,7 @@ public class PopSetGroupPanel : MonoBehaviour
             Engine.ShowWaitingUI();
             GamePlane.Msg_c2s_GroupCard msg = new GamePlane.Msg_c2s_GroupCard();
             msg.cards = rtid;
-            Client.Instance.SendMessage(plane.GetID(), (ushort)GamePlane.MSG.MSG_C2S_GROUP_CARD, msg);
+            Client.Instance.SendMessage(plane.GetID(), (int)GamePlane.MsgType.eMT_c2s_GroupCard, msg);
             return;
         }
         //竞技场
@@ -692,7 +692,7 @@ public class PopSetGroupPanel : MonoBehaviour
             Engine.ShowWaitingUI();
             GameWorld.Msg_c2s_ChangeBattleGroup msg = new GameWorld.Msg_c2s_ChangeBattleGroup();
             msg.group = rtid;
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (ushort)GameWorld.MSG.MSG_C2S_CHANGE_BATTLE_GROUP, msg);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_ChangeBattleGroup, msg);
             return;
         }
         //超级镜像
@@ -706,7 +706,7 @@ public class PopSetGroupPanel : MonoBehaviour
                 msg.group = rtid;
                 // The mirror battle sends the fixed mirror card as well as the group, which
                 // already holds that card in slot 0.
-                Client.Instance.SendMessage(GamePlayer.LocalPlayer.mirrorSystem.GetID(), (ushort)GameMirrorSystem.MSG.MSG_C2S_SUREBATTLE, msg);
+                Client.Instance.SendMessage(GamePlayer.LocalPlayer.mirrorSystem.GetID(), (int)GameMirrorSystem.MsgType.eMT_c2s_Battle, msg);
             }
             else
             {

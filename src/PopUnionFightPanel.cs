@@ -58,7 +58,7 @@ public class PopUnionFightPanel : MonoBehaviour
     {
         GameWorld.Msg_c2s_GetLevelDetailInfo msg = new GameWorld.Msg_c2s_GetLevelDetailInfo();
         msg.level_id = level_id;
-        Client.Instance.SendMessage( GameWorld.Instance.GetID(), (int)GameWorld.MsgTypes.c2s_GetLevelDetailInfo, msg);
+        Client.Instance.SendMessage( GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetLevelDetailInfo, msg);
         Engine.ShowWaitingUI();
     }
 
@@ -88,7 +88,7 @@ public class PopUnionFightPanel : MonoBehaviour
         // This needs info to be loaded; before the detail ack arrives, info may be null or belong
         // to another level.
         msg.level_id = info.SimpleInfo.level_id;
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgTypes.c2s_CheckUnionMap, msg);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_CheckUnionMap, msg);
         Engine.ShowWaitingUI();
     }
 
@@ -134,7 +134,7 @@ public class PopUnionFightPanel : MonoBehaviour
         // refresh.
         msg.pos_index = robotset18.GetFreePos();
 
-        Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.MsgTypes.c2s_SendMercenaryToLevel, msg);
+        Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.MsgType.eMT_c2s_SendMercenaryToLevel, msg);
         Engine.ShowWaitingUI();
     }
 
@@ -149,7 +149,7 @@ public class PopUnionFightPanel : MonoBehaviour
             GameWorld.Msg_c2s_GetLevelDetailInfo msg2 = new GameWorld.Msg_c2s_GetLevelDetailInfo();
             msg2.level_id = info.SimpleInfo.level_id;
             // Asking for fresh detail rebuilds the panel so the new placement shows up.
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgTypes.c2s_GetLevelDetailInfo, msg2);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetLevelDetailInfo, msg2);
             robotlist.UpdateMercenaryState(ack.mc);
         }
         else
@@ -167,7 +167,7 @@ public class PopUnionFightPanel : MonoBehaviour
 
             GameWorld.Msg_c2s_GetLevelDetailInfo msg2 = new GameWorld.Msg_c2s_GetLevelDetailInfo();
             msg2.level_id = info.SimpleInfo.level_id;
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgTypes.c2s_GetLevelDetailInfo, msg2);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetLevelDetailInfo, msg2);
             robotlist.UpdateMercenaryState(ack.mc);
         }
         else
@@ -258,7 +258,7 @@ public class PopUnionFightPanel : MonoBehaviour
             fightprice.value = info.SimpleInfo.declare_war_gold_next.ToString();
             // Only a vice master or higher, in a union that neither owns the land nor is already
             // the declarer, gets the declare controls (op1).
-            if (info.SimpleInfo.declared_war_union_id != GameUnion.Instance.GetID() && UIUnion.Instance.LocalMember.level >= (int)GameUnion.UNION_TITLE.VICE_MASTER && info.SimpleInfo.owner_union_id != GameUnion.Instance.GetID())
+            if (info.SimpleInfo.declared_war_union_id != GameUnion.Instance.GetID() && UIUnion.Instance.LocalMember.level >= (int)GameUnion.LevelType.Colonel && info.SimpleInfo.owner_union_id != GameUnion.Instance.GetID())
             {
                 op1.SetActive(true);
                 op2.SetActive(false);
@@ -365,7 +365,7 @@ public class PopUnionFightPanel : MonoBehaviour
         // value.
         msg.gold = int.Parse(fightprice.value);
         msg.level_id = info.SimpleInfo.level_id;
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgTypes.c2s_DeclareWar,msg);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_UnionDeclareWar,msg);
     }
 
     public void OnUnionCallWarAck(Msg msg)

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using Cmd;
-using Phantom;
 using Hashtable = System.Collections.Hashtable;
 
 

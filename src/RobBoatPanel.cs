@@ -1,5 +1,4 @@
 using UnityEngine;
-using Solteno.Game;
 
 /// <summary>
 /// Shows a ship found by search, with its loot and its owner's deck, and lets the player raid it or

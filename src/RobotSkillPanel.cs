@@ -1,7 +1,5 @@
 using UnityEngine;
-using GALMEZA.ROBOT;
 using DataInfo = DataSet;
-using PlayerInfo = GamePlayer;
 using System;
 
 public class RobotSkillPanel : MonoBehaviour
@@ -69,10 +67,10 @@ public class RobotSkillPanel : MonoBehaviour
 
         // free_skill_point_timer is split into minutes and seconds with integer casts, for example
         // 125.7 becomes "2:5". Seconds are not zero-padded, so 5 seconds shows as "5", not "05".
-        string skillpointsTime = string.Format("{0}:{1}", (int)PlayerInfo.LocalPlayer.free_skill_point_timer / 60, (int)PlayerInfo.LocalPlayer.free_skill_point_timer % 60);
+        string skillpointsTime = string.Format("{0}:{1}", (int)GamePlayer.LocalPlayer.free_skill_point_timer / 60, (int)GamePlayer.LocalPlayer.free_skill_point_timer % 60);
         // The "full" text shows only when skill_point equals the max_count of item 9 exactly. Any
         // other value, including one above the cap, shows the count and the countdown.
-        string skillpointsShow = PlayerInfo.LocalPlayer.skill_point == DataInfo.GetItem(9).max_count ? DataInfo.text("ui_skill_point_full") : string.Format(DataInfo.text("ui_skill_point_current_2"), PlayerInfo.LocalPlayer.skill_point, skillpointsTime);
+        string skillpointsShow = GamePlayer.LocalPlayer.skill_point == DataInfo.GetItem(9).max_count ? DataInfo.text("ui_skill_point_full") : string.Format(DataInfo.text("ui_skill_point_current_2"), GamePlayer.LocalPlayer.skill_point, skillpointsTime);
         skillpoints.text = skillpointsShow;
     }
     /// <summary>
@@ -107,7 +105,7 @@ public class RobotSkillPanel : MonoBehaviour
         if (name == DataInfo.text("ui_ok"))
         {
             Engine.ShowWaitingUI();
-            Client.Instance.SendMessage(PlayerInfo.LocalPlayer.GetID(), (int)MsgId.RESET_SKILL_POINT, null);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_ResetSkillPoint, null);
         }
         if (name == DataInfo.text("ui_cancel"))
         {
@@ -143,11 +141,11 @@ public class RobotSkillPanel : MonoBehaviour
     {
         // Unlike Update, this passes the raw timer to the format string instead of the "m:s" text.
         // Update rewrites the label on the next frame anyway.
-        string skillpointsShow = PlayerInfo.LocalPlayer.skill_point == DataInfo.GetItem(9).max_count ? DataInfo.text("ui_skill_point_full") : string.Format(DataInfo.text("ui_skill_point_current_2"), PlayerInfo.LocalPlayer.skill_point, PlayerInfo.LocalPlayer.free_skill_point_timer);
+        string skillpointsShow = GamePlayer.LocalPlayer.skill_point == DataInfo.GetItem(9).max_count ? DataInfo.text("ui_skill_point_full") : string.Format(DataInfo.text("ui_skill_point_current_2"), GamePlayer.LocalPlayer.skill_point, GamePlayer.LocalPlayer.free_skill_point_timer);
         skillpoints.text = skillpointsShow;
         // The buy button shows only at exactly zero points, while the level-up handlers open the
         // buy prompt whenever the count is zero or below.
-        if (PlayerInfo.LocalPlayer.skill_point == 0)
+        if (GamePlayer.LocalPlayer.skill_point == 0)
         {
             buyskillpointsbtn.gameObject.SetActive(true);
         }
@@ -210,7 +208,7 @@ public class RobotSkillPanel : MonoBehaviour
 
     public void OnUplevel1(GameObject go)
     {
-        if(PlayerInfo.LocalPlayer.skill_point <= 0)
+        if(GamePlayer.LocalPlayer.skill_point <= 0)
         {
             string question = string.Format(DataInfo.text("ui_buy_skill_point_q1_tip"), DataInfo.world.player_skill_point_reset_diamond);
             UIDialog.Open(question, new string[] { DataInfo.text("ui_ok"), DataInfo.text("ui_cancel") }, onconfirm);
@@ -222,14 +220,14 @@ public class RobotSkillPanel : MonoBehaviour
         // that same slot after about a second. Only one level-up can be tracked at a time; a
         // second click before the ack overwrites it.
         skilloperator = 0;
-        PlayerInfo.Msg_c2s_AddSkillLevel msg = new PlayerInfo.Msg_c2s_AddSkillLevel();
+        GamePlayer.Msg_c2s_AddSkillLevel msg = new GamePlayer.Msg_c2s_AddSkillLevel();
         msg.card = card.GetID();
         msg.skillIndex = 3;
-        Client.Instance.SendMessage(PlayerInfo.LocalPlayer.GetID(), (int)MsgId.ADD_SKILL_LEVEL, msg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_AddSkillLevel, msg);
     }
     public void OnUplevel2(GameObject go)
     {
-        if (PlayerInfo.LocalPlayer.skill_point <= 0)
+        if (GamePlayer.LocalPlayer.skill_point <= 0)
         {
             string question = string.Format(DataInfo.text("ui_buy_skill_point_q1_tip"), DataInfo.world.player_skill_point_reset_diamond);
             UIDialog.Open(question, new string[] { DataInfo.text("ui_ok"), DataInfo.text("ui_cancel") }, onconfirm);
@@ -238,14 +236,14 @@ public class RobotSkillPanel : MonoBehaviour
 
         Engine.ShowWaitingUI();
         skilloperator = 1;
-        PlayerInfo.Msg_c2s_AddSkillLevel msg = new PlayerInfo.Msg_c2s_AddSkillLevel();
+        GamePlayer.Msg_c2s_AddSkillLevel msg = new GamePlayer.Msg_c2s_AddSkillLevel();
         msg.card = card.GetID();
         msg.skillIndex = 4;
-        Client.Instance.SendMessage(PlayerInfo.LocalPlayer.GetID(), (int)MsgId.ADD_SKILL_LEVEL, msg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_AddSkillLevel, msg);
     }
     public void OnUplevel3(GameObject go)
     {
-        if (PlayerInfo.LocalPlayer.skill_point <= 0)
+        if (GamePlayer.LocalPlayer.skill_point <= 0)
         {
             string question = string.Format(DataInfo.text("ui_buy_skill_point_q1_tip"), DataInfo.world.player_skill_point_reset_diamond);
             UIDialog.Open(question, new string[] { DataInfo.text("ui_ok"), DataInfo.text("ui_cancel") }, onconfirm);
@@ -254,15 +252,15 @@ public class RobotSkillPanel : MonoBehaviour
 
         Engine.ShowWaitingUI();
         skilloperator = 2;
-        PlayerInfo.Msg_c2s_AddSkillLevel msg = new PlayerInfo.Msg_c2s_AddSkillLevel();
+        GamePlayer.Msg_c2s_AddSkillLevel msg = new GamePlayer.Msg_c2s_AddSkillLevel();
         msg.card = card.GetID();
         // Slot 2 sends skillIndex 0 even though slot 2 shows no skill anywhere else in this panel.
         msg.skillIndex = 0;
-        Client.Instance.SendMessage(PlayerInfo.LocalPlayer.GetID(), (int)MsgId.ADD_SKILL_LEVEL, msg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_AddSkillLevel, msg);
     }
     public void OnUplevel4(GameObject go)
     {
-        if (PlayerInfo.LocalPlayer.skill_point <= 0)
+        if (GamePlayer.LocalPlayer.skill_point <= 0)
         {
             string question = string.Format(DataInfo.text("ui_buy_skill_point_q1_tip"), DataInfo.world.player_skill_point_reset_diamond);
             UIDialog.Open(question, new string[] { DataInfo.text("ui_ok"), DataInfo.text("ui_cancel") }, onconfirm);
@@ -271,14 +269,14 @@ public class RobotSkillPanel : MonoBehaviour
 
         Engine.ShowWaitingUI();
         skilloperator = 3;
-        PlayerInfo.Msg_c2s_AddSkillLevel msg = new PlayerInfo.Msg_c2s_AddSkillLevel();
+        GamePlayer.Msg_c2s_AddSkillLevel msg = new GamePlayer.Msg_c2s_AddSkillLevel();
         msg.card = card.GetID();
         msg.skillIndex = 1;
-        Client.Instance.SendMessage(PlayerInfo.LocalPlayer.GetID(), (int)MsgId.ADD_SKILL_LEVEL, msg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_AddSkillLevel, msg);
     }
     public void OnUplevel5(GameObject go)
     {
-        if (PlayerInfo.LocalPlayer.skill_point <= 0)
+        if (GamePlayer.LocalPlayer.skill_point <= 0)
         {
             string question = string.Format(DataInfo.text("ui_buy_skill_point_q1_tip"), DataInfo.world.player_skill_point_reset_diamond);
             UIDialog.Open(question, new string[] { DataInfo.text("ui_ok"), DataInfo.text("ui_cancel") }, onconfirm);
@@ -288,10 +286,10 @@ public class RobotSkillPanel : MonoBehaviour
 
         Engine.ShowWaitingUI();
         skilloperator = 4;
-        PlayerInfo.Msg_c2s_AddSkillLevel msg = new PlayerInfo.Msg_c2s_AddSkillLevel();
+        GamePlayer.Msg_c2s_AddSkillLevel msg = new GamePlayer.Msg_c2s_AddSkillLevel();
         msg.card = card.GetID();
         msg.skillIndex = 2;
-        Client.Instance.SendMessage(PlayerInfo.LocalPlayer.GetID(), (int)MsgId.ADD_SKILL_LEVEL, msg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_AddSkillLevel, msg);
     }
 
     /// <summary>
@@ -613,14 +611,14 @@ public class RobotSkillPanel : MonoBehaviour
     {
         Engine.HideWaitingUI();
 
-        PlayerInfo.Msg_s2c_AddSkillLevelAck skillpar = msg.BodyToObject<PlayerInfo.Msg_s2c_AddSkillLevelAck>();
+        GamePlayer.Msg_s2c_AddSkillLevelAck skillpar = msg.BodyToObject<GamePlayer.Msg_s2c_AddSkillLevelAck>();
         // An empty result string means success; anything else is an error key shown through
         // GetErrorString.
         if (string.IsNullOrEmpty(skillpar.result))
         {
             // seobj is indexed by skilloperator, so it needs at least five entries, one per slot.
             seobj[skilloperator].SetActive(true);
-            PlayerInfo.LocalPlayer.free_skill_point_timer = skillpar.time_left;
+            GamePlayer.LocalPlayer.free_skill_point_timer = skillpar.time_left;
             lvupstate = true;
 
             // The panel is rebuilt from the stored card so that costs, dots and buttons reflect
@@ -637,13 +635,13 @@ public class RobotSkillPanel : MonoBehaviour
     public void OnBuySkillPointAck(Msg msg)
     {
         Engine.HideWaitingUI();
-        PlayerInfo.Msg_s2c_ResetSkillPointAck info = msg.BodyToObject<PlayerInfo.Msg_s2c_ResetSkillPointAck>();
+        GamePlayer.Msg_s2c_ResetSkillPointAck info = msg.BodyToObject<GamePlayer.Msg_s2c_ResetSkillPointAck>();
         if(string.IsNullOrEmpty(info.error))
         {
             // The purchase is reported to TalkingData only after the server confirms success,
             // priced at the configured diamond cost.
             TDGAItem.OnPurchase("购买技能升级点", 1, DataSet.world.player_skill_point_reset_diamond);
-            PlayerInfo.LocalPlayer.free_skill_point_timer = info.time_left;
+            GamePlayer.LocalPlayer.free_skill_point_timer = info.time_left;
             // Only the timer and the button are updated here; the skill point count and its label
             // are refreshed by other code or by the next Update.
             buyskillpointsbtn.gameObject.SetActive(false);

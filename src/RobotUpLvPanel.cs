@@ -84,7 +84,7 @@ public class RobotUpLvPanel : MonoBehaviour
 			// Local decrements are put back before sending, leaving the authoritative count to the
 			// server's reply instead of being subtracted twice.
 			GamePlayer.LocalPlayer.Package.items[_selected_item_id-1]+=_selected_item_count;
-			Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(),(int)S2C_Result.UpgradeCard,msg);
+			Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(),(int)GamePlayer.MsgType.eMT_c2s_UpgradeCard,msg);
 			Engine.ShowWaitingUI() ;
 			press = false ;
 			time = 0.0f ;
@@ -168,7 +168,7 @@ public class RobotUpLvPanel : MonoBehaviour
 			msg.card=card.GetID();
 			msg.item=42;
 			msg.number=1;
-			Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(),(int)S2C_Result.UpgradeCard,msg);
+			Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(),(int)GamePlayer.MsgType.eMT_c2s_UpgradeCard,msg);
 	}
 	
 	public void OnUseTinyExp( GameObject go , bool b )

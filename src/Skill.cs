@@ -59,8 +59,8 @@ public class Skill : NetObject
     /// Self- and ally-target skills ignore distance; others need min ≤ distance ≤ max inclusive.
     /// </summary>
     public bool is_in_distance(int distance) {
-        return target() == (int)config_skill.TargetType.myself ||
-            target() == (int)config_skill.TargetType.ally ||
+        return target() == (int)config_skill.TargetType.Self ||
+            target() == (int)config_skill.TargetType.AllParty ||
             ( data.distance_min <= distance && data.distance_max >= distance);
     }
     public string range() { return data.range; }

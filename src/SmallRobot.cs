@@ -150,7 +150,7 @@ public class SmallRobot : MonoBehaviour
         GameUnion.Msg_c2s_CancelMercenaryFromLevel msg = new GameUnion.Msg_c2s_CancelMercenaryFromLevel();
         msg.level_id = PopUnionFightPanel.info.SimpleInfo.level_id;
         msg.pos_index = index;
-        Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.MsgTypes.c2s_CancelMercenaryFromLevel, msg);
+        Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.MsgType.eMT_c2s_CancelMercenaryFromLevel, msg);
     }
 
     /// <summary>

@@ -73,7 +73,7 @@ public class UISelectLanguagePanel : MonoBehaviour
 			return Instance;
 		}
 
-		Instance = UnityEngine.NGUITools.AddChild (UIManager.Instance.Root.gameObject, (GameObject)Resources.Load ("SelectLanguage")).GetComponent<UISelectLanguagePanel> ();
+		Instance = NGUITools.AddChild (UIManager.Instance.Root.gameObject, (GameObject)Resources.Load ("SelectLanguage")).GetComponent<UISelectLanguagePanel> ();
 		return Instance;
 	}
 	/// <summary>
@@ -333,7 +333,7 @@ public class SystemSetPanel : MonoBehaviour
 		{
 			GameWorld.Msg_c2s_ChangeName msg = new GameWorld.Msg_c2s_ChangeName();
 			msg.name = playername.value;
-			Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.C2SMsg.ChangeName, msg);
+			Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_ChangeName, msg);
 			Engine.ShowWaitingUI();
 		}
 	}
@@ -394,7 +394,7 @@ public class SystemSetPanel : MonoBehaviour
 		{
 			// No waiting UI is shown for this request, unlike the name and gift-code requests, so
 			// OnLeaveUnionAck does not hide one.
-			Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.C2SMsg.LeaveUnion, null);
+			Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.MsgType.eMT_c2s_LeaveUnion, null);
 		}
 	}
 	
@@ -415,7 +415,7 @@ public class SystemSetPanel : MonoBehaviour
 	{
 		GameWorld.Msg_c2s_GetPlatformReward msg = new GameWorld.Msg_c2s_GetPlatformReward();
 		msg.code = exchangecode.value;
-		Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.C2SMsg.GetPlatformReward, msg);
+		Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetPlatformReward, msg);
 		Engine.ShowWaitingUI();
 	}
 	#region 响应事件
@@ -468,7 +468,7 @@ public class SystemSetRequest
 	public static void SendSettingLanguage(){
 		GamePlayer.Msg_c2s_SettingLanguage m = new GamePlayer.Msg_c2s_SettingLanguage ();
 		m.type = (int)Engine.Setting.langulage;
-		Client.Instance.SendMessage (GamePlayer.LocalPlayer.GetID (), (int)GamePlayer.C2SMsg.SettingLanguage, m);
+		Client.Instance.SendMessage (GamePlayer.LocalPlayer.GetID (), (int)GamePlayer.MsgType.eMT_c2s_SettingLanguage, m);
 	}
 }
 /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GamePlayer;
+using static GamePlayer;
 
 public class TaskPanel : MonoBehaviour {
     public GameObject father;
@@ -39,19 +39,19 @@ public class TaskPanel : MonoBehaviour {
         Msg_c2s_GetTaskList msgs;
         msgs = new Msg_c2s_GetTaskList();
         msgs.show_type = 0;
-        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)Msg_ID.MSG_GET_TASK_LIST, msgs);
+        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, msgs);
         msgs = new Msg_c2s_GetTaskList();
         msgs.show_type = 1;
-        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)Msg_ID.MSG_GET_TASK_LIST, msgs);
+        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, msgs);
         msgs = new Msg_c2s_GetTaskList();
         msgs.show_type = 2;
-        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)Msg_ID.MSG_GET_TASK_LIST, msgs);
+        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, msgs);
         msgs = new Msg_c2s_GetTaskList();
         msgs.show_type = 3;
-        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)Msg_ID.MSG_GET_TASK_LIST, msgs);
+        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, msgs);
         msgs = new Msg_c2s_GetTaskList();
         msgs.show_type = 4;
-        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)Msg_ID.MSG_GET_TASK_LIST, msgs);
+        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, msgs);
 
         UIEventListener.Get(dailytaskbtn.gameObject).onClick = OnDaily;
         UIEventListener.Get(leveltaskbtn.gameObject).onClick = OnLevel;
@@ -139,7 +139,7 @@ public class TaskPanel : MonoBehaviour {
         Msg_c2s_GetTaskList msgs;
         msgs = new Msg_c2s_GetTaskList();
         msgs.show_type = 0;
-        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)Msg_ID.MSG_GET_TASK_LIST, msgs);
+        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, msgs);
     }
 
     public void OnLevel(GameObject go) {
@@ -148,7 +148,7 @@ public class TaskPanel : MonoBehaviour {
         Msg_c2s_GetTaskList msgs;
         msgs = new Msg_c2s_GetTaskList();
         msgs.show_type = 1;
-        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)Msg_ID.MSG_GET_TASK_LIST, msgs);
+        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, msgs);
     }
 
     public void OnGate(GameObject go) {
@@ -157,7 +157,7 @@ public class TaskPanel : MonoBehaviour {
         Msg_c2s_GetTaskList msgs;
         msgs = new Msg_c2s_GetTaskList();
         msgs.show_type = 2;
-        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)Msg_ID.MSG_GET_TASK_LIST, msgs);
+        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, msgs);
     }
 
     public void OnTopup(GameObject go) {
@@ -166,7 +166,7 @@ public class TaskPanel : MonoBehaviour {
         Msg_c2s_GetTaskList msgs;
         msgs = new Msg_c2s_GetTaskList();
         msgs.show_type = 3;
-        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)Msg_ID.MSG_GET_TASK_LIST, msgs);
+        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, msgs);
     }
 
     public void OnVip(GameObject go) {
@@ -175,7 +175,7 @@ public class TaskPanel : MonoBehaviour {
         Msg_c2s_GetTaskList msgs;
         msgs = new Msg_c2s_GetTaskList();
         msgs.show_type = 4;
-        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)Msg_ID.MSG_GET_TASK_LIST, msgs);
+        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, msgs);
     }
 
     /// <summary>
@@ -319,7 +319,7 @@ public class TaskPanel : MonoBehaviour {
             Msg_c2s_GetTaskList ms;
             ms = new Msg_c2s_GetTaskList();
             ms.show_type = ty;
-            Client.Instance.SendMessage(LocalPlayer.GetID(), (int)Msg_ID.MSG_GET_TASK_LIST, ms);
+            Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, ms);
             UpdateMoney();
 
             // The robot popup is shown once, and its static fields are cleared so a later claim

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Cmd;
-using Phantom;
 using Hashtable = System.Collections.Hashtable;
 
 /*

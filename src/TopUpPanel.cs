@@ -1,5 +1,5 @@
 using UnityEngine;
-using GamePlayer;
+using static GamePlayer;
 
 public class TopUpPanel : MonoBehaviour {
     public BitmapFont viplevel;
@@ -93,7 +93,7 @@ public class TopUpPanel : MonoBehaviour {
         GameWorld.Msg_c2s_iosCanPlaceOrder msg = new GameWorld.Msg_c2s_iosCanPlaceOrder();
         msg.order_id = go.GetComponent<UIOrder>().order.id;
         buying_order_id = msg.order_id;
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)Msg_ID.MSG_PLACE_ORDER, msg);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_iosCanPlaceOrder, msg);
         Engine.ShowWaitingUI();
     }
 
@@ -105,7 +105,7 @@ public class TopUpPanel : MonoBehaviour {
             SDK.Pay(order_id);
         }
         else {
-            UIDialog.Open(DataSet.text("ui_no_need_buy"), null);
+            UIDialog.Open(DataSet.text("ui_no_need_buy"));
         }
     }
 
@@ -183,7 +183,7 @@ public class TopUpPanel : MonoBehaviour {
     public void OnBack(GameObject go) {
         Engine.ShowWaitingUI();
         // Requests fresh main info before going back, since a purchase may have changed it.
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)Msg_ID.MSG_GET_MAIN_INFO, null);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_CheckNewInfo, null);
         pl = 0;
         Close();
         MainTable.Open();

@@ -73,7 +73,7 @@ public class TopupPanel2 : MonoBehaviour
         // higher level instead opens the order panel.
         if (_selected_vip_level == GamePlayer.LocalPlayer.vipLevel && !GamePlayer.LocalPlayer.getVipRewardToday)
         {
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgTypes.c2s_GetVipReward, null);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetVipReward, null);
             Engine.ShowWaitingUI();
         }
         else

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FSM;
 
 /// <summary>
 /// Camera rig for battle: one finger pans on the ground plane, two fingers twist and pinch, and the

@@ -354,7 +354,7 @@ public class TradePanel : MonoBehaviour
 
     public void OnSetGroup(GameObject go)
     {
-        PopSetGroupPanel.Open(PopSetGroupPanel.Type.Trade);
+        PopSetGroupPanel.Open(0);
         PopSetGroupPanel.Instance.plane = plane;
     }
 

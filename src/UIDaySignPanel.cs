@@ -33,7 +33,7 @@ public class UIDaySignPanel : MonoBehaviour
         GamePlayer.Msg_c2s_GetTaskList msg = new GamePlayer.Msg_c2s_GetTaskList();
         msg.show_type = (int)TaskShowType.ONLY_1;
         msg.all = true;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayerOpcodes.c2s_get_task_list, msg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, msg);
 
         UIEventListener.Get(closebtn.gameObject).onClick = this.OnCloseBtn;
         UIEventListener.Get(vipbtn.gameObject).onClick = this.OnVipBtn;
@@ -275,7 +275,7 @@ public class UIDaySignPanel : MonoBehaviour
             msg1.all = true;
             // The list is requested again so the grid re-renders with the newly claimed day
             // marked.
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayerOpcodes.c2s_get_task_list, msg1);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, msg1);
 
             if (newrobot)
             {
@@ -296,7 +296,7 @@ public class UIDaySignPanel : MonoBehaviour
             
             markact();
             //更新货币信息
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayerOpcodes.c2s_get_all_resource_state, null);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_CheckNewInfo, null);
         }
     }	
     void OnDestroy()

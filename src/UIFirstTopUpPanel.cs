@@ -105,7 +105,7 @@ public class UIFirstTopUpPanel : MonoBehaviour {
             Engine.ShowWaitingUI();
             GamePlayer.Msg_c2s_GetTaskReward ack = new GamePlayer.Msg_c2s_GetTaskReward();
             ack.taskId = DataSet.world.id_task_pay_first[selectrobot];
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayerOpcodes.c2s_get_task_reward, ack);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskReward, ack);
         }
         else if (topupbtn.transform.Find("Label").GetComponent<UILabel>().text == DataSet.text("ui_have_get"))
         { 

@@ -54,11 +54,11 @@ public class UIFuliPanel : MonoBehaviour
         GamePlayer.Msg_c2s_GetTaskList getmsg = new GamePlayer.Msg_c2s_GetTaskList();
         getmsg = new GamePlayer.Msg_c2s_GetTaskList();
         getmsg.show_type = 10;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (ushort)Protot.Type.Msg_c2s_GetTaskList, getmsg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, getmsg);
 
         getmsg = new GamePlayer.Msg_c2s_GetTaskList();
         getmsg.show_type = 11;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (ushort)Protot.Type.Msg_c2s_GetTaskList, getmsg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, getmsg);
 
         description.text = DataSet.text("ui_topuptips");
     }
@@ -84,7 +84,7 @@ public class UIFuliPanel : MonoBehaviour
         Engine.ShowWaitingUI();
         GamePlayer.Msg_c2s_GetTaskList getmsg = new GamePlayer.Msg_c2s_GetTaskList();
         getmsg.show_type = 10;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (ushort)Protot.Type.Msg_c2s_GetTaskList, getmsg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, getmsg);
     }
 
     //消费
@@ -95,7 +95,7 @@ public class UIFuliPanel : MonoBehaviour
         Engine.ShowWaitingUI();
         GamePlayer.Msg_c2s_GetTaskList getmsg = new GamePlayer.Msg_c2s_GetTaskList();
         getmsg.show_type = 11;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (ushort)Protot.Type.Msg_c2s_GetTaskList, getmsg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, getmsg);
     }
 
     /// <summary>
@@ -301,7 +301,7 @@ public class UIFuliPanel : MonoBehaviour
         {
             GamePlayer.Msg_c2s_GetTaskList getmsg = new GamePlayer.Msg_c2s_GetTaskList();
             getmsg.show_type = ty;
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (ushort)Protot.Type.Msg_c2s_GetTaskList, getmsg);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, getmsg);
 
             FuliInfo();
 

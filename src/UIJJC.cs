@@ -80,14 +80,14 @@ public class UIJJC : MonoBehaviour
         s_name = new string[5] { "", "", "","","" };
         // Arena info, opponents and logs are all requested at once. The replies arrive through the
         // Ack handlers, which each hide the waiting UI.
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), Renvoro.MsgId.MSGID_C2S_GETARENAINFO, null);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetArenaInfo, null);
         Engine.ShowWaitingUI();
 
         //巡逻对手
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), Renvoro.MsgId.MSGID_C2S_GETOPPONENT, null);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_ArenaGetOpponent, null);
         Engine.ShowWaitingUI();
 
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), Renvoro.MsgId.MSGID_C2S_GetArenaLogs, null);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_ArenaGetRank, null);
 
         UIEventListener.Get(groupsetbtn.gameObject).onClick = OnGroupSet;
         UIEventListener.Get(resetbtn.gameObject).onClick = OnTimeReset;
@@ -149,7 +149,7 @@ public class UIJJC : MonoBehaviour
         if (name == DataSet.text("ui_ok"))
         {
             Engine.HideWaitingUI();
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), Renvoro.MsgId.MSGID_C2S_BUY_ARENA_FIGHT, null);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_BuyAreanFightNum, null);
         }
     }
 	public void OnBuyjjccountAck(Msg msg){
@@ -160,10 +160,10 @@ public class UIJJC : MonoBehaviour
 			// Refreshes the remaining-purchase label, then asks for arena info again so the fight
 			// count and the buy button update from the server.
 			vipbuycut.text = string.Format(DataSet.text("ui_bct_2"),DataSet.GetVip(GamePlayer.LocalPlayer.vipLevel).aren_buy_num - GamePlayer.LocalPlayer.buyAreanFightNum ,DataSet.GetVip(GamePlayer.LocalPlayer.vipLevel).aren_buy_num);
-			Client.Instance.SendMessage(GameWorld.Instance.GetID(), Renvoro.MsgId.MSGID_C2S_GETARENAINFO, null);
+			Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetArenaInfo, null);
 		}
 		else {
-			UIDialog.Open(DataSet.GetErrorString(_buyjjccountack.error), null);
+			UIDialog.Open(DataSet.GetErrorString(_buyjjccountack.error));
 		}
 	}
     // 查看是否有战报没看
@@ -198,11 +198,11 @@ public class UIJJC : MonoBehaviour
 
         if (string.IsNullOrEmpty(_resetack.error))
         {
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), Renvoro.MsgId.MSGID_C2S_GETARENAINFO, null);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetArenaInfo, null);
         }
         else
         {
-            UIDialog.Open(DataSet.GetErrorString(_resetack.error), null);
+            UIDialog.Open(DataSet.GetErrorString(_resetack.error));
         }
     }
     void OnResetCD(String btnName)
@@ -213,7 +213,7 @@ public class UIJJC : MonoBehaviour
             // the server answers, so a reset the server later refuses is still counted.
             TDGAItem.OnPurchase("重置JJCCD", 1, DataSet.world.arena_reset_cd_diamond);
             Engine.ShowWaitingUI();
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), Renvoro.MsgId.MSGID_C2S_RESETARENACD, null);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_ResetJJC_CD, null);
         }
     }
     public void OnTimeReset(GameObject go)
@@ -275,7 +275,7 @@ public class UIJJC : MonoBehaviour
         popfightrecordpanel.CreateRecordList();
 
         // Tells the server that the logs have been read once the record list opens.
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.ArenaMember.GetID(), Renvoro.MsgId.MSGID_C2S_ReadJJCLogs, null);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.ArenaMember.GetID(), (int)GameArenaMember.MsgType.eMT_c2s_ClearArenaVideoCheckState, null);
 
         cdtime.gameObject.SetActive(false);
         lefttimes.gameObject.SetActive(false);
@@ -317,7 +317,7 @@ public class UIJJC : MonoBehaviour
     {
         Engine.ShowWaitingUI();
         //巡逻对手
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), Renvoro.MsgId.MSGID_C2S_GETOPPONENT, null);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_ArenaGetOpponent, null);
     }
 
     public void InitInfo(ArenaMemberInfo gam)
@@ -569,11 +569,11 @@ public class UIJJC : MonoBehaviour
         {
             PopSetGroupPanel.Close();
             //请求新的阵容信息
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), Renvoro.MsgId.MSGID_C2S_GETARENAINFO, null);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetArenaInfo, null);
         }
         else
         {
-            UIDialog.Open("null", null);
+            UIDialog.Open("null");
         }
 
     }

@@ -55,7 +55,7 @@ public class UILuckyPrizePanel : MonoBehaviour
         CreateItemsToShow();
 
         Engine.ShowWaitingUI();
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (ushort)Protot.Type.Msg_c2s_GetLuckyChouJiangInfo, null);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetLuckyChouJiangInfo, null);
     }
 
     // Update is called once per frame
@@ -152,14 +152,14 @@ public class UILuckyPrizePanel : MonoBehaviour
     {
         GameWorld.Msg_c2s_LuckyChouJiang getmsg = new GameWorld.Msg_c2s_LuckyChouJiang();
         getmsg.type = 0;
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (ushort)Protot.Type.Msg_c2s_LuckyChouJiang, getmsg);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_LuckyChouJiang, getmsg);
     }
 
     public void choujiang1()
     {
         GameWorld.Msg_c2s_LuckyChouJiang getmsg = new GameWorld.Msg_c2s_LuckyChouJiang();
         getmsg.type = 1;
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (ushort)Protot.Type.Msg_c2s_LuckyChouJiang, getmsg);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_LuckyChouJiang, getmsg);
     }
 
     public void OnTen(GameObject go)
@@ -188,7 +188,7 @@ public class UILuckyPrizePanel : MonoBehaviour
     public void OnLogs(GameObject go)
     {
         Engine.ShowWaitingUI();
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (ushort)Protot.Type.Msg_c2s_GetSelfChouJiangLogs, null);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetSelfChouJiangLogs, null);
     }
 
     /// <summary>
@@ -242,7 +242,7 @@ public class UILuckyPrizePanel : MonoBehaviour
         machinebase.SetActive(true);
         machineanimation.SetActive(false);
 
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (ushort)Protot.Type.Msg_c2s_GetLuckyChouJiangInfo, null);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetLuckyChouJiangInfo, null);
     }
 
 

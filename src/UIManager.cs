@@ -19,6 +19,17 @@ public class UIManager : MonoBehaviour {
 		UIManager.Instance = null;
 	}
 	public GameObject[] UIList;
+
+	// UIList slots of panels that open by these names.
+	public enum UI
+	{
+		POPFIGHTPANEL = 5,
+	}
+
+	public enum Type
+	{
+		SystemSet = 8,
+	}
 		
 	
 	

@@ -116,7 +116,7 @@ public class UIPanelGroup : MonoBehaviour
     {
         GameArenaMember.Msg_c2s_Start body = new GameArenaMember.Msg_c2s_Start();
         body.shake = false;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.ArenaMember.GetID(), (int)GameArenaMember.EState.c2s_Start, body);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.ArenaMember.GetID(), (int)GameArenaMember.MsgType.eMT_c2s_Start, body);
         Engine.ShowWaitingUI();
     }
 
@@ -156,13 +156,13 @@ public class UIPanelGroup : MonoBehaviour
 
     void OnReadyStart(GameObject go)
     {
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.ArenaMember.GetID(), (int)GameArenaMember.EState.c2s_ReadyReq, null);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.ArenaMember.GetID(), (int)GameArenaMember.MsgType.eMT_c2s_Ready, null);
         btnReadyStart.isEnabled = false;
     }
 
     void OnReadyCancel(GameObject go)
     {
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.ArenaMember.GetID(), (int)GameArenaMember.EState.c2s_CancelReady, null);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.ArenaMember.GetID(), (int)GameArenaMember.MsgType.eMT_c2s_Leave, null);
     }
 
     void OnGotoReady(string btn)
@@ -189,11 +189,11 @@ public class UIPanelGroup : MonoBehaviour
     {
         if (btn == DataSet.text("ui_start"))
         {
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.ArenaMember.GetID(), (int)GameArenaMember.EState.c2s_ReadyReq, null);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.ArenaMember.GetID(), (int)GameArenaMember.MsgType.eMT_c2s_Ready, null);
         }
         else
         {
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.ArenaMember.GetID(), (int)GameArenaMember.EState.c2s_CancelReady, null);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.ArenaMember.GetID(), (int)GameArenaMember.MsgType.eMT_c2s_Leave, null);
         }
     }
 
@@ -323,7 +323,7 @@ public class UIPanelGroup : MonoBehaviour
 
     void OnLeave(GameObject go)
     {
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.ArenaMember.GetID(), (int)GameArenaMember.EState.c2s_CancelReady, null);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.ArenaMember.GetID(), (int)GameArenaMember.MsgType.eMT_c2s_Leave, null);
         Engine.ShowWaitingUI();
     }
 
@@ -390,7 +390,7 @@ public class UIPanelGroup : MonoBehaviour
                     anim.Play();
                     GameArenaMember.Msg_c2s_Start body = new GameArenaMember.Msg_c2s_Start();
                     body.shake = true;
-                    Client.Instance.SendMessage(GamePlayer.LocalPlayer.ArenaMember.GetID(), (int)GameArenaMember.EState.c2s_Start, body);
+                    Client.Instance.SendMessage(GamePlayer.LocalPlayer.ArenaMember.GetID(), (int)GameArenaMember.MsgType.eMT_c2s_Start, body);
                     Engine.ShowWaitingUI();
                 }
             }

@@ -306,7 +306,7 @@ public class UIPanelGuide : MonoBehaviour
     {
         GamePlayer.Msg_sync_Guide msg = new GamePlayer.Msg_sync_Guide();
         msg.guide_id = _guide_id;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), Client.MESSAGE_WRAPPER_IDX.SYNC_GUIDE, msg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_NotifyGuideEnd, msg);
         Engine.ShowWaitingUI();
     }
 
@@ -1345,11 +1345,11 @@ public class UIPanelGuide : MonoBehaviour
             Engine.ShowWaitingUI();
             GamePlayer.Msg_c2s_GetTaskReward award = new GamePlayer.Msg_c2s_GetTaskReward();
             award.taskId = 42;
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), Client.MESSAGE_WRAPPER_IDX.TASK_GET_REWARD, award);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskReward, award);
             award.taskId = 43;
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), Client.MESSAGE_WRAPPER_IDX.TASK_GET_REWARD, award);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskReward, award);
             award.taskId = 312;
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), Client.MESSAGE_WRAPPER_IDX.TASK_GET_REWARD, award);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskReward, award);
         }
 
         if (evName == "evt_open_ck")

@@ -94,7 +94,7 @@ public class UIRelics : MonoBehaviour
 		{
 			// With keys already full, the purchase request goes out without a confirmation dialog.
 			Engine.ShowWaitingUI();
-			Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GAMEMSG.MSG_C2S_BUY_YAOSHI, null);
+			Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_BuyYaoShiWk, null);
 		}
 	}
 
@@ -103,7 +103,7 @@ public class UIRelics : MonoBehaviour
 		if(name == DataSet.text("ui_ok"))
 		{
 			Engine.ShowWaitingUI();
-			Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GAMEMSG.MSG_C2S_BUY_YAOSHI, null);
+			Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_BuyYaoShiWk, null);
 		}
 		if(name == DataSet.text("ui_cancel")) 
 		{
@@ -139,7 +139,7 @@ public class UIRelics : MonoBehaviour
     {
         if (btn == DataSet.text("ui_ok"))
         {
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GAMEMSG.MSG_C2S_RESET_WK, null);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_ResetWK, null);
             Engine.ShowWaitingUI();
         }
     }
@@ -154,7 +154,7 @@ public class UIRelics : MonoBehaviour
 		if (btLabel.text == DataSet.text("ui_one_btn_fight"))
 		{
 			Engine.ShowWaitingUI();
-			Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GAMEMSG.MSG_C2S_SWEEP_WK, null);
+			Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_SweepWK, null);
 		}else{
             UIDialog.Open(string.Format(DataSet.text("ui_cost_cd_yj_q1"), DataSet.world.wk_reset_diamond),
                 new string[] { DataSet.text("ui_ok"), DataSet.text("ui_cancel") }, OnBtnReset);
@@ -209,19 +209,19 @@ public class UIRelics : MonoBehaviour
 	public void OnTop1(GameObject go)
 	{
 		detailbub.gameObject.SetActive (true);
-		detailbub.BubbleInfo(SameLevelFriend(selectlevel)[0]);
+		detailbub.BubbleInfo(SameLevelFriend(selectlevel)[0], null);
 	}
 
 	public void OnTop2(GameObject go)
 	{
 		detailbub.gameObject.SetActive (true);
-		detailbub.BubbleInfo(SameLevelFriend(selectlevel)[1]);
+		detailbub.BubbleInfo(SameLevelFriend(selectlevel)[1], null);
 	}
 
 	public void OnTop3(GameObject go)
 	{
 		detailbub.gameObject.SetActive (true);
-		detailbub.BubbleInfo(SameLevelFriend(selectlevel)[2]);
+		detailbub.BubbleInfo(SameLevelFriend(selectlevel)[2], null);
 	}
 
 	public List<GameFriendMgr.Friend> SameLevelFriend(int lev)

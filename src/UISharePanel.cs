@@ -49,11 +49,11 @@ public class UISharePanel : MonoBehaviour
 		GamePlayer.Msg_c2s_GetTaskList req = new GamePlayer.Msg_c2s_GetTaskList ();
 		req.show_type = (int)SHOW_TYPE.invite;
 		req.all = true;
-		Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GAMEMSG.MSG_C2S_GET_TASK_LIST, req);
+		Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, req);
 		req = new GamePlayer.Msg_c2s_GetTaskList ();
 		req.show_type = (int)SHOW_TYPE.share;
 		req.all = true;
-		Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GAMEMSG.MSG_C2S_GET_TASK_LIST, req);
+		Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskList, req);
 		Engine.ShowWaitingUI();
 	}
 
@@ -112,7 +112,7 @@ public class UISharePanel : MonoBehaviour
 		UIShareTask t = go.transform.parent.GetComponent<UIShareTask>();
 		GamePlayer.Msg_c2s_GetTaskReward req = new GamePlayer.Msg_c2s_GetTaskReward();
 		req.taskId = t.taskData.id;
-		Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GAMEMSG.MSG_TASK_REWARD, req);
+		Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskReward, req);
 		Engine.ShowWaitingUI();
 	}
 

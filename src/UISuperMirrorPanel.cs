@@ -78,9 +78,9 @@ public class UISuperMirrorPanel : MonoBehaviour {
         if(name == DataSet.text("ui_ok")){
             if (GamePlayer.LocalPlayer.mirrorSystem != null) {
                 Engine.ShowWaitingUI();
-                Client.Instance.SendMessage(GamePlayer.LocalPlayer.mirrorSystem.GetID(), (uint)GameMirrorSystem.Msgid.c2s_BuyBattleTicket, null);
+                Client.Instance.SendMessage(GamePlayer.LocalPlayer.mirrorSystem.GetID(), (int)GameMirrorSystem.MsgType.eMT_c2s_BuyBattleTicket, null);
             } else {
-                UIDialog.Open("GamePlayer.LocalPlayer.mirrorSystem not exist", null);
+                UIDialog.Open("GamePlayer.LocalPlayer.mirrorSystem not exist");
             }
         } else {
             return;
@@ -128,7 +128,7 @@ public class UISuperMirrorPanel : MonoBehaviour {
         popblesspanel.gameObject.SetActive(true);
     }
     public void OnFight(GameObject go) {
-        PopSetGroupPanel.Open(PopSetGroupPanel.PvpMode.SuperMirror);
+        PopSetGroupPanel.Open(0);
     }
 
     /// <summary>
@@ -153,7 +153,7 @@ public class UISuperMirrorPanel : MonoBehaviour {
         Destroycsiobj();
         List<GameCard> supercards = new List<GameCard>();
         for (int i = 0; i < GamePlayer.LocalPlayer.Package.cards.Count; ++i) {
-            if (DataSet.GetCard(GamePlayer.LocalPlayer.Package.cards[i].baseId).type == (int)CardBit.Type.Super) {
+            if (DataSet.GetCard(GamePlayer.LocalPlayer.Package.cards[i].baseId).type == (int)enumCardType.Super) {
                 supercards.Add(GamePlayer.LocalPlayer.Package.cards[i]);
             }
         }
@@ -307,7 +307,7 @@ public class UISuperMirrorPanel : MonoBehaviour {
             blesscount.text = string.Format(DataSet.text("ui_current_bless_count_2"), GamePlayer.LocalPlayer.mirrorSystem.current_bless_player_count, t);  //xx／xx人
         }
         else {
-            UIDialog.Open("GamePlayer.LocalPlayer.mirrorSystem not exist", null);
+            UIDialog.Open("GamePlayer.LocalPlayer.mirrorSystem not exist");
         }
     }
 
@@ -315,25 +315,25 @@ public class UISuperMirrorPanel : MonoBehaviour {
         Engine.HideWaitingUI();
         GameMirrorSystem.Msg_s2c_SetBlessLevelAck ack = msg.BodyToObject<GameMirrorSystem.Msg_s2c_SetBlessLevelAck>();
         if (string.IsNullOrEmpty(ack.error)) {
-            UIDialog.Open(DataSet.text("ui_bless_success"), null);
+            UIDialog.Open(DataSet.text("ui_bless_success"));
             // Disabled straight away because a wish is made only once. The refresh below also
             // disables it now that bless_level is nonzero.
             blessbtn.isEnabled = false;
             SuperMirrorInfo();
         }
         else {
-            UIDialog.Open(DataSet.GetErrorString(ack.error), null);
+            UIDialog.Open(DataSet.GetErrorString(ack.error));
         }
     }
     public void BuySuperMirrorCountAck(Msg msg) {
         Engine.HideWaitingUI();
         GameMirrorSystem.Msg_s2c_BuyBattleTicketAck ack = msg.BodyToObject<GameMirrorSystem.Msg_s2c_BuyBattleTicketAck>();
         if (string.IsNullOrEmpty(ack.error)) {
-            UIDialog.Open(DataSet.text("ui_bss"), null);
+            UIDialog.Open(DataSet.text("ui_bss"));
             SuperMirrorInfo();
         }
         else {
-            UIDialog.Open(DataSet.GetErrorString(ack.error), null);
+            UIDialog.Open(DataSet.GetErrorString(ack.error));
         }
     }
 

@@ -109,17 +109,17 @@ public class UIUnion : MonoBehaviour
         {
             union1.SetActive(true);
             partunion2.gameObject.SetActive(false);
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (uint)GameWorld.Msgid.c2s_GetUnionInfo, null);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetUnionInfo, null);
         }
         else
         {
             union1.SetActive(false);
             partunion2.gameObject.SetActive(true);
 
-            Client.Instance.SendMessage(GameUnion.Instance.GetID(), (uint)GameUnion.Msgid.c2s_GetLandInfo, null);
+            Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.MsgType.eMT_c2s_GetAskList, null);
             
             Engine.ShowWaitingUI();
-            Client.Instance.SendMessage(GameUnion.Instance.GetID(), (uint)GameUnion.Msgid.c2s_GetMemberList, null);
+            Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.MsgType.eMT_c2s_GetMemberList, null);
         }
     }
     public void OnJoinUnionAck(Msg msg)
@@ -128,7 +128,7 @@ public class UIUnion : MonoBehaviour
         GameWorld.Msg_s2c_JoinUnionAck ack = msg.BodyToObject<GameWorld.Msg_s2c_JoinUnionAck >();
         if (!string.IsNullOrEmpty(ack.error))
         {
-            UIDialog.Open(DataSet.GetErrorString(ack.error), null);
+            UIDialog.Open(DataSet.GetErrorString(ack.error));
         }
        
     }
@@ -157,7 +157,7 @@ public class UIUnion : MonoBehaviour
         }
         else
         {
-            UIDialog.Open(DataSet.GetErrorString(ack.error), null);
+            UIDialog.Open(DataSet.GetErrorString(ack.error));
         }
     }
 
@@ -225,11 +225,11 @@ public class UIUnion : MonoBehaviour
             Engine.ShowWaitingUI();
             GameWorld.Msg_c2s_SearchUnion ack = new GameWorld.Msg_c2s_SearchUnion();
             ack.unionId = int.Parse(s);
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (uint)GameWorld.Msgid.c2s_SearchUnion, ack);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_SearchUnion, ack);
         }
         else
         {
-            UIDialog.Open(DataSet.text("ui_error_format_union_id"), null);
+            UIDialog.Open(DataSet.text("ui_error_format_union_id"));
         }
          
     }
@@ -262,13 +262,13 @@ public class UIUnion : MonoBehaviour
             // Clearing the guild makes PanelAndMsgSend switch back to the browse view and ask for
             // the guild list.
             GameUnion.Instance = null;
-            UIDialog.Open(DataSet.text("ui_dismiss_union_success"), null);
+            UIDialog.Open(DataSet.text("ui_dismiss_union_success"));
             Instance.partdissolvepanel.gameObject.SetActive(false);
             PanelAndMsgSend();
         }
         else
         {
-            UIDialog.Open(DataSet.GetErrorString(ack.error), null);
+            UIDialog.Open(DataSet.GetErrorString(ack.error));
         }
     }
 
@@ -290,7 +290,7 @@ public class UIUnion : MonoBehaviour
         }
         else
         {
-            UIDialog.Open(DataSet.GetErrorString(ack.error), null);
+            UIDialog.Open(DataSet.GetErrorString(ack.error));
         }
     }
 
@@ -301,7 +301,7 @@ public class UIUnion : MonoBehaviour
         landidlist = DataSet.UnionLandIDList();
         GameWorld.Msg_c2s_GetLevelInfo msg = new GameWorld.Msg_c2s_GetLevelInfo();
         msg.level_ids = landidlist.ToArray();
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (uint)GameWorld.Msgid.c2s_GetLevelInfo, msg);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetLevelInfo, msg);
     }
     void OnDestroy()
     {

@@ -119,7 +119,7 @@ public class UIVFighting : MonoBehaviour
         {
             GamePlayer.Msg_c2s_DefGetReward getRequest = new GamePlayer.Msg_c2s_DefGetReward();
             getRequest.enemyGroupNumber = i + 1;
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MessageID.eDefGetReward, getRequest);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetDefReward, getRequest);
         }
     }
 
@@ -239,7 +239,7 @@ public class UIVFighting : MonoBehaviour
         if (MapInfo.Info.cards[0] == 0 && MapInfo.Info.cards[1] == 0 && MapInfo.Info.cards[2] == 0
             && MapInfo.Info.cards[3] == 0 && MapInfo.Info.cards[4] == 0 && MapInfo.Info.cards[5] == 0)
         {
-            UIDialog.Open(DataSet.text("ui_set_group_first"), null);
+            UIDialog.Open(DataSet.text("ui_set_group_first"));
         }
         else
         {
@@ -250,7 +250,7 @@ public class UIVFighting : MonoBehaviour
             // the reply.
             this.last_request_defense_id = batl;
             Debug.Log(request.defenseId);
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MessageID.eEnterDefense, request);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_EnterDefense, request);
         }
     }
 
@@ -302,7 +302,7 @@ public class UIVFighting : MonoBehaviour
         }
         else
         {
-            UIDialog.Open(DataSet.GetErrorString(ack.error), null);
+            UIDialog.Open(DataSet.GetErrorString(ack.error));
         }
     }
 
@@ -317,7 +317,7 @@ public class UIVFighting : MonoBehaviour
         }
         GamePlayer.Msg_c2s_DefGetReward getRequest = new GamePlayer.Msg_c2s_DefGetReward();
         getRequest.enemyGroupNumber = nextIndex + 1;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)(GamePlayer.MessageID.eDefGetReward), getRequest);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)(GamePlayer.MsgType.eMT_c2s_GetDefReward), getRequest);
     }
 
     public bool oneget = false;

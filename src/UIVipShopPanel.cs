@@ -43,7 +43,7 @@ public class UIVipShopPanel : MonoBehaviour {
         // localized "ok" text.
         if (name == DataSet.text("ui_ok"))
         {
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.Shop4.GetID(), (int)GameShop.MessageID.eRefreshShop, null);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.Shop4.GetID(), (int)GameShop.MsgType.eMT_c2s_RefreshShop, null);
         }
         else
             return;
@@ -61,14 +61,14 @@ public class UIVipShopPanel : MonoBehaviour {
         {
             TDGAItem.OnPurchase("VIP商城刷新", 1, rstVipCD);
             rstVipCD = 0;
-            UIDialog.Open(DataSet.text("ui_fresh_success"),null);           
+            UIDialog.Open(DataSet.text("ui_fresh_success"));           
             VipShopInfo();
             UpdateMoney();
             diamond.text = GamePlayer.LocalPlayer.diamond.ToString();
         }
         else
         {
-            UIDialog.Open(DataSet.GetErrorString(ack.error), null);
+            UIDialog.Open(DataSet.GetErrorString(ack.error));
         }   
     }
 
@@ -127,7 +127,7 @@ public class UIVipShopPanel : MonoBehaviour {
         {           
             TDGAItem.OnPurchase("VIP商城购买", 1, PopBuyPanel.costmoney);
             PopBuyPanel.costmoney = 0;
-            UIDialog.Open(DataSet.text("ui_bss"), null);
+            UIDialog.Open(DataSet.text("ui_bss"));
             PopBuyPanel.Close();            
             CreateGoods();
             UpdateMoney();
@@ -135,7 +135,7 @@ public class UIVipShopPanel : MonoBehaviour {
         }
         else
         {
-            UIDialog.Open(DataSet.GetErrorString(ack.error),null);
+            UIDialog.Open(DataSet.GetErrorString(ack.error));
         }
     }
 

@@ -42,7 +42,7 @@ public class UIWorldBoss : MonoBehaviour
         UIEventListener.Get(autobtn.gameObject).onClick = OnAuto;
         flybld.SetActive(true);
         Engine.ShowWaitingUI();
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)MsgID.GetBossInfoR, null);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetBossInfo, null);
 
         // Both the value and startsChecked follow the player's flag, so the toggle opens in the
         // right state.
@@ -60,7 +60,7 @@ public class UIWorldBoss : MonoBehaviour
             {
                 Engine.ShowWaitingUI();
                 // The same request is used to turn auto-attack on and off.
-                Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)MsgID.AutoAttackBossR, null);
+                Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_autoAttackBoss, null);
                 return;
             }
             else
@@ -89,7 +89,7 @@ public class UIWorldBoss : MonoBehaviour
         if(name == DataSet.text("ui_ok"))
         {
             Engine.ShowWaitingUI();
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)MsgID.AutoAttackBossR, null);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_autoAttackBoss, null);
         }else
         {
             // Puts the toggle back to the player's actual flag, because the click that opened the
@@ -152,7 +152,7 @@ public class UIWorldBoss : MonoBehaviour
         // show no waiting UI.
         if(ptime > DataSet.world.world_boss_update_time)
         {
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)MsgID.GetBossInfoR, null);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetBossInfo, null);
             ptime = 0;
         }
 		// Both countdowns subtract ctime, the seconds since the last boss-info ack, from the
@@ -225,7 +225,7 @@ public class UIWorldBoss : MonoBehaviour
         // Type 0 is the buff priced by buffcost[0] (gold). Type 1 is the one priced by buffcost[1]
         // (diamond).
         p.type = 0;
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)MsgID.AddBuff, p);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_AddBuff, p);
     }
     /// <summary>
     /// Static, so OnAddBuffAck can tell the diamond buff from the gold one. It is cleared at the
@@ -238,7 +238,7 @@ public class UIWorldBoss : MonoBehaviour
         Engine.ShowWaitingUI();
         GameWorld.Msg_c2s_AddBuff p = new GameWorld.Msg_c2s_AddBuff();
         p.type = 1;
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)MsgID.AddBuff, p);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_AddBuff, p);
     }
 
     public void OnChallenge(GameObject go)
@@ -264,7 +264,7 @@ public class UIWorldBoss : MonoBehaviour
         if (name == DataSet.text("ui_ok"))
         {
             Engine.ShowWaitingUI();
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)MsgID.ResetCDR, null);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_ResetCD, null);
         }
         else
         {
@@ -384,7 +384,7 @@ public class UIWorldBoss : MonoBehaviour
             {
                 UIDialog.Open(DataSet.text("ui_cheer_success"));
                 Engine.ShowWaitingUI();
-                Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)MsgID.GetBossInfoR, null);
+                Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetBossInfo, null);
             }
             else
             {

@@ -87,7 +87,7 @@ public class UnionFightingPanel : MonoBehaviour {
         // Asks for the owner info of every union land id in one request. The reply arrives in
         // OnGetLevelInfoAck.
         msg.level_ids = DataSet.UnionLandIDList().ToArray();
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorldOpcodes.c2s_get_level_owner_info, msg);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetLevelInfo, msg);
         Engine.ShowWaitingUI();
     }
     public void OnGetLevelInfoAck(Msg msg) {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Document;
+using static Document;
 namespace battle
 {
     /// <summary>
