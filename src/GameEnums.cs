@@ -40,14 +40,6 @@ public enum SHOW_TYPE
 	share = 7,
 }
 
-// Msg_s2c_Chat.channel
-public enum ChatChannel
-{
-	chatChannel_World = (int)GameWorld.ChannelType.World,
-	chatChannel_Union = (int)GameWorld.ChannelType.Union,
-	chatchannel_Personal = (int)GameWorld.ChannelType.Private,
-}
-
 // Levels given to QualitySettings.SetQualityLevel, lowest first.
 public enum QualityLevel
 {

@@ -51,7 +51,7 @@ public class GameMapFactory : GameMap
         var type = (ActionType)ac.type;
         switch (type)
         {
-            case ActionType.eAT_PlaySkill:
+            case ActionType.UseSkill:
                 {
                     return new PlayAction_FactoryUseSkill(this, ac as SkillAction);
                 }

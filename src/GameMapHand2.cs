@@ -10,7 +10,7 @@ public abstract class GameMapHand2 : GameMapHand
     {
         public ChangeTunAction2()
         {
-            type = (int)ActionType.eAT_ChangeTun2;
+            type = (int)ActionType.AddTun;
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ public abstract class GameMapHand2 : GameMapHand
     protected override void OnPlayActionEnd(battle.Action ac) 
     {
         base.OnPlayActionEnd(ac);
-        if(ac.type == (int)ActionType.eAT_ChangeTun2)
+        if(ac.type == (int)ActionType.AddTun)
         {
             SortBattlers();
             // After a turn change the slowest battler acts first.

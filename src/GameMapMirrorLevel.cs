@@ -105,7 +105,7 @@ public class GameMapMirrorLevel : GameMapHand {
         base.OnPlayActionEnd(ac);
 
         // A union combo attack can remove the current target, so a new one is picked after it.
-        if (ac.type == (int)ActionType.OnUnionComboAttackAfter) {
+        if (ac.type == (int)ActionType.UseSkill) {
             this.target = SelectTarget();
         }
     }

@@ -81,13 +81,13 @@ public class TestGameMap : GameMap
     {
         switch (ac.type)
         {
-            case (int)ActionType.SKILL:
+            case (int)ActionType.UseSkill:
                 return new PlayAction_UseSkill(this, ac as SkillAction , _fx);
-            case (int)ActionType.MOVE:
+            case (int)ActionType.Move:
                 return new PlayAction_Move(this, ac as MoveAction);
-            case (int)ActionType.BATTLE_RESULT:
+            case (int)ActionType.BattleEnd:
                 return new PlayAction_BattleResult(this, ac as BattleResultAction);
-            case (int)ActionType.CHANGETUN:
+            case (int)ActionType.AddTun:
                 return new PlayAction_ChangeTun(this, ac as ChangeTunAction);
             default:
                 return null;

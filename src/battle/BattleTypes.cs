@@ -25,15 +25,5 @@ namespace battle
 		Wait = 6,
 		Summon = 7,
 		Back = 8,
-
-		SKILL = UseSkill,
-		CHANGETUN = AddTun,
-		MOVE = Move,
-		BATTLE_RESULT = BattleEnd,
-		eAT_PlaySkill = UseSkill,
-		// A turn change of a speed-ordered map is played as an ordinary turn change.
-		eAT_ChangeTun2 = AddTun,
-		// A skill may kill the mirror level's target.
-		OnUnionComboAttackAfter = UseSkill,
 	}
 }
