@@ -384,12 +384,12 @@ public class EventHook : MonoBehaviour
                     // popup.
                     PopStoragePanel.box_unlock = false;
 
-                    PopGetOnePanel.Open(2).LoadOneProps(body.data);
+                    PopGetOnePanel.Open(PopGetOnePanel.uid_popStorage).LoadOneProps(body.data);
                 }
 
                 if (GainCardPanel.Instance != null)
                 {
-                    PopGetOnePanel.Open(0).LoadOneProps(body.data);
+                    PopGetOnePanel.Open(PopGetOnePanel.uid_gainCard).LoadOneProps(body.data);
                     GainCardPanel.Instance.OnGetCardAck();
                 }
 
@@ -400,12 +400,12 @@ public class EventHook : MonoBehaviour
                 {
                     PopStoragePanel.box_unlock = false;
 
-                    PopGetTenPanel.Open(2).LoadTenProps(body.data);
+                    PopGetTenPanel.Open(PopGetTenPanel.uid_popStorage).LoadTenProps(body.data);
                 }
 
                 if (GainCardPanel.Instance != null)
                 {
-                    PopGetTenPanel.Open(0).LoadTenProps(body.data);
+                    PopGetTenPanel.Open(PopGetTenPanel.uid_gainCard).LoadTenProps(body.data);
                     GainCardPanel.Instance.OnGetCardAck();
                 }
 
@@ -830,14 +830,14 @@ public class EventHook : MonoBehaviour
             {
                 // Logs one draw at 200 in analytics.
                 TDGAItem.OnPurchase("活动抽卡", 1, 200);
-                PopGetOnePanel.Open(0).LoadOneProps(body.data);
+                PopGetOnePanel.Open(PopGetOnePanel.uid_gainCard).LoadOneProps(body.data);
                 NationalDay.Instance.OnHolidayChoukaAck(msg);
             }
             else if (body.data.Length == 10)
             {
                 // A ten draw is logged at 200 * 9 = 1800, the price of nine single draws.
                 TDGAItem.OnPurchase("活动抽卡", 1, 200 * 9);
-                PopGetTenPanel.Open(0).LoadTenProps(body.data);
+                PopGetTenPanel.Open(PopGetTenPanel.uid_gainCard).LoadTenProps(body.data);
                 NationalDay.Instance.OnHolidayChoukaAck(msg);
             }
         }
@@ -1138,14 +1138,14 @@ public class EventHook : MonoBehaviour
             {
                 // Logs one capsule draw at 100 in analytics.
                 TDGAItem.OnPurchase("扭蛋抽卡", 1, 100);
-                PopGetOnePanel.Open(1).LoadOneProps(body.data);
+                PopGetOnePanel.Open(PopGetOnePanel.uid_luckyPrize).LoadOneProps(body.data);
                 UILuckyPrizePanel.Instance.OnLuckyChouJiangAck(msg);
             }
             else if (body.data.Length == 10)
             {
                 // A ten draw is logged at 100 * 9 = 900, nine single prices.
                 TDGAItem.OnPurchase("扭蛋抽卡", 1, 100*9);
-                PopGetTenPanel.Open(1).LoadTenProps(body.data);
+                PopGetTenPanel.Open(PopGetTenPanel.uid_luckyPrize).LoadTenProps(body.data);
                 UILuckyPrizePanel.Instance.OnLuckyChouJiangAck(msg);
             }
         }

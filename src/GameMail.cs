@@ -11,6 +11,7 @@ public class GameMail : NetObject
     public string date;                     // 日期.
     public long keepTime;
 
+    public enum SMailState { HaveNotRead = 1, HaveRead = 2 }
     /// <summary>
     /// 1:unread,2:read
     /// </summary>

@@ -46,6 +46,8 @@ public class PopGetTenPanel : MonoBehaviour
 
     private float totaltime = 0f;
     private int fxtype;
+    // Open's fx_type: the effect shown for a card draw, a lucky prize or a storage box.
+    public const int uid_gainCard = 0, uid_luckyPrize = 1, uid_popStorage = 2;
 
     public static PopGetTenPanel Instance;
 

@@ -36,8 +36,8 @@ public class UIMailItem : MonoBehaviour {
 		
 		LabelTime.text = gameMail.date;
 		
-		spriteIconRead.gameObject.SetActive( mail.state == 2 );
-		spriteIconNoRead.gameObject.SetActive( mail.state == 1 );
+		spriteIconRead.gameObject.SetActive( mail.state == (int)GameMail.SMailState.HaveRead );
+		spriteIconNoRead.gameObject.SetActive( mail.state == (int)GameMail.SMailState.HaveNotRead );
 		
 	}
 	#endregion
