@@ -1,0 +1,177 @@
+// Object documents as the client's NetSerialize reads them: {"classTypes":[{"__id","__type"}],
+// "objects":[...]} in the same order, each object under the keys its class's OnSerialize loads,
+// links as object IDs (0 = none). Written with the game's own JSDocument nodes.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using CT = Factory.ClassType;
+
+namespace GameServer
+{
+	public class Doc
+	{
+		readonly List<long> ids = new List<long>();
+		readonly List<int> types = new List<int>();
+		readonly List<Action<Document.SNode>> writers = new List<Action<Document.SNode>>();
+
+		public void Add(long id, CT type, Action<Document.SNode> write)
+		{
+			ids.Add(id);
+			types.Add((int)type);
+			writers.Add(write);
+		}
+
+		public string ToJSON()
+		{
+			JSDocument.JSNode root = new JSDocument.JSNode("root");
+			Document.SNode[] ts = root.putChildren("classTypes", ids.Count);
+			Document.SNode[] ns = root.putChildren("objects", ids.Count);
+			for (int i = 0; i < ids.Count; i++)
+			{
+				ts[i].put("__id", ids[i]);
+				ts[i].put("__type", types[i]);
+				writers[i](ns[i]);
+			}
+			return root.toJSONString();
+		}
+
+		public byte[] ToBytes()
+		{
+			return Encoding.UTF8.GetBytes(ToJSON());
+		}
+	}
+
+	public static class PlayerDocument
+	{
+		/// <summary>
+		/// The player first, then its package and cards, shops, mail box, arena member, mirror
+		/// system, anti-addiction and friend manager.
+		/// </summary>
+		public static Doc Write(Player p)
+		{
+			Doc d = new Doc();
+			d.Add(p.Id, CT.CLASS_TYPE_PLAYER, n => WritePlayer(p, n));
+			d.Add(p.PackageId, CT.CLASS_TYPE_PACKAGE, n =>
+			{
+				n.put("owner", p.Id);
+				n.put("items", p.Items);
+				n.put("cards", p.Cards.ConvertAll(c => c.Id).ToArray());
+			});
+			foreach (Card c in p.Cards)
+				AddCard(d, c, p.Id);
+			foreach (Shop s in p.Shops)
+			{
+				d.Add(s.Id, CT.CLASS_TYPE_SHOP, n =>
+				{
+					n.put("Owner", p.Id);
+					n.put("type", s.Type);
+					n.put("goods", s.Goods);
+					n.put("sold", s.Sold);
+					n.put("refreshCountToDay", s.RefreshCount);
+				});
+			}
+			d.Add(p.MailBoxId, CT.CLASS_TYPE_MAILBOX, n =>
+			{
+				n.put("owner", p.Id);
+				n.put("mails", new long[0]);
+			});
+			d.Add(p.ArenaMemberId, CT.CLASS_TYPE_ARENA_MEMBER, n =>
+			{
+				n.put("player", p.Id);
+				n.put("logs", new long[0]);
+				n.put("cards", new long[5]);
+				n.put("real_cards", new long[5]);
+				n.put("battleCD", 0.0);
+				n.put("battleCountToday", 0);
+				n.put("winCount", 0);
+				n.put("rank", p.ArenaRank);
+			});
+			d.Add(p.MirrorSystemId, CT.CLASS_TYPE_MIRROR_SYSTEM, n =>
+			{
+				n.put("owner", p.Id);
+				n.put("battle_left_count", 0);
+				n.put("buy_ticket_count", 0);
+				n.put("current_bless_player_count", 0);
+				n.put("bless_level", 0);
+				n.put("msg", new string[0]);
+			});
+			d.Add(p.AntiAddictionId, CT.CLASS_TYPE_ANTI_ADDICTION, n => { });
+			d.Add(p.FriendMgrId, CT.CLASS_TYPE_FRIEND_MGR, n => n.put("Owner", p.Id));
+			return d;
+		}
+
+		static void WritePlayer(Player p, Document.SNode n)
+		{
+			n.put("accountId", p.Account.Id);
+			n.put("guid", p.Guid);
+			n.put("name", p.Name);
+			n.put("level", p.Level);
+			n.put("exp", p.Exp);
+			n.put("icon", p.Icon);
+			n.put("vipLevel", p.VipLevel);
+			n.put("vipExp", p.VipExp);
+			n.put("Package", p.PackageId);
+			for (int i = 0; i < p.Shops.Length; i++)
+				n.put("Shop" + i, p.Shops[i].Id);
+			n.put("MailBox", p.MailBoxId);
+			n.put("ArenaMember", p.ArenaMemberId);
+			n.put("MirrorSystem", p.MirrorSystemId);
+			n.put("AntiAddiction", p.AntiAddictionId);
+			n.put("pay_item_count", p.PayItemCount);
+			n.put("groups", p.Group);
+			n.put("score", p.Score);
+			n.put("count", p.Count);
+			n.put("level_reset_count", p.LevelResetCount);
+			n.put("planes", new long[0]);
+			n.put("def_battle_reward", p.DefBattleReward);
+			n.put("guides", p.Guides);
+			n.put("activity_buy_count", p.ActivityBuyCount);
+			n.put("activity_battle_count", p.ActivityBattleCount);
+			n.put("activity_open_state", p.ActivityOpenState);
+			n.put("open_states", p.OpenStates);
+			n.put("wk_state", p.WkState);
+			n.put("wk_count", p.WkCount);
+		}
+
+		/// <summary>
+		/// A card with its two skills, its pilot and the pilot's two skills.
+		/// </summary>
+		public static void AddCard(Doc d, Card c, long ownerId)
+		{
+			d.Add(c.Id, CT.CLASS_TYPE_CARD, n =>
+			{
+				n.put("owner", ownerId);
+				n.put("baseId", c.BaseId);
+				n.put("level", c.Level);
+				n.put("exp", c.Exp);
+				n.put("star", c.Star);
+				n.put("skill1", c.Skill1.Id);
+				n.put("skill2", c.Skill2.Id);
+				n.put("driver", c.Driver.Id);
+				n.put("equips", c.Equips);
+			});
+			AddSkill(d, c.Skill1);
+			AddSkill(d, c.Skill2);
+			d.Add(c.Driver.Id, CT.CLASS_TYPE_DRIVER, n =>
+			{
+				n.put("card", c.Id);
+				n.put("id", c.Driver.DriverId);
+				n.put("level", c.Driver.Level);
+				n.put("skill1", c.Driver.Skill1.Id);
+				n.put("skill2", c.Driver.Skill2.Id);
+			});
+			AddSkill(d, c.Driver.Skill1);
+			AddSkill(d, c.Driver.Skill2);
+		}
+
+		public static void AddSkill(Doc d, SkillState s)
+		{
+			d.Add(s.Id, CT.CLASS_TYPE_SKILL, n =>
+			{
+				n.put("baseId", s.BaseId);
+				n.put("level", s.Level);
+				n.put("learn", s.Learn);
+			});
+		}
+	}
+}
