@@ -99,9 +99,7 @@ public class Engine : MonoBehaviour, IClientCallback
 		Client client = new Client();
 		client.callback = this;
 		new GameWorld().SetID(1);
-
-		if (Setting == null)
-			LoadUserSetting();
+		LoadUserSetting();
 	}
 
 	void Start()

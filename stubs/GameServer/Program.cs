@@ -12,7 +12,16 @@ namespace GameServer
 	{
 		public static void Main(string[] args)
 		{
-			int port = args.Length > 0 ? int.Parse(args[0]) : 9000;
+			TcpListener listener = Start(args.Length > 0 ? int.Parse(args[0]) : 9000);
+			while (true)
+				Accept(listener);
+		}
+
+		/// <summary>
+		/// Loads the data and opens the HTTP and TCP ports; the caller accepts the connections.
+		/// </summary>
+		public static TcpListener Start(int port)
+		{
 			IEnumerator load = DataSet.LoadDataFromFile(null);
 			while (load.MoveNext())
 			{
@@ -21,16 +30,20 @@ namespace GameServer
 				DataSet.level.Count, DataSet.world.id_card_map != null ? DataSet.world.id_card_map.Length : 0,
 				DataSet.world.compress_network_data);
 
-			World world = new World();
-			new HttpServer(world, port + 1).Start();
+			World = new World();
+			new HttpServer(World, port + 1).Start();
 			TcpListener listener = new TcpListener(IPAddress.Loopback, port);
 			listener.Start();
 			Console.WriteLine("game server on 127.0.0.1:{0}, http on 127.0.0.1:{1}", port, port + 1);
-			while (true)
-			{
-				Session s = new Session(listener.AcceptTcpClient(), world);
-				_ = s.Run();
-			}
+			return listener;
+		}
+
+		public static World World;
+
+		public static void Accept(TcpListener listener)
+		{
+			Session s = new Session(listener.AcceptTcpClient(), World);
+			_ = s.Run();
 		}
 	}
 }

@@ -130,8 +130,8 @@ namespace UnityEngine.Internal
 		{
 			if (!go.activeInHierarchy) return;
 			foreach (var c in go.comps.ToArray())
-				if (c is IScreenText st && !c.destroyed && (!(c is Behaviour b) || b.enabled))
-					output.WriteLine(Runtime.PathOf(go) + " = " + (st.ScreenText ?? "").Replace("\r", "").Replace("\n", "\\n"));
+				if (c is IScreenText st && st.ScreenText != null && !c.destroyed && (!(c is Behaviour b) || b.enabled))
+					output.WriteLine(Runtime.ShownPath(go) + " = " + st.ScreenText.Replace("\r", "").Replace("\n", "\\n"));
 			foreach (Transform t in go.transform) Print(t.gameObject, output);
 		}
 
@@ -207,6 +207,11 @@ namespace UnityEngine
 			var p = go.transform.parent;
 			return p == null ? go.name : PathOf(p.gameObject) + "/" + go.name;
 		}
+		// The path as `screen` shows it and commands take it: clones without their "(Clone)" suffix.
+		internal static string ShownPath(GameObject go)
+		{
+			return PathOf(go).Replace("(Clone)", "");
+		}
 
 		// Full path from a root first, then any object whose path ends with the given one (active ones first).
 		internal static GameObject FindPath(string path)
@@ -220,7 +225,7 @@ namespace UnityEngine
 				var t = slash < 0 ? root.transform : root.transform.Find(path.Substring(slash + 1));
 				if (t != null) return t.gameObject;
 			}
-			var all = objects.Where(g => PathOf(g).EndsWith("/" + path)).ToList();
+			var all = objects.Where(g => PathOf(g).EndsWith("/" + path) || ShownPath(g).EndsWith("/" + path)).ToList();
 			return all.FirstOrDefault(g => g.activeInHierarchy) ?? all.FirstOrDefault();
 		}
 

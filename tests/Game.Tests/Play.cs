@@ -1,0 +1,91 @@
+using System.Net.Sockets;
+using UnityEngine;
+using UnityEngine.Internal;
+using Xunit;
+
+// Tests share the engine's and the game's static state: they run one after another.
+[CollectionDefinition("engine", DisableParallelization = true)]
+public class EngineCollection { }
+
+/// <summary>
+/// Runs the program as the host does, against the server stand-in started in this process on its
+/// default port, and types the commands a player would.
+/// </summary>
+public static class Play
+{
+	static TcpListener listener;
+
+	public static void Start()
+	{
+		if (listener == null)
+		{
+			listener = GameServer.Program.Start(9000);
+			new Thread(() => { while (true) GameServer.Program.Accept(listener); }) { IsBackground = true }.Start();
+		}
+		string dir = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		Directory.SetCurrentDirectory(dir);
+		Environment.SetEnvironmentVariable("GAME_USERDATA", Path.Combine(dir, "userdata"));
+		UnityEngine.Internal.Player.Reset();
+		Program.RegisterScenes();
+		UnityEngine.Internal.Player.LoadScene("start");
+	}
+
+	public static string Screen()
+	{
+		StringWriter w = new StringWriter();
+		UnityEngine.Internal.Player.Command("screen", w);
+		return w.ToString();
+	}
+
+	public static void Do(string command)
+	{
+		StringWriter w = new StringWriter();
+		UnityEngine.Internal.Player.Command(command, w);
+		Assert.DoesNotContain("inactive", w.ToString());
+		Assert.DoesNotContain("no object", w.ToString());
+		UnityEngine.Internal.Player.Frame();
+	}
+
+	/// <summary>
+	/// Runs frames, a few milliseconds apart for the network, until the condition holds.
+	/// </summary>
+	public static void Until(Func<bool> done, string what, int frames = 3000)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			if (done())
+				return;
+			UnityEngine.Internal.Player.Frame();
+			Thread.Sleep(2);
+		}
+		Assert.Fail("never happened: " + what + "\n" + Screen());
+	}
+
+	/// <summary>
+	/// Waits until the text is on screen, then one frame more, so a panel just opened has started.
+	/// </summary>
+	public static void UntilShown(string text)
+	{
+		Until(() => Screen().Contains(text), text);
+		UnityEngine.Internal.Player.Frame();
+	}
+
+	/// <summary>
+	/// From the first start to the role creation screen of a new own account.
+	/// </summary>
+	public static void NewAccount(string user)
+	{
+		Start();
+		UntilShown("SelectLanguage/Content/English");
+		Do("click English");
+		Do("click ConfirmBtn");
+		UntilShown("Login/loginBtn = [button]");
+		Do("click Login/loginBtn");
+		UntilShown("UIPanelCreateAccount/btnOK");
+		Do("type UIPanelCreateAccount/account " + user);
+		Do("type UIPanelCreateAccount/password secret1");
+		Do("click UIPanelCreateAccount/btnOK");
+		UntilShown("UICreatRolePanel/btnconfirm");
+	}
+}
