@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace GameServer
 {
-	public class Account
+	public partial class Account
 	{
 		public int Id;
 		public string User;
@@ -16,7 +16,7 @@ namespace GameServer
 		public Session Online;
 	}
 
-	public class SkillState
+	public partial class SkillState
 	{
 		public long Id;
 		public int BaseId;
@@ -24,7 +24,7 @@ namespace GameServer
 		public bool Learn;
 	}
 
-	public class Driver
+	public partial class Driver
 	{
 		public long Id;
 		public int DriverId;
@@ -33,7 +33,7 @@ namespace GameServer
 		public SkillState Skill2;
 	}
 
-	public class Card
+	public partial class Card
 	{
 		public long Id;
 		public int BaseId;
@@ -46,7 +46,7 @@ namespace GameServer
 		public Driver Driver;
 	}
 
-	public class Shop
+	public partial class Shop
 	{
 		public long Id;
 		public int Type;
@@ -55,7 +55,7 @@ namespace GameServer
 		public int RefreshCount;
 	}
 
-	public class Player
+	public partial class Player
 	{
 		public long Id;
 		public int Guid;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace GameServer
 {
-	public class World
+	public partial class World
 	{
 		/// <summary>
 		/// GameWorld's object ID; every other object gets the next number of the counter.
