@@ -109,16 +109,18 @@ namespace UnityEngine.Internal
 				lines.CompleteAdding();
 			}) { IsBackground = true };
 			reader.Start();
+			// One command a frame at most, after that frame: typed input that arrives at once still
+			// sees the screen that the commands before it left.
 			while (!Runtime.quitRequested)
 			{
-				while (lines.TryTake(out var line))
+				Runtime.Frame();
+				Thread.Sleep(FrameMs);
+				if (lines.TryTake(out var line))
 				{
 					try { if (!Command(line, output)) return; }
 					catch (Exception e) { Debug.LogException(e); }
 				}
-				if (lines.IsCompleted) return;
-				Runtime.Frame();
-				Thread.Sleep(FrameMs);
+				else if (lines.IsCompleted) return;
 			}
 		}
 
@@ -225,7 +227,7 @@ namespace UnityEngine
 				var t = slash < 0 ? root.transform : root.transform.Find(path.Substring(slash + 1));
 				if (t != null) return t.gameObject;
 			}
-			var all = objects.Where(g => PathOf(g).EndsWith("/" + path) || ShownPath(g).EndsWith("/" + path)).ToList();
+			var all = objects.Where(g => PathOf(g).EndsWith("/" + path) || ("/" + ShownPath(g)).EndsWith("/" + path)).ToList();
 			return all.FirstOrDefault(g => g.activeInHierarchy) ?? all.FirstOrDefault();
 		}
 
