@@ -123,7 +123,7 @@ public class UIRoot : MonoBehaviour
 	void OnDisable() { list.Remove(this); }
 }
 
-public class SpringPanel : MonoBehaviour
+public class SpringPosition : MonoBehaviour
 {
 	public Vector3 target = Vector3.zero;
 	public float strength = 10f;
@@ -140,21 +140,9 @@ public class SpringPanel : MonoBehaviour
 	}
 }
 
-public class SpringPosition : MonoBehaviour
+// A scroll panel springs to its target the way a moved widget does.
+public class SpringPanel : SpringPosition
 {
-	public Vector3 target = Vector3.zero;
-	public float strength = 10f;
-
-	void Update()
-	{
-		Vector3 pos = Layout.Spring(transform.localPosition, target, strength, RealTime.deltaTime);
-		if ((pos - target).sqrMagnitude < 0.01f)
-		{
-			pos = target;
-			enabled = false;
-		}
-		transform.localPosition = pos;
-	}
 }
 
 public class UIDragScrollView : MonoBehaviour
