@@ -94,13 +94,21 @@ public static class Program
 		camera.tag = "MainCamera";
 	}
 
+	// The robot workshop: the preview map (the chosen robot and the dummy it shows its skills on)
+	// and the UIFactory screen.
 	static void BuildFactory()
 	{
 		BuildUI();
-		GameObject go = new GameObject("UIFactory");
-		go.SetActive(false);
-		go.AddComponent<UIFactory>();
-		Player.FillPlaceholders(go);
-		go.SetActive(true);
+		GameObject camera = new GameObject("Main Camera", typeof(Camera));
+		camera.tag = "MainCamera";
+		GameObject map = new GameObject("GameMapFactory");
+		map.SetActive(false);
+		map.AddComponent<AudioSource>();
+		GameMapFactory factory = map.AddComponent<GameMapFactory>();
+		GameObject defenser = new GameObject("defenser");
+		defenser.transform.SetParent(map.transform, false);
+		factory.defenser = defenser.AddComponent<GameCharactor>();
+		map.SetActive(true);
+		GameObject.Instantiate(Resources.Load<GameObject>("UIFactory")).name = "UIFactory";
 	}
 }

@@ -120,6 +120,13 @@ public class Engine : MonoBehaviour, IClientCallback
 		GameWorld.Instance.UpdatePing();
 		if (GamePlayer.LocalPlayer != null)
 			GamePlayer.LocalPlayer.UpdateChoukaTimer();
+		// A guide asked for with UIPanelGuide.StaticShowGuide opens once its frames have passed.
+		if (UIPanelGuide.show_guide_id != 0 && --UIPanelGuide.wait_frame_count <= 0)
+		{
+			int guide = UIPanelGuide.show_guide_id;
+			UIPanelGuide.show_guide_id = 0;
+			UIPanelGuide.Open().ShowGuide(guide);
+		}
 	}
 
 	void OnApplicationQuit()

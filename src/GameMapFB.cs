@@ -497,6 +497,7 @@ public class GameMapFB : GameMapHand
         if (_levelId == 1 && GamePlayer.LocalPlayer.score[_levelId - 1] == 0)
         {
             GamePlayer.Msg_c2s_PassLevel msg = new GamePlayer.Msg_c2s_PassLevel();
+            msg.level_id = _levelId;
             msg.result = true;
             msg.star = 1;
             msg.kills = kills;
@@ -505,6 +506,7 @@ public class GameMapFB : GameMapHand
         else
         {
             GamePlayer.Msg_c2s_PassLevel msg = new GamePlayer.Msg_c2s_PassLevel();
+            msg.level_id = _levelId;
             msg.result = false;
             Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_PassLevel, msg);
         }

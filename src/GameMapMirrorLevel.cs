@@ -122,13 +122,12 @@ public class GameMapMirrorLevel : GameMapHand {
     }
 
     /// <summary>
-    /// Leaving the map early reports a loss. This call sends the literal message type 60, not the
-    /// enum value that OnShowBattleResult uses.
+    /// Leaving the map early reports a loss.
     /// </summary>
     public override void OnExitMap() {        
         var msg = new GamePlayer.Msg_c2s_PassMirrorLevel();
         msg.win = false;        
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), 60, msg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_PassMirrorLevel, msg);
     }
 
     private void OnLoadFinish() {

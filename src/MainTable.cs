@@ -987,7 +987,7 @@ public class MainTable : MonoBehaviour
         int iii = GamePlayer.LocalPlayer.MailBox.mails.Count;
         for (int jjj = 0; jjj < iii; jjj++)
         {
-            if (GamePlayer.LocalPlayer.MailBox.mails[jjj].state == 0)
+            if (GamePlayer.LocalPlayer.MailBox.mails[jjj].state == (int)GameMail.SMailState.HaveNotRead)
             {
                 this.emailmark.gameObject.SetActive(true);
                 return;

@@ -73,19 +73,11 @@ namespace GameServer
 			d.Add(p.MailBoxId, CT.CLASS_TYPE_MAILBOX, n =>
 			{
 				n.put("owner", p.Id);
-				n.put("mails", new long[0]);
+				n.put("mails", p.Mails.ConvertAll(m => m.Id).ToArray());
 			});
-			d.Add(p.ArenaMemberId, CT.CLASS_TYPE_ARENA_MEMBER, n =>
-			{
-				n.put("player", p.Id);
-				n.put("logs", new long[0]);
-				n.put("cards", new long[5]);
-				n.put("real_cards", new long[5]);
-				n.put("battleCD", 0.0);
-				n.put("battleCountToday", 0);
-				n.put("winCount", 0);
-				n.put("rank", p.ArenaRank);
-			});
+			foreach (Mail m in p.Mails)
+				MailHandler.Add(d, m, p.MailBoxId);
+			Arena.AddMember(d, p);
 			d.Add(p.MirrorSystemId, CT.CLASS_TYPE_MIRROR_SYSTEM, n =>
 			{
 				n.put("owner", p.Id);
@@ -97,10 +89,12 @@ namespace GameServer
 			});
 			d.Add(p.AntiAddictionId, CT.CLASS_TYPE_ANTI_ADDICTION, n => { });
 			d.Add(p.FriendMgrId, CT.CLASS_TYPE_FRIEND_MGR, n => n.put("Owner", p.Id));
+			if (p.Union != null)
+				UnionHandler.AddUnion(d, p.Union);
 			return d;
 		}
 
-		static void WritePlayer(Player p, Document.SNode n)
+		public static void WritePlayer(Player p, Document.SNode n)
 		{
 			n.put("accountId", p.Account.Id);
 			n.put("guid", p.Guid);
@@ -131,6 +125,9 @@ namespace GameServer
 			n.put("open_states", p.OpenStates);
 			n.put("wk_state", p.WkState);
 			n.put("wk_count", p.WkCount);
+			n.put("free_worldtalk_count", p.FreeWorldTalk);
+			Purse.Write(p, n);
+			Arena.WritePlayer(p, n);
 		}
 
 		/// <summary>
@@ -138,40 +135,54 @@ namespace GameServer
 		/// </summary>
 		public static void AddCard(Doc d, Card c, long ownerId)
 		{
-			d.Add(c.Id, CT.CLASS_TYPE_CARD, n =>
-			{
-				n.put("owner", ownerId);
-				n.put("baseId", c.BaseId);
-				n.put("level", c.Level);
-				n.put("exp", c.Exp);
-				n.put("star", c.Star);
-				n.put("skill1", c.Skill1.Id);
-				n.put("skill2", c.Skill2.Id);
-				n.put("driver", c.Driver.Id);
-				n.put("equips", c.Equips);
-			});
+			d.Add(c.Id, CT.CLASS_TYPE_CARD, n => WriteCard(c, ownerId, n));
 			AddSkill(d, c.Skill1);
 			AddSkill(d, c.Skill2);
-			d.Add(c.Driver.Id, CT.CLASS_TYPE_DRIVER, n =>
-			{
-				n.put("card", c.Id);
-				n.put("id", c.Driver.DriverId);
-				n.put("level", c.Driver.Level);
-				n.put("skill1", c.Driver.Skill1.Id);
-				n.put("skill2", c.Driver.Skill2.Id);
-			});
+			d.Add(c.Driver.Id, CT.CLASS_TYPE_DRIVER, n => WriteDriver(c, n));
 			AddSkill(d, c.Driver.Skill1);
 			AddSkill(d, c.Driver.Skill2);
 		}
 
+		public static void WriteCard(Card c, long ownerId, Document.SNode n)
+		{
+			n.put("owner", ownerId);
+			n.put("baseId", c.BaseId);
+			n.put("level", c.Level);
+			n.put("exp", c.Exp);
+			n.put("star", c.Star);
+			n.put("skill1", c.Skill1.Id);
+			n.put("skill2", c.Skill2.Id);
+			n.put("driver", c.Driver.Id);
+			n.put("equips", c.Equips);
+			Document.SNode[] slots = n.putChildren("slots", c.Slots.Length);
+			for (int i = 0; i < slots.Length; i++)
+				slots[i].put("diamonds", c.Slots[i]);
+		}
+
+		public static void WriteDriver(Card c, Document.SNode n)
+		{
+			n.put("card", c.Id);
+			n.put("id", c.Driver.DriverId);
+			n.put("level", c.Driver.Level);
+			n.put("res", c.Driver.Res);
+			n.put("skill_plus", c.Driver.SkillPlus);
+			n.put("defense_plus", c.Driver.DefensePlus);
+			n.put("hit_plus", c.Driver.HitPlus);
+			n.put("eva_plus", c.Driver.EvaPlus);
+			n.put("skill1", c.Driver.Skill1.Id);
+			n.put("skill2", c.Driver.Skill2.Id);
+		}
+
 		public static void AddSkill(Doc d, SkillState s)
 		{
-			d.Add(s.Id, CT.CLASS_TYPE_SKILL, n =>
-			{
-				n.put("baseId", s.BaseId);
-				n.put("level", s.Level);
-				n.put("learn", s.Learn);
-			});
+			d.Add(s.Id, CT.CLASS_TYPE_SKILL, n => WriteSkill(s, n));
+		}
+
+		public static void WriteSkill(SkillState s, Document.SNode n)
+		{
+			n.put("baseId", s.BaseId);
+			n.put("level", s.Level);
+			n.put("learn", s.Learn);
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace GameServer
 		const int PLAYER_GROUP = 1;
 		const int ENEMY_GROUP = 2;
 
-		public static Doc ForLevel(World world, Player p, config_level level, List<Card> cards)
+		public static Doc ForLevel(World world, Player p, config_level level, List<Card> cards, CT mapType = CT.CLASS_TYPE_MAP)
 		{
 			Doc d = new Doc();
 			long mapId = world.NextId();
@@ -55,7 +55,7 @@ namespace GameServer
 			if (level.startScript != 0) scripts.Add(level.startScript);
 			if (level.endScript != 0) scripts.Add(level.endScript);
 
-			d.Add(mapId, CT.CLASS_TYPE_MAP, n =>
+			d.Add(mapId, mapType, n =>
 			{
 				Document.SNode[] gs = n.putChildren("groups", 2);
 				WriteGroup(gs[0], PLAYER_GROUP, p.Name, p.Icon, 0);

@@ -12,6 +12,26 @@ namespace GameServer
 		{
 			switch ((P)msg.Type)
 			{
+				case P.eMT_c2s_BuyGold:
+				case P.eMT_c2s_BuyPower:
+				case P.eMT_c2s_GetVipReward:
+					return ShopHandler.HandlePlayer(s, p, msg);
+				case P.eMT_c2s_Chouka:
+				case P.eMT_c2s_GetSelfChouJiangLogs:
+					return GachaHandler.HandlePlayer(s, p, msg);
+				case P.eMT_c2s_UpgradeCard:
+				case P.eMT_c2s_AddSkillLevel:
+				case P.eMT_c2s_ResetSkillPoint:
+				case P.eMT_c2s_EquipCard:
+				case P.eMT_c2s_AdvanceCard:
+				case P.eMT_c2s_AddStar:
+				case P.eMT_c2s_SuperEvolution:
+				case P.eMT_c2s_UseItem:
+				case P.eMT_c2s_SellItem:
+				case P.eMT_c2s_CompoundEquip:
+				case P.eMT_c2s_CompoundCard:
+				case P.eMT_c2s_BreakEquip:
+					return CardHandler.Handle(s, p, msg);
 				case P.eMT_c2s_SettingLanguage:
 				{
 					GamePlayer.Msg_c2s_SettingLanguage req = msg.BodyToObject<GamePlayer.Msg_c2s_SettingLanguage>();
@@ -26,6 +46,10 @@ namespace GameServer
 					s.Send(p.Id, (int)P.eMT_s2c_SettingLanguageAck, ack);
 					return true;
 				}
+				case P.eMT_c2s_GetTaskList:
+				case P.eMT_c2s_GetTaskReward:
+				case P.eMT_c2s_NotifyGuideEnd:
+					return TaskHandler.Handle(s, p, msg);
 			}
 			return false;
 		}
@@ -49,6 +73,8 @@ namespace GameServer
 				case F.eMT_c2s_GetAskOtherList:
 					SendList(s, p, F.eMT_s2c_GetAskOtherListAck, p.AskOthers);
 					return true;
+				default:
+					return FriendActions.Handle(s, p, msg);
 			}
 			return false;
 		}
@@ -56,7 +82,7 @@ namespace GameServer
 		static void SendList(Session s, Player p, F type, List<Player> players)
 		{
 			GameFriendMgr.Msg_s2c_GetPlayerInfoList ack = new GameFriendMgr.Msg_s2c_GetPlayerInfoList();
-			ack.pi = players.ConvertAll(Friend).ToArray();
+			ack.pi = players.ConvertAll(o => FriendActions.Info(p, o)).ToArray();
 			s.Send(p.FriendMgrId, (int)type, ack);
 		}
 

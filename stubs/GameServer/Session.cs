@@ -64,6 +64,7 @@ namespace GameServer
 			}
 			lock (World)
 			{
+				RealTimeArena.Disconnected(this);
 				if (Account != null && Account.Online == this)
 					Account.Online = null;
 			}
@@ -92,13 +93,25 @@ namespace GameServer
 			try
 			{
 				if (msg.ID == World.WORLD_ID)
-					handled = WorldHandler.Handle(this, msg);
+					handled = WorldHandler.Handle(this, msg) || UnionHandler.HandleWorld(this, msg);
 				else if (p != null && msg.ID == p.Id)
-					handled = PlayerHandler.Handle(this, p, msg);
+					handled = PlayerHandler.Handle(this, p, msg) || LevelHandler.Handle(this, p, msg);
 				else if (p != null && msg.ID == p.FriendMgrId)
 					handled = FriendHandler.Handle(this, p, msg);
 				else if (p != null && msg.ID == p.AntiAddictionId)
 					handled = AntiAddictionHandler.Handle(this, p, msg);
+				else if (p != null && p.Union != null && msg.ID == p.Union.Id)
+					handled = UnionHandler.Handle(this, p, msg);
+				else if (p != null && msg.ID == p.MailBoxId)
+					handled = MailHandler.Handle(this, p, msg);
+				else if (ShopHandler.Find(p, msg.ID) != null)
+					handled = ShopHandler.Handle(this, p, ShopHandler.Find(p, msg.ID), msg);
+				else if (p != null && msg.ID == p.ArenaMemberId)
+					handled = Arena.HandleMember(this, p, msg);
+				else if (p != null && RealTimeArena.IsBattle(this, msg.ID))
+					handled = RealTimeArena.HandleMap(this, msg);
+				else if (p != null)
+					handled = CardHandler.HandleObject(this, p, msg);
 			}
 			catch (Exception e)
 			{
@@ -155,6 +168,12 @@ namespace GameServer
 				name = "GameFriendMgr " + (GameFriendMgr.MsgType)type;
 			else if (p != null && id == p.AntiAddictionId)
 				name = "GameAntiAddiction";
+			else if (p != null && p.Union != null && id == p.Union.Id)
+				name = "GameUnion " + (GameUnion.MsgType)type;
+			else if (p != null && id == p.MailBoxId)
+				name = "GameMailBox " + (GameMailBox.MsgType)type;
+			else if (p != null && id == p.ArenaMemberId)
+				name = "GameArenaMember " + (GameArenaMember.MsgType)type;
 			else
 				name = "object";
 			return string.Format("{0}({1}) to {2}", name, type, id);

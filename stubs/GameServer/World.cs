@@ -118,20 +118,14 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Shop 0 (the item shop) offers every row of the shop table; the other shops start empty.
+		/// Each shop starts with goods rolled from its rows of the shop table (ShopHandler.Roll).
 		/// </summary>
 		Shop CreateShop(int type)
 		{
 			Shop s = new Shop();
 			s.Id = NextId();
 			s.Type = type;
-			List<int> goods = new List<int>();
-			if (type == 0)
-			{
-				for (int id = 1; DataSet.GetShop(id) != null; id++)
-					goods.Add(id);
-			}
-			s.Goods = goods.ToArray();
+			s.Goods = ShopHandler.Roll(type);
 			s.Sold = new bool[s.Goods.Length];
 			return s;
 		}

@@ -26,6 +26,37 @@ namespace GameServer
 				case W.eMT_c2s_BindAccount:
 					BindAccount(s, msg.BodyToObject<GameWorld.Msg_c2s_BindAccount>());
 					return true;
+				case W.eMT_c2s_Chat:
+				case W.eMT_c2s_ClickLink:
+					return ChatHandler.Handle(s, msg);
+				case W.eMT_c2s_ChangeName:
+				case W.eMT_c2s_ChangeIcon:
+				case W.eMT_c2s_GetPlatformReward:
+				case W.eMT_c2s_SendQuestion:
+					return SettingsHandler.Handle(s, msg);
+				case W.eMT_c2s_GetRecommendedFriends:
+				case W.eMT_c2s_SearchFriend:
+					return FriendActions.HandleWorld(s, msg);
+				case W.eMT_c2s_iosCanPlaceOrder:
+				case W.eMT_c2s_iosDeliverOrder:
+					return ShopHandler.HandleWorld(s, s.Player, msg);
+				case W.eMT_c2s_GetArenaInfo:
+				case W.eMT_c2s_ArenaGetOpponent:
+				case W.eMT_c2s_ArenaGetRank:
+				case W.eMT_c2s_ArenaCheckLog:
+				case W.eMT_c2s_ArenaBattle:
+				case W.eMT_c2s_ChangeBattleGroup:
+				case W.eMT_c2s_ResetJJC_CD:
+				case W.eMT_c2s_BuyAreanFightNum:
+				case W.eMT_c2s_PlayVideo:
+				case W.eMT_c2s_ShareVideo:
+					return Arena.Handle(s, msg);
+				case W.eMT_c2s_LuckyChouJiang:
+				case W.eMT_c2s_GetLuckyChouJiangInfo:
+				case W.eMT_c2s_GetHolidayRank:
+				case W.eMT_c2s_HolidayChouka:
+				case W.eMT_c2s_GetHolidayReward:
+					return GachaHandler.HandleWorld(s, s.Player, msg);
 			}
 			return false;
 		}

@@ -78,7 +78,13 @@ namespace UnityEngine.Internal
 				case "click":
 				{
 					var go = Target(rest, output);
-					if (go != null) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+					// A tap: pressed, released, then clicked, as a touch screen delivers it.
+					if (go != null)
+					{
+						go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+						go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+						go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+					}
 					break;
 				}
 				case "type":
