@@ -116,21 +116,28 @@ namespace GameServer
 				ack.error = Purse.NOT_ENOUGH;
 			else
 			{
-				Union u = new Union();
-				u.Id = s.World.NextId();
-				u.Guid = s.World.Unions.Count == 0 ? 1 : s.World.Unions[s.World.Unions.Count - 1].Guid + 1;
-				u.Name = name;
-				u.Icon = req.icon ?? string.Empty;
-				u.Declaration = req.declaration ?? string.Empty;
-				s.World.Unions.Add(u);
-				AddMember(s.World, u, p, Commander);
+				NewUnion(s.World, p, name, req.icon, req.declaration);
 				ack.error = string.Empty;
 			}
 			s.Send(World.WORLD_ID, (int)W.eMT_s2c_CreateUnionAck, ack);
 		}
 
+		public static Union NewUnion(World world, Player commander, string name, string icon, string declaration)
+		{
+			Union u = new Union();
+			u.Id = world.NextId();
+			u.Guid = world.Unions.Count == 0 ? 1 : world.Unions[world.Unions.Count - 1].Guid + 1;
+			u.Name = name;
+			u.Icon = icon ?? string.Empty;
+			u.Declaration = declaration ?? string.Empty;
+			world.Unions.Add(u);
+			AddMember(world, u, commander, Commander);
+			return u;
+		}
+
 		/// <summary>
-		/// Joining asks the union; an officer accepts or refuses (GameUnion AcceptPlayer).
+		/// Joining asks the union; an officer accepts or refuses (GameUnion AcceptPlayer). A union whose
+		/// condition is 1 (PartUnionSetPanel's second choice) takes no requests.
 		/// </summary>
 		static void JoinUnion(Session s, Player p, GameWorld.Msg_c2s_JoinUnion req)
 		{
@@ -144,6 +151,8 @@ namespace GameServer
 				ack.error = "error_union_not_exist";
 			else if (u.Asks.Contains(p))
 				ack.error = "error_union_asked";
+			else if (u.Condition == 1)
+				ack.error = "error_union_closed";
 			else if (p.Level < u.MinLevel)
 				ack.error = "error_union_level_low";
 			else if (u.Members.Count >= DataSet.world.union_max_member_count)
@@ -584,7 +593,7 @@ namespace GameServer
 			return land.DeclareGold + step;
 		}
 
-		static void AddMember(World world, Union u, Player p, int rank)
+		public static void AddMember(World world, Union u, Player p, int rank)
 		{
 			Member m = new Member();
 			m.Player = p;

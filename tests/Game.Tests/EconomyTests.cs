@@ -30,6 +30,65 @@ public class EconomyTests
 	}
 
 	[Fact]
+	public void Scratch2()
+	{
+		Menu("econom2");
+		Player sp = ServerPlayer();
+		lock (GameServer.Program.World) { Purse.Give(sp.Account.Online, sp, 2, 5000); }
+		Play.Until(() => GamePlayer.LocalPlayer.diamond == 5000, "diamonds");
+		Play.Do("click MainTable/topupbtn");
+		Play.UntilShown("TopUpPanel/backbtn");
+		output.WriteLine(Play.Screen());
+		Play.Do("click TopUpPanel/panel1/orders/order");
+		Play.UntilShown("Dialog/labelText");
+		output.WriteLine(Play.Screen());
+		Play.Do("click Dialog");
+		Play.Do("click TopUpPanel/backbtn");
+		Play.Until(() => MainTable.Instance != null, "menu");
+		Play.Do("wait 2");
+		Play.Do("click MainTable/btns/gainCardBtn");
+		Play.UntilShown("GainCardPanel/backbtn");
+		output.WriteLine(Play.Screen());
+		Play.Do("click GainCardPanel/gold1");
+		Play.UntilShown("PopGetOnePanel/confirmbtn");
+		output.WriteLine(Play.Screen());
+		Play.Do("click PopGetRobotPanel/state1");
+		Play.Do("click PopGetOnePanel/confirmbtn");
+		Play.Do("click GainCardPanel/diamond10");
+		Play.Until(() => PopGetTenPanel.Instance != null, "ten");
+		for (int i = 0; i < 400 && !Play.Screen().Contains("PopGetTenPanel/confirmbtn"); i++)
+		{
+			if (PopGetRobotPanel.Instance != null && PopGetRobotPanel.Instance.state1.gameObject.activeInHierarchy)
+				Play.Do("click PopGetRobotPanel/state1");
+			Play.Do("wait 3");
+		}
+		output.WriteLine(Play.Screen());
+		Play.Do("click PopGetTenPanel/confirmbtn");
+		Play.Do("click GainCardPanel/backbtn");
+		Play.Until(() => MainTable.Instance != null, "menu");
+		Play.Do("wait 2");
+		Play.Do("click MainTable/ChouJiang");
+		Play.UntilShown("UILuckyPrizePanel/backbtn");
+		Play.Do("click UILuckyPrizePanel/buyone");
+		Play.UntilShown("PopGetOnePanel/confirmbtn");
+		output.WriteLine(Play.Screen());
+		Play.Do("click PopGetOnePanel/confirmbtn");
+		Play.Do("click UILuckyPrizePanel/mybuylog");
+		Play.UntilShown("mylogspanel/Panel/logs");
+		output.WriteLine(Play.Screen());
+		Play.Do("click UILuckyPrizePanel/backbtn");
+		Play.Until(() => MainTable.Instance != null, "menu");
+		Play.Do("wait 2");
+		Play.Do("click MainTable/actbtn");
+		Play.UntilShown("NationalDay/playerrank");
+		Play.Do("click NationalDay/randomgetcardbtn");
+		Play.UntilShown("PopGetOnePanel/confirmbtn");
+		Play.Do("wait 5");
+		output.WriteLine(Play.Screen());
+		lock (GameServer.Program.World) output.WriteLine("server diamonds " + sp.Item(2) + " gold " + sp.Item(1) + " cards " + sp.Cards.Count + " holiday " + sp.Item(6));
+	}
+
+	[Fact]
 	public void Scratch()
 	{
 		Menu("econom1");

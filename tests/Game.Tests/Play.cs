@@ -88,4 +88,26 @@ public static class Play
 		Do("click UIPanelCreateAccount/btnOK");
 		UntilShown("UICreatRolePanel/btnconfirm");
 	}
+
+	/// <summary>
+	/// From the first start to the main menu: a new role (named as the user) plays tutorial level 1
+	/// (its script turns auto-battle on), returns from the win and reads the main menu's guide.
+	/// </summary>
+	public static void ToMainMenu(string user)
+	{
+		NewAccount(user);
+		Do("type UICreatRolePanel/rolename " + user);
+		Do("click UICreatRolePanel/btnconfirm");
+		Until(() => Screen().Contains("UIPanelBattleSuccess/gold = "), "tutorial level won", 20000);
+		Until(() => { Click("UIPanelBattleSuccess/btnReturn"); return Screen().Contains("MainTable/playername"); }, "main menu");
+		Until(() => !Click("UIGuide/mask"), "main menu guide read");
+	}
+
+	// Clicks the object when it is on screen; false when it is not.
+	static bool Click(string path)
+	{
+		StringWriter w = new StringWriter();
+		UnityEngine.Internal.Player.Command("click " + path, w);
+		return w.ToString().Length == 0;
+	}
 }

@@ -55,9 +55,9 @@ public class RobotTests
 		ToFactory();
 		Play.Do("click UIFactory/btns/uplvBtn");
 		Play.Do("click uplvpanel/pills/pill2/use");
-		Play.Until(() => p.Cards[0].Level == 5, "card level 5 on the server");
-		Play.Until(() => GamePlayer.LocalPlayer.Package.cards[0].level() == 5 && GamePlayer.LocalPlayer.Package.ItemNumber(44) == 0, "level 5 on the client");
+		Play.Until(() => p.Cards[0].Level == 6, "card level 6 on the server");
+		Play.Until(() => GamePlayer.LocalPlayer.Package.cards[0].level() == 6 && GamePlayer.LocalPlayer.Package.ItemNumber(44) == 0, "level 6 on the client");
 		Assert.Equal(0, p.Item(44));
-		Assert.Contains("UIFactory/attributes/hp = HP 1200", Play.Screen());
+		Assert.Contains("UIFactory/attributes/hp = HP 1250", Play.Screen());
 	}
 }

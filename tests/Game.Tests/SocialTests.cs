@@ -1,14 +1,14 @@
+using System.Buffers.Binary;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Sockets;
 using GameServer;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 [Collection("engine")]
 public class SocialTests
 {
-	readonly ITestOutputHelper output;
-	public SocialTests(ITestOutputHelper output) { this.output = output; }
-
 	static Player ServerPlayer()
 	{
 		lock (GameServer.Program.World)
@@ -29,37 +29,301 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void Scratch()
+	public void GmMailWithAnAttachmentIsReadAndTaken()
 	{
-		Menu("social1");
-		Play.Do("wait 10");
-		output.WriteLine(Play.Screen());
+		Menu("mailer1");
 		Play.Do("click MainTable/com/switchbtn");
 		Play.Do("type MainTable/com/bigcommunity/input GMTool");
 		Play.Do("click MainTable/com/bigcommunity/deliver");
-		Play.UntilShown("UIPanelGM/labelName");
+		Play.UntilShown("UIPanelGM/labelName = mailer1");
 		Play.Do("click UIPanelGM/btnSendMail");
 		Play.Do("click UIPanelGM/gbSendMail/receiver");
-		Play.Do("type UIPanelGM/gbSendMail/inputReceiverName social1");
+		Play.Do("type UIPanelGM/gbSendMail/inputReceiverName mailer1");
 		Play.Do("type UIPanelGM/gbSendMail/inputTitle Gift");
 		Play.Do("type UIPanelGM/gbSendMail/inputContent Hello pilot");
-		Play.Do("type UIPanelGM/gbSendMail/inputItems 1*50,2*5");
+		Play.Do("type UIPanelGM/gbSendMail/inputItems 2*5");
 		Play.Do("type UIPanelGM/gbSendMail/inputKeepTime 7");
 		Play.Do("click UIPanelGM/gbSendMail/btnSend");
-		Play.Until(() => GamePlayer.LocalPlayer.MailBox.mails.Count == 1, "mail");
-		Play.Do("wait 5");
-		output.WriteLine(Play.Screen());
+		Play.UntilShown("UIPanelGM/labelMsg = \\n/AddMail mailer1: 1");
 		Play.Do("click UIPanelGM/btnClose");
-		Play.Do("wait 3");
 		Play.Do("click MainTable/btns/mailBtn");
-		Play.UntilShown("UIPanelMailBox/list/mail/title = Gift");
-		output.WriteLine(Play.Screen());
+		Play.UntilShown("UIPanelMailBox/list/mail/unread = unread");
 		Play.Do("click UIPanelMailBox/list/mail");
-		Play.UntilShown("UIPanelMail/content");
-		output.WriteLine(Play.Screen());
+		Play.UntilShown("UIPanelMail/content = Hello pilot");
 		Play.Do("click UIPanelMail/btnClose");
-		Play.Until(() => GamePlayer.LocalPlayer.diamond >= 5, "diamonds");
-		Play.Do("wait 5");
-		output.WriteLine(Play.Screen());
+		Play.UntilShown("UIPanelMailBox/list/mail/read = read");
+		Assert.Equal(5, GamePlayer.LocalPlayer.diamond);
+		lock (GameServer.Program.World)
+		{
+			Mail m = ServerPlayer().Mails[0];
+			Assert.Equal((int)GameMail.SMailState.HaveRead, m.State);
+			Assert.Equal(0, m.Diamond);
+			Assert.Equal(5, ServerPlayer().Item(GamePlayer.ITEM_DIAMOND_ID));
+		}
+	}
+
+	[Fact]
+	public void FriendRequestIsAcceptedByTheOtherPlayerAndBlessed()
+	{
+		Menu("friend1");
+		Peer buddy = new Peer("buddy1");
+		Play.Do("click MainTable/friendsbtn");
+		Play.UntilShown("UIFriendsPanel/state1/myfriendsnum = 0/30");
+		Play.Do("click UIFriendsPanel/tabs/newfriendsbtn");
+		Play.UntilShown("UIFriendsPanel/list/player/name = buddy1");
+		Play.Do("click UIFriendsPanel/list/player/addbtn");
+		buddy.Wait(buddy.Player.FriendMgrId, (int)GameFriendMgr.MsgType.eMT_s2c_AddAsk);
+		GameFriendMgr.Msg_c2s_AcceptPlayer accept = new GameFriendMgr.Msg_c2s_AcceptPlayer();
+		accept.player_id = ServerPlayer().Id;
+		accept.accept = true;
+		buddy.Send(buddy.Player.FriendMgrId, (int)GameFriendMgr.MsgType.eMT_c2s_Accept, accept);
+		Play.Until(() => GamePlayer.LocalPlayer.Friend.myfriends.Count == 1, "the friend pushed");
+		Play.Do("click UIFriendsPanel/tabs/myfriendsbtn");
+		Play.UntilShown("UIFriendsPanel/list/friend/name = buddy1");
+		Play.Do("click UIFriendsPanel/list/friend/blessbtn");
+		Play.UntilShown("UIFriendsPanel/list/friend/blessbtn/Label = Blessed");
+		lock (GameServer.Program.World)
+		{
+			Assert.Contains(buddy.Player, ServerPlayer().Friends);
+			Assert.Contains(buddy.Player.Id, ServerPlayer().Blessed);
+		}
+		buddy.Close();
+	}
+
+	[Fact]
+	public void ChatLinesReachTheOtherPlayer()
+	{
+		Menu("talker1");
+		Peer buddy = new Peer("buddy2");
+		Play.Do("click MainTable/com/switchbtn");
+		Play.Do("type MainTable/com/bigcommunity/input hello all");
+		Play.Do("click MainTable/com/bigcommunity/deliver");
+		Assert.Equal("hello all", buddy.Wait(World.WORLD_ID, (int)GameWorld.MsgType.eMT_s2c_ChatAck).BodyToObject<GameWorld.Msg_s2c_Chat>().content);
+		Play.Until(() => GamePlayer.LocalPlayer.free_worldtalk_count == 1, "one free line used");
+		GameWorld.Msg_c2s_Chat chat = new GameWorld.Msg_c2s_Chat();
+		chat.channel = (int)GameWorld.ChannelType.Private;
+		chat.content = "talker1:hi back";
+		buddy.Send(World.WORLD_ID, (int)GameWorld.MsgType.eMT_c2s_Chat, chat);
+		Play.Do("click MainTable/com/bigcommunity/personal");
+		Play.UntilShown("MainTable/com/bigcommunity/lines/line/content1 = talker1:hi back");
+		buddy.Close();
+	}
+
+	[Fact]
+	public void TaskRewardAndDailySignInAreTaken()
+	{
+		Menu("tasker1");
+		Play.Do("click MainTable/btns/taskBtn");
+		Play.UntilShown("TaskPanel/list/task/GetAwardBtn/Label = Claim");
+		Play.Do("click TaskPanel/list/task/GetAwardBtn");
+		Play.Until(() => GamePlayer.LocalPlayer.exp == DataSet.GetTask(1).exp, "task exp");
+		Play.Do("click TaskPanel/backbtn");
+		Play.Do("click MainTable/signupbtn");
+		Play.UntilShown("UIDaySignPanel/days/day/canmark = today");
+		Play.Do("click UIDaySignPanel/days/day");
+		Play.UntilShown("UIDaySignPanel/days/day/signedmark = signed");
+		Assert.Equal(DataSet.GetTask(101).num1, GamePlayer.LocalPlayer.gold);
+		lock (GameServer.Program.World)
+			Assert.Equal(new[] { 1, 101 }, ServerPlayer().TasksDone.OrderBy(x => x));
+	}
+
+	[Fact]
+	public void GuideStepsThroughItsScreensAndEnds()
+	{
+		Menu("guided1");
+		Play.UntilShown("UIGuide/dialog/text = " + DataSet.text("guide_2_1"));
+		Play.Do("click UIGuide/mask");
+		Play.UntilShown("UIGuide/dialog/text = " + DataSet.text("guide_2_2"));
+		Play.Do("click UIGuide/mask");
+		Play.Until(() => GamePlayer.LocalPlayer.guides[1], "guide end acknowledged");
+		Play.Do("click UIGuide/mask");
+		Play.Do("click UIGuide/mask");
+		Play.Until(() => UIPanelGuide.Instance == null, "guide closed");
+		lock (GameServer.Program.World)
+			Assert.True(ServerPlayer().Guides[1]);
+	}
+
+	[Fact]
+	public void NameAndIconChangeForDiamondsAndAWrongGiftCodeIsRefused()
+	{
+		Menu("settler1");
+		lock (GameServer.Program.World) { ServerPlayer().Items[GamePlayer.ITEM_DIAMOND_ID - 1] = 100; }
+		GamePlayer.LocalPlayer.diamond = 100;
+		Play.Do("click MainTable/set");
+		Play.Do("type SystemSetPanel/stui/playername Settled");
+		Play.Do("click SystemSetPanel/stui/changenamebtn");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.Until(() => GamePlayer.LocalPlayer.name == "Settled", "renamed");
+		Play.Do("click SystemSetPanel/stui/changeimagebtn");
+		Play.Do("click SystemSetPanel/popchangimagepanel/icons/icon");
+		Play.Do("click SystemSetPanel/popchangimagepanel/confirmbtn");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.Until(() => GamePlayer.LocalPlayer.icon == DataSet.world.client_player_default_icons[0], "new icon");
+		Play.Do("type SystemSetPanel/stui/exchangecode WRONG");
+		Play.Do("click SystemSetPanel/stui/exchangebtn");
+		Play.UntilShown("Dialog/labelText = " + DataSet.text("error_code_wrong"));
+		lock (GameServer.Program.World)
+		{
+			Player p = GameServer.Program.World.FindPlayerByName("Settled");
+			Assert.Equal(DataSet.world.client_player_default_icons[0], p.Icon);
+			Assert.Equal(100 - DataSet.world.player_change_name_cost - DataSet.world.player_change_icon_cost, p.Item(GamePlayer.ITEM_DIAMOND_ID));
+		}
+	}
+
+	[Fact]
+	public void PasswordChangesWithTheBoundQuestion()
+	{
+		Menu("binder1");
+		Play.Do("click MainTable/set");
+		Play.Do("click SystemSetPanel/stui/btnBindAccount");
+		Play.Do("type UIBindAccount/inputQuestion Pet?");
+		Play.Do("type UIBindAccount/inputAnswer Rex");
+		Play.Do("click UIBindAccount/btnOK");
+		Play.UntilShown("Dialog/labelText = " + DataSet.text("ui_bound_success"));
+		Play.Start();
+		Play.UntilShown("Login/loginBtn = [button]");
+		Play.Do("click Login/loginBtn");
+		Play.UntilShown("UIPanelCreateAccount/btnOK");
+		Play.Do("type UIPanelCreateAccount/account binder1");
+		Play.Do("click UIPanelCreateAccount/goForgetPassword");
+		Play.UntilShown("UIPanelChangePassword/labelQuestion = Pet?");
+		Play.Do("type UIPanelChangePassword/inputAnswer Rex");
+		Play.Do("type UIPanelChangePassword/inputNewpassword newpass1");
+		Play.Do("click UIPanelChangePassword/btnOK");
+		Play.UntilShown("Dialog/labelText = " + DataSet.text("ui_change_success"));
+		lock (GameServer.Program.World)
+			Assert.Equal("newpass1", GameServer.Program.World.FindAccount("binder1", false).Password);
+	}
+
+	/// <summary>
+	/// The refusals the friend and task rules rest on, asked by two plain connections.
+	/// </summary>
+	[Fact]
+	public void RepeatedFriendAsksBlessingsAndRewardsAreRefused()
+	{
+		Play.Start();
+		Peer a = new Peer("rulesa"), b = new Peer("rulesb");
+		GameFriendMgr.Msg_c2s_Request toB = new GameFriendMgr.Msg_c2s_Request();
+		toB.player_id = b.Player.Id;
+		int ask = (int)GameFriendMgr.MsgType.eMT_c2s_Ask, bless = (int)GameFriendMgr.MsgType.eMT_c2s_Bless;
+		Assert.Equal("error_friend_not_friend", Ack(a, a.Player.FriendMgrId, bless, toB));
+		Assert.Equal("", Ack(a, a.Player.FriendMgrId, ask, toB));
+		Assert.Equal("error_friend_asked", Ack(a, a.Player.FriendMgrId, ask, toB));
+		GameFriendMgr.Msg_c2s_Request toA = new GameFriendMgr.Msg_c2s_Request();
+		toA.player_id = a.Player.Id;
+		Assert.Equal("", Ack(b, b.Player.FriendMgrId, ask, toA));
+		Assert.Equal("", Ack(a, a.Player.FriendMgrId, bless, toB));
+		Assert.Equal("error_friend_blessed", Ack(a, a.Player.FriendMgrId, bless, toB));
+
+		GamePlayer.Msg_c2s_GetTaskReward sign = new GamePlayer.Msg_c2s_GetTaskReward();
+		sign.taskId = 101;
+		Assert.Equal(1, Reward(a, sign));
+		sign.taskId = 102;
+		Assert.Equal(0, Reward(a, sign));
+		a.Close();
+		b.Close();
+	}
+
+	static string Ack(Peer p, long id, int type, object body)
+	{
+		p.Send(id, type, body);
+		return p.Wait(id, type + 1).BodyToObject<GameFriendMgr.Msg_s2c_Ack>().error;
+	}
+
+	static int Reward(Peer p, GamePlayer.Msg_c2s_GetTaskReward req)
+	{
+		p.Send(p.Player.Id, (int)GamePlayer.MsgType.eMT_c2s_GetTaskReward, req);
+		return p.Wait(p.Player.Id, (int)GamePlayer.MsgType.eMT_s2c_GetTaskRewardAck).BodyToObject<GamePlayer.Msg_s2c_GetTaskRewardAck>().result;
 	}
 }
+
+/// <summary>
+/// A second player for the social tests: a plain connection speaking the game's framing
+/// (int32 length, int64 object id, int32 type, body) that logs in and creates a role.
+/// </summary>
+class Peer
+{
+	readonly TcpClient tcp = new TcpClient("127.0.0.1", 9000);
+	readonly List<Msg> received = new List<Msg>();
+	public Player Player;
+
+	public Peer(string name)
+	{
+		new Thread(Read) { IsBackground = true }.Start();
+		GameWorld.Msg_c2s_Login login = new GameWorld.Msg_c2s_Login();
+		login.user = name;
+		login.password = "secret1";
+		Send(World.WORLD_ID, (int)GameWorld.MsgType.eMT_c2s_Login, login);
+		Wait(World.WORLD_ID, (int)GameWorld.MsgType.eMT_s2c_LoginAck);
+		GameWorld.Msg_c2s_CreatePlayer create = new GameWorld.Msg_c2s_CreatePlayer();
+		create.name = name;
+		Send(World.WORLD_ID, (int)GameWorld.MsgType.eMT_c2s_CreatePlayer, create);
+		Wait(World.WORLD_ID, (int)GameWorld.MsgType.eMT_s2c_CreatePlayerAck);
+		lock (GameServer.Program.World)
+			Player = GameServer.Program.World.FindPlayerByName(name);
+	}
+
+	public void Send(long id, int type, object body)
+	{
+		Msg m = new Msg();
+		m.BodyPraseFrom(body);
+		byte[] frame = new byte[16 + m.Body.Length];
+		BinaryPrimitives.WriteInt32LittleEndian(frame, 12 + m.Body.Length);
+		BinaryPrimitives.WriteInt64LittleEndian(frame.AsSpan(4), id);
+		BinaryPrimitives.WriteInt32LittleEndian(frame.AsSpan(12), type);
+		m.Body.CopyTo(frame, 16);
+		tcp.GetStream().Write(frame, 0, frame.Length);
+	}
+
+	/// <summary>
+	/// The first message of that object and type received so far (taken from the list), waiting for it.
+	/// </summary>
+	public Msg Wait(long id, int type)
+	{
+		for (int i = 0; i < 2000; i++)
+		{
+			lock (received)
+			{
+				Msg m = received.Find(x => x.ID == id && x.Type == type);
+				if (m != null)
+				{
+					received.Remove(m);
+					return m;
+				}
+			}
+			UnityEngine.Internal.Player.Frame();
+			Thread.Sleep(2);
+		}
+		throw new Exception("peer never got " + type + " for " + id);
+	}
+
+	void Read()
+	{
+		NetworkStream s = tcp.GetStream();
+		byte[] head = new byte[4];
+		try
+		{
+			while (true)
+			{
+				s.ReadExactly(head);
+				byte[] frame = new byte[BinaryPrimitives.ReadInt32LittleEndian(head)];
+				s.ReadExactly(frame);
+				Msg m = new Msg();
+				m.ID = BinaryPrimitives.ReadInt64LittleEndian(frame);
+				m.Type = BinaryPrimitives.ReadInt32LittleEndian(frame.AsSpan(8));
+				m.Body = frame.AsSpan(12).ToArray();
+				lock (received)
+					received.Add(m);
+			}
+		}
+		catch (Exception)
+		{
+		}
+	}
+
+	public void Close()
+	{
+		tcp.Close();
+	}
+}
+

@@ -1,115 +1,245 @@
+using System;
 using System.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// The union jobs from the main menu. Other accounts and unions are made in the server's state.
 [Collection("engine")]
 public class UnionTests
 {
-	readonly ITestOutputHelper output;
-	public UnionTests(ITestOutputHelper output) { this.output = output; }
-
 	static World W { get { return GameServer.Program.World; } }
 
-	static Player ServerPlayer()
+	static T OnServer<T>(Func<T> f)
 	{
 		lock (W)
-			return W.Players.Find(p => p.Name == GamePlayer.LocalPlayer.name);
+			return f();
 	}
 
-	static void Menu(string user)
+	static Player Me()
 	{
-		Play.NewAccount(user);
-		Play.Do("type UICreatRolePanel/rolename " + user);
-		Play.Do("click UICreatRolePanel/btnconfirm");
-		Play.Until(() => Application.loadedLevelName == DataSet.GetLevel(1).staticMap, "tutorial scene");
-		lock (W) { ServerPlayer().Score[0] = 3; }
-		GamePlayer.LocalPlayer.score[0] = 3;
-		Engine.Instance.LoadLevelAsync("Main", () => MainTable.Open());
-		Play.Until(() => MainTable.Instance != null, "menu");
-		Play.Do("wait 2");
+		return OnServer(() => W.Players.Find(p => p.Name == GamePlayer.LocalPlayer.name));
+	}
+
+	static Player Other(string name)
+	{
+		return OnServer(() => W.CreatePlayer(W.CreateAccount(name, "x", false), name, string.Empty, 0));
+	}
+
+	static Union NewUnion(Player commander, string name)
+	{
+		Union u = OnServer(() => UnionHandler.NewUnion(W, commander, name, "union_icon_2", string.Empty));
+		if (commander.Account.Online != null)
+			Play.Until(() => GameUnion.Instance != null && GameUnion.Instance.name == name, "union object");
+		return u;
+	}
+
+	static void Join(Union u, Player p, GameUnion.LevelType rank)
+	{
+		lock (W)
+			UnionHandler.AddMember(W, u, p, (int)rank);
+	}
+
+	static void OpenUnion(string shown)
+	{
+		Play.Do("click MainTable/btns/unionBtn");
+		Play.UntilShown(shown);
+	}
+
+	// The management menu's entries are clones of one row: the entry is picked by its text.
+	static void Manage(string entry)
+	{
+		Play.Do("click partunion2/managebtn");
+		Play.UntilShown("UnionManagementBtns/list/btn/name = " + entry);
+		UILabel label = UnityEngine.Object.FindObjectsOfType<UILabel>().First(l => l.gameObject.activeInHierarchy && l.text == entry);
+		label.transform.parent.gameObject.SendMessage("OnClick");
+		Play.Do("wait 1");
 	}
 
 	[Fact]
-	public void Scratch()
+	public void APlayerCreatesAUnionAndDismissesIt()
 	{
-		Menu("union1");
-		Player p = ServerPlayer();
-		lock (W) Purse.Give(p.Account.Online, p, GamePlayer.ITEM_DIAMOND_ID, 100);
-		Play.Until(() => GamePlayer.LocalPlayer.diamond >= 100, "diamonds");
-		Play.Do("click MainTable/btns/unionBtn");
-		Play.UntilShown("union1/createbtn");
-		output.WriteLine(Play.Screen());
+		Play.ToMainMenu("unionc1");
+		Player me = Me();
+		lock (W)
+			Purse.Give(me.Account.Online, me, GamePlayer.ITEM_DIAMOND_ID, DataSet.world.union_create_diamond);
+		OpenUnion("union1/createbtn = [button]");
 		Play.Do("click union1/createbtn");
 		Play.Do("type partcreateunionpanel/unionname Iron Wolves");
 		Play.Do("click partcreateunionpanel/confirmbtn");
-		Play.Do("wait 30");
-		Player b;
+		Play.UntilShown("partunion2/unionname = Iron Wolves");
+		Play.UntilShown("members/member/memberposition = Commander");
 		lock (W)
 		{
-			b = W.CreatePlayer(W.CreateAccount("unionb", "x", false), "Bravo", "", 0);
-			p.Union.Asks.Add(b);
-			Purse.Give(p.Account.Online, p, GamePlayer.ITEM_GOLD_ID, 5000);
+			Assert.Equal("Iron Wolves", me.Union.Name);
+			Assert.Equal((int)GameUnion.LevelType.Commander, me.Union.Find(me.Id).Rank);
+			Assert.Equal(0, me.Item(GamePlayer.ITEM_DIAMOND_ID));
 		}
-		Play.Do("click UIUnionPanel/backbtn");
-		Play.Do("click MainTable/btns/unionBtn");
-		Play.Do("wait 10");
-		Play.Do("click partunion2/managebtn");
-		Play.Do("wait 10");
-		output.WriteLine(Play.Screen());
-		ClickRow("Join requests");
-		Play.Do("wait 5");
-		output.WriteLine(Play.Screen());
-		Play.Do("click acceptbtn");
-		Play.Do("wait 10");
-		output.WriteLine(Play.Screen());
-		Play.Do("click partapplicantpanel/backbtn");
-		Play.Do("wait 10");
-		Play.Do("click partunion2/managebtn");
-		Play.Do("wait 10");
-		ClickRow("Members");
-		Play.Do("wait 5");
-		output.WriteLine(Play.Screen());
-		Play.Do("click uppositionbtn");
-		Play.Do("wait 10");
-		output.WriteLine(Play.Screen());
-		Play.Do("click UIDialog/btnRoot/btnGreen");
-		Play.Do("click partmembermanagepanel/backbtn");
-		Play.Do("click partunion2/managebtn");
-		Play.Do("wait 10");
-		ClickRow("Notice");
-		Play.Do("type partalternoticepanel/input Meet at dawn");
-		Play.Do("click partalternoticepanel/confirmbtn");
-		Play.Do("wait 10");
-		output.WriteLine(Play.Screen());
-		Play.Do("click partunion2/managebtn");
-		Play.Do("wait 10");
-		ClickRow("Bank");
-		Play.Do("wait 2");
-		Play.Do("type bank/input 1200");
-		Play.Do("click bank/savebtn");
-		Play.Do("wait 10");
-		output.WriteLine(Play.Screen());
-		Play.Do("click bank/closebtn");
-		Play.Do("click partunion2/battlesbtn");
-		Play.Do("wait 10");
-		output.WriteLine(Play.Screen());
-		Play.Do("click lands/land");
-		Play.Do("wait 10");
-		output.WriteLine(Play.Screen());
-		Play.Do("click fightbtn");
-		Play.Do("wait 10");
-		output.WriteLine(Play.Screen());
-		Play.Do("click btnCheckMap");
-		Play.Do("wait 60");
-		output.WriteLine(Play.Screen());
+
+		Manage("Dismiss union");
+		Play.Do("click partdissolvepanel/confirmbtn");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.UntilShown("Dialog/labelText = The union has been dismissed.");
+		Assert.Null(GameUnion.Instance);
+		Assert.Null(OnServer(() => W.Unions.Find(u => u.Name == "Iron Wolves")));
 	}
 
-	static void ClickRow(string text)
+	[Fact]
+	public void APlayerFindsAUnionByItsIdAndAsksToJoin()
 	{
-		UILabel label = Object.FindObjectsOfType<UILabel>().First(l => l.gameObject.activeInHierarchy && l.text == text);
-		label.transform.parent.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Play.Do("wait 1");
+		Play.ToMainMenu("uniona1");
+		Union u = NewUnion(Other("Xenia"), "Night Owls");
+		OpenUnion("union1/searchinput");
+		Play.Do("type union1/searchinput " + u.Guid);
+		Play.Do("click union1/searchbtn");
+		Play.Until(() => Play.Screen().Split('\n').Count(l => l.Contains("list/union/unionname = ")) == 1 && Play.Screen().Contains("union/unionname = Night Owls"), "search result");
+		Play.Do("click union1/list/union/joinbtn");
+		Play.UntilShown("union/joinbtn/Label = Applied");
+		Player me = Me();
+		Assert.True(OnServer(() => u.Asks.Contains(me)));
+	}
+
+	[Fact]
+	public void TheCommanderAcceptsARequestPromotesAndSetsTheNotice()
+	{
+		Play.ToMainMenu("unionm1");
+		Player me = Me();
+		Union u = NewUnion(me, "Steel Hawks");
+		Player bruno = Other("Bruno");
+		lock (W)
+			u.Asks.Add(bruno);
+		OpenUnion("partunion2/unionname = Steel Hawks");
+
+		Manage("Join requests");
+		Play.UntilShown("applicant/applicantname = Bruno");
+		Play.Do("click applicant/state1/acceptbtn");
+		Play.Until(() => OnServer(() => bruno.Union == u), "accepted");
+		Play.Do("click partapplicantpanel/backbtn");
+		Play.UntilShown("members/member/membername = Bruno");
+
+		Manage("Members");
+		Play.Do("click membercontrol/state1/uppositionbtn");
+		Play.UntilShown("Dialog/labelText = Rank changed.");
+		Play.UntilShown("members/member/memberposition = Captain");
+		Assert.Equal((int)GameUnion.LevelType.Captain, OnServer(() => u.Find(bruno.Id).Rank));
+		Play.Do("click Dialog");
+		Play.Do("click partmembermanagepanel/backbtn");
+
+		Manage("Notice");
+		Play.Do("type partalternoticepanel/input Meet at dawn");
+		Play.Do("click partalternoticepanel/confirmbtn");
+		Play.UntilShown("partunion2/unionnotice = Meet at dawn");
+		Assert.Equal("Meet at dawn", OnServer(() => u.Notice));
+	}
+
+	[Fact]
+	public void AMemberDepositsGoldAndPostsARobotToTheBarracks()
+	{
+		Play.ToMainMenu("unionk1");
+		Player me = Me();
+		Union u = NewUnion(me, "Gold Fist");
+		lock (W)
+			Purse.Give(me.Account.Online, me, GamePlayer.ITEM_GOLD_ID, 5000 - me.Item(GamePlayer.ITEM_GOLD_ID));
+		OpenUnion("partunion2/unionname = Gold Fist");
+		Manage("Bank");
+		Play.Do("type bank/input 1200");
+		Play.Do("click bank/savebtn");
+		Play.UntilShown("bank/lableGold = Union gold: 1200");
+		lock (W)
+		{
+			Assert.Equal(1200, u.Gold);
+			Assert.Equal(3800, me.Item(GamePlayer.ITEM_GOLD_ID));
+		}
+		Play.Do("click bank/closebtn");
+
+		Play.Do("click partunion2/barracksbtn");
+		Play.UntilShown("partbarrackspanel/list/robot/name");
+		Play.Do("click partbarrackspanel/list/robot");
+		Play.Do("click piece1/robotset");
+		Play.UntilShown("piece1/robotback = [button]");
+		Assert.Equal(me.Cards[0], OnServer(() => u.Find(me.Id).Mercenaries[0].Card));
+	}
+
+	[Fact]
+	public void AColonelDeclaresWarOnALandAndChecksItsMap()
+	{
+		Play.ToMainMenu("uniont1");
+		Player me = Me();
+		Union u = NewUnion(me, "Red Lances");
+		lock (W)
+			u.Gold = 1000;
+		OpenUnion("partunion2/unionname = Red Lances");
+		Play.Do("click partunion2/battlesbtn");
+		Play.UntilShown("lands/land/landname = " + DataSet.GetLevel(DataSet.UnionLandIDList()[0]).name);
+		Play.Do("click lands/land");
+		Play.UntilShown("op1/fightbtn = [button]");
+		Play.Do("click op1/fightbtn");
+		Play.UntilShown("Dialog/labelText = War declared.");
+		Land land = OnServer(() => W.GetLand(DataSet.UnionLandIDList()[0]));
+		lock (W)
+		{
+			Assert.Same(u, land.Declarer);
+			Assert.Equal(1000 - land.DeclareGold, u.Gold);
+		}
+
+		Play.Do("click btnCheckMap");
+		Play.Until(() => UnityEngine.Object.FindObjectOfType<GameMapUnionCheck>() != null, "union check map");
+		Assert.Equal(DataSet.GetLevel(land.LevelId).staticMap, Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void AMemberLeavesTheUnionFromTheSettings()
+	{
+		Play.ToMainMenu("unionl1");
+		Player me = Me();
+		Union u = NewUnion(Other("Yuri"), "Blue Moon");
+		Join(u, me, GameUnion.LevelType.Soldier);
+		Play.Until(() => GameUnion.Instance != null, "union object");
+		Play.Do("click MainTable/set");
+		Play.UntilShown("stui/playerunionbelong = Union: Blue Moon");
+		Play.Do("click stui/outunionbtn");
+		Play.UntilShown("Dialog/labelText = You have left the union.");
+		Assert.Null(GameUnion.Instance);
+		lock (W)
+		{
+			Assert.Null(me.Union);
+			Assert.Null(u.Find(me.Id));
+		}
+	}
+
+	[Fact]
+	public void CreatingIsRefusedForAnEmptyOrTakenNameOrTooFewDiamonds()
+	{
+		Play.ToMainMenu("unionr1");
+		NewUnion(Other("Zed"), "Taken Name");
+		OpenUnion("union1/createbtn = [button]");
+		Play.Do("click union1/createbtn");
+		foreach (var (name, error) in new[] { ("", "error_union_name_empty"), ("Taken Name", "error_union_name_exists"), ("Fresh Name", Purse.NOT_ENOUGH) })
+		{
+			Play.Do("type partcreateunionpanel/unionname " + name);
+			Play.Do("click partcreateunionpanel/confirmbtn");
+			Play.UntilShown("Dialog/labelText = " + DataSet.GetErrorString(error));
+			Play.Do("click Dialog");
+		}
+		Assert.Null(Me().Union);
+		Assert.Null(OnServer(() => W.Unions.Find(u => u.Name == "Fresh Name")));
+	}
+
+	[Fact]
+	public void ACaptainMayNotPromoteASoldierToItsOwnRank()
+	{
+		Play.ToMainMenu("unionp1");
+		Player me = Me();
+		Union u = NewUnion(Other("Cora"), "Grey Wolves");
+		Player dex = Other("Dex");
+		Join(u, me, GameUnion.LevelType.Captain);
+		Join(u, dex, GameUnion.LevelType.Soldier);
+		Play.Until(() => GameUnion.Instance != null, "union object");
+		OpenUnion("partunion2/unionname = Grey Wolves");
+		Manage("Members");
+		Play.UntilShown("membercontrol/state1/uppositionbtn = [button]");
+		Play.Do("click membercontrol/state1/uppositionbtn");
+		Play.UntilShown("Dialog/labelText = " + DataSet.GetErrorString("error_union_no_rank"));
+		Assert.Equal((int)GameUnion.LevelType.Soldier, OnServer(() => u.Find(dex.Id).Rank));
 	}
 }
