@@ -198,8 +198,7 @@ public class SDK : MonoBehaviour
                 break;
             case UserActionResultCode.kAntiAddictionQuery:
                 {
-                    // Parses the raw msg string, not the "msg" field of the map.
-                    AntiAddictionQueryAck ack = JSON.ToObject<AntiAddictionQueryAck>(msg);
+                    AntiAddictionQueryAck ack = JSON.ToObject<AntiAddictionQueryAck>(message);
                     if (ack.error_code == 0)
                     {
                         // Only the first entry is read. Status 0 also asks for real-name

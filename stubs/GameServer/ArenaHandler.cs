@@ -37,7 +37,7 @@ namespace GameServer
 		public long Id;
 		public string AttackerName, AttackerIcon, TargetName, TargetIcon, Date;
 		public int AttackerLevel, TargetLevel, RankShift;
-		public bool Victory, Check;
+		public bool Victory, Check, AttackerWon;
 		public ArenaVideo Video;
 	}
 
@@ -339,6 +339,7 @@ namespace GameServer
 			l.TargetLevel = target.Level;
 			l.Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm");
 			l.Victory = victory;
+			l.AttackerWon = owner == attacker ? victory : !victory;
 			l.RankShift = shift;
 			l.Video = video;
 			owner.ArenaLogs.Add(l);
@@ -383,7 +384,7 @@ namespace GameServer
 				ack.static_map = l.Video.StaticMap;
 				ack.scene = l.Video.Scene;
 				ack.video = l.Video.Video;
-				ack.victory = l.Victory == (l.AttackerName == p.Name);
+				ack.victory = l.AttackerWon;
 				ack.attackerName = l.AttackerName;
 				ack.attackerIcon = l.AttackerIcon;
 				ack.attackerLevel = l.AttackerLevel;

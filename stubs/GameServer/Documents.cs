@@ -81,12 +81,10 @@ namespace GameServer
 			d.Add(p.MirrorSystemId, CT.CLASS_TYPE_MIRROR_SYSTEM, n =>
 			{
 				n.put("owner", p.Id);
-				n.put("battle_left_count", 0);
-				n.put("buy_ticket_count", 0);
-				n.put("current_bless_player_count", 0);
-				n.put("bless_level", 0);
+				ModeState.WriteMirror(p, n);
 				n.put("msg", new string[0]);
 			});
+			ModeState.AddPlanes(d, p);
 			d.Add(p.AntiAddictionId, CT.CLASS_TYPE_ANTI_ADDICTION, n => { });
 			d.Add(p.FriendMgrId, CT.CLASS_TYPE_FRIEND_MGR, n => n.put("Owner", p.Id));
 			if (p.Union != null)
@@ -116,7 +114,7 @@ namespace GameServer
 			n.put("score", p.Score);
 			n.put("count", p.Count);
 			n.put("level_reset_count", p.LevelResetCount);
-			n.put("planes", new long[0]);
+			n.put("planes", ModeState.PlaneIds(p));
 			n.put("def_battle_reward", p.DefBattleReward);
 			n.put("guides", p.Guides);
 			n.put("activity_buy_count", p.ActivityBuyCount);
@@ -127,6 +125,7 @@ namespace GameServer
 			n.put("wk_count", p.WkCount);
 			n.put("free_worldtalk_count", p.FreeWorldTalk);
 			Purse.Write(p, n);
+			ModeState.Write(p, n);
 			Arena.WritePlayer(p, n);
 		}
 

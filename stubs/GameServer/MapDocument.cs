@@ -75,7 +75,7 @@ namespace GameServer
 			return d;
 		}
 
-		static void WriteGroup(Document.SNode n, int id, string name, string icon, int groupId)
+		public static void WriteGroup(Document.SNode n, int id, string name, string icon, int groupId)
 		{
 			int[] colors = DataSet.world.battle_group_colors ?? new int[0];
 			n.put("id", id);
@@ -89,7 +89,7 @@ namespace GameServer
 		/// A unit of the player's: its stats are those the game's own GameCard works out for the
 		/// card, read from the card's document loaded as the client loads it.
 		/// </summary>
-		static void AddCharactor(World world, Doc d, long id, long mapId, Player p, Card card, int x, int y, int dir)
+		public static void AddCharactor(World world, Doc d, long id, long mapId, Player p, Card card, int x, int y, int dir)
 		{
 			Doc cardDoc = new Doc();
 			PlayerDocument.AddCard(cardDoc, card, 0);
@@ -146,7 +146,7 @@ namespace GameServer
 		/// An enemy of the level; like GameEnemy.InitCreate, a skill slot is learned when the
 		/// monster's quality reaches world.card_learn_skill_quality for that slot.
 		/// </summary>
-		static void AddEnemy(World world, Doc d, long id, long mapId, config_monster m, int x, int y, int dir)
+		public static void AddEnemy(World world, Doc d, long id, long mapId, config_monster m, int x, int y, int dir)
 		{
 			int[] q = DataSet.world.card_learn_skill_quality ?? new int[0];
 			int[] ids = { m.skill1, m.skill2, m.skill3, m.skill4 };
@@ -195,12 +195,12 @@ namespace GameServer
 			return c;
 		}
 
-		static string[] Split(string s, char sep)
+		public static string[] Split(string s, char sep)
 		{
 			return string.IsNullOrEmpty(s) ? new string[0] : s.Split(new[] { sep }, StringSplitOptions.RemoveEmptyEntries);
 		}
 
-		static int[] Numbers(string s)
+		public static int[] Numbers(string s)
 		{
 			List<int> v = new List<int>();
 			foreach (string part in Split(s, ','))

@@ -46,6 +46,16 @@ namespace GameServer
 					s.Send(p.Id, (int)P.eMT_s2c_SettingLanguageAck, ack);
 					return true;
 				}
+				case P.eMT_c2s_CheckActivityLevel:
+				case P.eMT_c2s_BuyActivityTicket:
+				case P.eMT_c2s_EnterActivityLevel:
+				case P.eMT_c2s_PassActivityLevel:
+				case P.eMT_c2s_GetDefReward:
+				case P.eMT_c2s_PassMirrorLevel:
+				case P.eMT_c2s_BuyYaoShiWk:
+				case P.eMT_c2s_ResetWK:
+				case P.eMT_c2s_SweepWK:
+					return ModeState.Player(s, p, msg);
 				case P.eMT_c2s_GetTaskList:
 				case P.eMT_c2s_GetTaskReward:
 				case P.eMT_c2s_NotifyGuideEnd:

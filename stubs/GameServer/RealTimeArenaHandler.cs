@@ -6,7 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
+using System.Threading.Tasks;
 using AM = GameArenaMember.MsgType;
 using M2 = GameMapArena2.MsgType;
 
@@ -34,7 +34,7 @@ namespace GameServer
 
 	public static class RealTimeArena
 	{
-		public const int WAIT_SECONDS = 5;
+		public const int WAIT_SECONDS = 3;
 
 		public static bool HandleMember(Session s, Player p, Msg msg)
 		{
@@ -97,7 +97,7 @@ namespace GameServer
 				Match(w, other, true, p);
 				return;
 			}
-			new Timer(_ =>
+			Task.Delay(WAIT_SECONDS * 1000).ContinueWith(_ =>
 			{
 				lock (w)
 				{
@@ -107,7 +107,7 @@ namespace GameServer
 					if (ai != null)
 						Match(w, p, false, ai);
 				}
-			}, null, WAIT_SECONDS * 1000, Timeout.Infinite);
+			});
 		}
 
 		static void Match(World w, Player a, bool humanB, Player b)

@@ -93,7 +93,7 @@ namespace GameServer
 			try
 			{
 				if (msg.ID == World.WORLD_ID)
-					handled = WorldHandler.Handle(this, msg) || UnionHandler.HandleWorld(this, msg);
+					handled = WorldHandler.Handle(this, msg) || UnionHandler.HandleWorld(this, msg) || LevelHandler.HandleWorld(this, msg);
 				else if (p != null && msg.ID == p.Id)
 					handled = PlayerHandler.Handle(this, p, msg) || LevelHandler.Handle(this, p, msg);
 				else if (p != null && msg.ID == p.FriendMgrId)
@@ -110,6 +110,8 @@ namespace GameServer
 					handled = Arena.HandleMember(this, p, msg);
 				else if (p != null && RealTimeArena.IsBattle(this, msg.ID))
 					handled = RealTimeArena.HandleMap(this, msg);
+				else if (ModeState.Object(this, p, msg))
+					handled = true;
 				else if (p != null)
 					handled = CardHandler.HandleObject(this, p, msg);
 			}

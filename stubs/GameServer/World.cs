@@ -100,6 +100,7 @@ namespace GameServer
 			Card card = CreateCard(cardId);
 			p.Cards.Add(card);
 			p.Group[0] = card.Id;
+			p.Planes.Add(CreatePlane(p));
 
 			p.ArenaRank = Players.Count + 1;
 			Players.Add(p);

@@ -11,6 +11,17 @@ namespace GameServer
 		{
 			switch ((W)msg.Type)
 			{
+				case W.eMT_c2s_EnterDefense:
+				case W.eMT_c2s_GetBossInfo:
+				case W.eMT_c2s_AttackBoss:
+				case W.eMT_c2s_AddBuff:
+				case W.eMT_c2s_ResetCD:
+				case W.eMT_c2s_autoAttackBoss:
+				case W.eMT_c2s_WK_Battle:
+				case W.eMT_c2s_GetWKReward:
+				case W.eMT_c2s_SearchPlane:
+				case W.eMT_c2s_AttackPlane:
+					return ModeState.World(s, msg);
 				case W.eMT_c2s_Ping:
 					s.Send(World.WORLD_ID, (int)W.eMT_s2c_PingAck, null);
 					return true;
@@ -166,12 +177,15 @@ namespace GameServer
 				ack.result = "error_level_locked";
 			else if (p.Item(GamePlayer.ITEM_PWOER_ID) < level.power)
 				ack.result = "error_not_power";
+			else if (!LevelHandler.HasAttempt(p, level))
+				ack.result = "error_level_count_max";
 			else if (cards.Count == 0)
 				ack.result = "error_group_empty";
 			else
 			{
 				for (int i = 0; i < p.Group.Length; i++)
 					p.Group[i] = req.group != null && i < req.group.Length && p.FindCard(req.group[i]) != null ? req.group[i] : 0;
+				s.Send(p.Id, (int)GamePlayer.MsgType.eMT_s2c_SyncGroup, new GamePlayer.Msg_s2c_SyncGroup { groupMembers = p.Group });
 				p.BattleLevel = level.id;
 				p.BattleCards = cards;
 				ack.result = string.Empty;

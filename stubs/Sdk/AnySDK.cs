@@ -148,14 +148,18 @@ namespace anysdk
 			listener = new AnySDKListener(target, functionName);
 		}
 
+		// Only the anti-addiction query is supported: it answers status 1, an unverified (not adult) user.
 		public bool isFunctionSupported(string functionName)
 		{
-			return false;
+			return functionName == "antiAddictionQuery";
 		}
 
 		public void callFuncWithParam(string functionName, params AnySDKParam[] param)
 		{
-			Debug.Log("AnySDK stand-in: " + functionName + " is not supported");
+			if (functionName == "antiAddictionQuery")
+				AnySDKListener.Answer(listener, UserActionResultCode.kAntiAddictionQuery, "{\"error_code\":0,\"content\":{\"ret\":[{\"qid\":\"guest\",\"status\":1}]}}");
+			else
+				Debug.Log("AnySDK stand-in: " + functionName + " is not supported");
 		}
 
 		public void login()

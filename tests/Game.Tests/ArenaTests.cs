@@ -1,57 +1,206 @@
 using GameServer;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 [Collection("engine")]
 public class ArenaTests
 {
-	readonly ITestOutputHelper output;
-	public ArenaTests(ITestOutputHelper output) { this.output = output; }
+	static World W { get { return GameServer.Program.World; } }
 
 	static Player ServerPlayer(string name)
 	{
-		lock (GameServer.Program.World)
-			return GameServer.Program.World.Players.Find(p => p.Name == name);
+		lock (W)
+			return W.Players.Find(p => p.Name == name);
 	}
 
+	/// <summary>
+	/// A new role past the tutorial, at the level that opens the battle's auto button.
+	/// </summary>
 	static void Menu(string user)
 	{
 		Play.NewAccount(user);
 		Play.Do("type UICreatRolePanel/rolename " + user);
 		Play.Do("click UICreatRolePanel/btnconfirm");
 		Play.Until(() => Application.loadedLevelName == DataSet.GetLevel(1).staticMap, "tutorial scene");
-		lock (GameServer.Program.World) { ServerPlayer(user).Score[0] = 3; }
+		lock (W) { ServerPlayer(user).Score[0] = 3; ServerPlayer(user).Level = 5; }
 		GamePlayer.LocalPlayer.score[0] = 3;
+		GamePlayer.LocalPlayer.level = 5;
 		Engine.Instance.LoadLevelAsync("Main", () => MainTable.Open());
 		Play.Until(() => MainTable.Instance != null, "menu");
 		Play.Do("wait 2");
 	}
 
 	/// <summary>
-	/// Another player on the server, made as a new role is.
+	/// Another player of the server, made as a new role is: the arena's opponent.
 	/// </summary>
 	static Player Rival(string name)
 	{
-		World w = GameServer.Program.World;
-		lock (w)
-			return w.CreatePlayer(w.CreateAccount(name, "x", false), name, "", 1);
+		lock (W)
+			return W.CreatePlayer(W.CreateAccount(name, "x", false), name, "", 1);
+	}
+
+	static void CloseDialog()
+	{
+		Play.Do(Play.Screen().Contains("Dialog/btnRoot/btnGreen") ? "click Dialog/btnRoot/btnGreen" : "click Dialog");
+	}
+
+	/// <summary>
+	/// The arena screen with its opponents; the slot that shows the named one.
+	/// </summary>
+	static int OpenArena(string opponent)
+	{
+		Play.Do("click MainTable/btns/jjcBtn");
+		Play.Until(() => UIJJC.Instance != null && UIJJC.Instance.rank != null && UIJJC.Instance.opponent.Exists(o => o.name == opponent), "opponents");
+		Play.Do("wait 1");
+		return UIJJC.Instance.opponent.FindIndex(o => o.name == opponent);
+	}
+
+	static bool BattleOver()
+	{
+		string s = Play.Screen();
+		return s.Contains("UIPanelBattleFailed/spriteBG") || s.Contains("UIPanelBattleSuccess");
 	}
 
 	[Fact]
-	public void Scratch()
+	public void ArenaFightIsRankedLoggedAndReplayed()
 	{
 		Play.Start();
-		Rival("rivalA");
+		Player rival = Rival("rivalA");
 		Menu("arena1");
-		output.WriteLine(Play.Screen());
-		Play.Do("click MainTable/btns/jjcBtn");
-		Play.UntilShown("UIJJCPanel/fighters/opponent0/name = rivalA");
-		output.WriteLine(Play.Screen());
+		Player me = ServerPlayer("arena1");
+		int myRank = me.ArenaRank, rivalRank = rival.ArenaRank;
+		int slot = OpenArena("rivalA");
+		Assert.Contains("UIJJCPanel/fighters/opponent" + slot + "/name = rivalA", Play.Screen());
+		Assert.Contains("UIJJCPanel/rankforrewards = Your rank: " + myRank, Play.Screen());
+
+		Play.Do("click UIJJCPanel/fighters/opponent" + slot + "/fightbtn");
+		Play.Do("click UIJJCPanel/PopOpponentPanel/fightbtn");
+		Play.Until(() => GameMap.Instance is GameMapArena, "arena map");
+		Play.Until(BattleOver, "fight result", 6000);
+		Play.Do("wait 2");
+		Play.Do(Play.Screen().Contains("UIPanelBattleFailed") ? "click UIPanelBattleFailed/spriteBG" : "click UIPanelBattleSuccess/spriteBG");
+		Play.UntilShown("UIJJCPanel/lefttimes = Fights left today: 4/5");
+		lock (W)
+		{
+			bool won = me.ArenaLogs[0].Victory;
+			Assert.Equal(won && rivalRank < myRank ? rivalRank : myRank, me.ArenaRank);
+			Assert.Single(rival.ArenaLogs);
+			Assert.Equal(!won, rival.ArenaLogs[0].Victory);
+		}
+		Assert.Contains("UIJJCPanel/rankforrewards = Your rank: " + me.ArenaRank, Play.Screen());
+
+		Play.Do("click UIJJCPanel/tabs/fightrecordbtn");
+		Play.UntilShown("PopFightRecordPanel/list/recordRow/playername = rivalA");
+		Play.Do("click UIJJCPanel/PopFightRecordPanel/list/recordRow/replaybtn");
+		Play.UntilShown("UIPanelBattleVideo/btnExit");
+		Assert.Contains("UIPanelBattleVideo/labelTargetName = rivalA", Play.Screen());
+		Assert.True(me.ArenaLogs[0].Check);
+	}
+
+	[Fact]
+	public void LiveMatchIsMadeLeftRemadeAndPlayedToItsEnd()
+	{
+		Play.Start();
+		Rival("rivalB");
+		Menu("arena2");
+		Player me = ServerPlayer("arena2");
+		Play.Do("click MainTable/btns/groupBtn");
+		Play.UntilShown("UIPanelGroup/panel/start/btnSearch");
+		Play.Do("click UIPanelGroup/panel/start/btnSearch");
+		Play.UntilShown("UIPanelGroup/panel/searchNo/btnLeave");
+		Play.Do("click UIPanelGroup/panel/searchNo/btnLeave");
+		Play.UntilShown("Dialog/labelText = You left the match.");
+		CloseDialog();
+		Play.Do("click UIPanelGroup/panel/start/btnSearch");
+		Play.UntilShown("Dialog/labelText = An opponent was found.");
+		Player other;
+		lock (W)
+			other = W.ArenaMatches.Find(m => m.Side(me) == 0).Players[1];
+		int wins = me.ArenaWinCount + other.ArenaWinCount;
+		Assert.Contains("searchOk/member/labelName = " + other.Name, Play.Screen());
+
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.Do("click UIPanelGroup/panel/searchOk/btnReadyStart");
+		Play.Until(() => GameMap.Instance is GameMapArena2, "live map");
+		Play.UntilShown("UIPanelHUD/Control");
+		Play.Do("click UIPanelHUD/Control");
+		Play.Until(BattleOver, "live result", 6000);
+		lock (W)
+		{
+			Assert.DoesNotContain(W.ArenaMatches, m => m.Side(me) >= 0);
+			Assert.Equal(wins + 1, me.ArenaWinCount + other.ArenaWinCount);
+		}
+	}
+
+	/// <summary>
+	/// The server refuses a fight with no fights left today and one during the cooldown; buying a fight
+	/// and ending the cooldown cost diamonds the new player lacks.
+	/// </summary>
+	[Fact]
+	public void ArenaRefusesFightsWithoutAttemptsOrDuringCooldown()
+	{
+		Play.Start();
+		Rival("rivalC");
+		Menu("arena3");
+		Player me = ServerPlayer("arena3");
+		lock (W) me.ArenaBattleCount = DataSet.world.arena_max_battle_count;
+		OpenArena("rivalC");
 		Play.Do("click UIJJCPanel/fighters/opponent0/fightbtn");
 		Play.Do("click UIJJCPanel/PopOpponentPanel/fightbtn");
-		Play.Until(() => Application.loadedLevelName == "map_arena", "arena map");
-		for (int i = 0; i < 20; i++) Play.Do("wait 50");
-		output.WriteLine(Play.Screen());
+		Play.UntilShown("Dialog/labelText = No arena fights left today.");
+		CloseDialog();
+		Play.Do("click UIJJCPanel/buybtn");
+		Play.UntilShown("Dialog/btnRoot/btnGreen");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.UntilShown("Dialog/labelText = Not enough diamonds.");
+		CloseDialog();
+
+		lock (W)
+		{
+			me.ArenaBattleCount = 0;
+			me.ArenaCDEnd = System.DateTime.Now.AddMinutes(5);
+		}
+		Play.Do("click UIJJCPanel/backbtn");
+		Play.UntilShown("MainTable/btns/jjcBtn");
+		OpenArena("rivalC");
+		Play.Do("click UIJJCPanel/fighters/opponent0/fightbtn");
+		Play.Do("click UIJJCPanel/PopOpponentPanel/fightbtn");
+		Play.UntilShown("Dialog/labelText = The arena is cooling down.");
+		CloseDialog();
+		Play.Do("click UIJJCPanel/resetbtn");
+		Play.UntilShown("Dialog/btnRoot/btnGreen");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.UntilShown("Dialog/labelText = Not enough diamonds.");
+		lock (W)
+		{
+			Assert.Equal(0, me.ArenaBattleCount);
+			Assert.Empty(me.ArenaLogs);
+			Assert.True(me.ArenaCDEnd > System.DateTime.Now);
+		}
+	}
+
+	/// <summary>
+	/// Only a win over a better rank swaps the ranks; each side keeps at most MAX_LOG_COUNT logs.
+	/// </summary>
+	[Fact]
+	public void OnlyAWinOverABetterRankSwapsRanks()
+	{
+		Play.Start();
+		Player a = Rival("rankA"), b = Rival("rankB");
+		ArenaVideo v = new ArenaVideo();
+		lock (W)
+		{
+			int ra = a.ArenaRank, rb = b.ArenaRank;
+			Arena.Result(W, b, a, false, v);
+			Arena.Result(W, a, b, true, v);
+			Assert.Equal((ra, rb), (a.ArenaRank, b.ArenaRank));
+			Arena.Result(W, b, a, true, v);
+			Assert.Equal((rb, ra), (a.ArenaRank, b.ArenaRank));
+			Assert.Equal((rb - ra, ra - rb), (a.ArenaLogs[^1].RankShift, b.ArenaLogs[^1].RankShift));
+			for (int i = 0; i < GameArenaMember.MAX_LOG_COUNT; i++)
+				Arena.Result(W, a, b, false, v);
+			Assert.Equal(GameArenaMember.MAX_LOG_COUNT, a.ArenaLogs.Count);
+			Assert.Equal(GameArenaMember.MAX_LOG_COUNT, b.ArenaLogs.Count);
+		}
 	}
 }

@@ -1,118 +1,168 @@
-using System.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 [Collection("engine")]
 public class EconomyTests
 {
-	readonly ITestOutputHelper output;
-	public EconomyTests(ITestOutputHelper output) { this.output = output; }
-
 	static Player ServerPlayer()
 	{
 		lock (GameServer.Program.World)
 			return GameServer.Program.World.Players.Find(p => p.Name == GamePlayer.LocalPlayer.name);
 	}
 
-	static void Menu(string user)
+	static int Has(int itemId)
+	{
+		lock (GameServer.Program.World)
+			return ServerPlayer().Item(itemId);
+	}
+
+	/// <summary>
+	/// The main menu of a new role with diamonds given by the server, as a reward would give them.
+	/// Until the tutorial battle can be played to its end, the cleared first level is written on
+	/// both sides and "Main" is loaded as the battle's return does.
+	/// </summary>
+	static void Menu(string user, int diamonds)
 	{
 		Play.NewAccount(user);
 		Play.Do("type UICreatRolePanel/rolename " + user);
 		Play.Do("click UICreatRolePanel/btnconfirm");
 		Play.Until(() => Application.loadedLevelName == DataSet.GetLevel(1).staticMap, "tutorial scene");
-		lock (GameServer.Program.World) { ServerPlayer().Score[0] = 3; }
+		Player sp = ServerPlayer();
+		lock (GameServer.Program.World)
+		{
+			sp.Score[0] = 3;
+			Purse.Give(sp.Account.Online, sp, GamePlayer.ITEM_DIAMOND_ID, diamonds);
+		}
 		GamePlayer.LocalPlayer.score[0] = 3;
 		Engine.Instance.LoadLevelAsync("Main", () => MainTable.Open());
-		Play.Until(() => MainTable.Instance != null, "menu");
+		Play.Until(() => MainTable.Instance != null && GamePlayer.LocalPlayer.diamond == diamonds, "menu");
 		Play.Do("wait 2");
 	}
 
 	[Fact]
-	public void Scratch2()
+	public void ShopItemIsBoughtAndTheShopRefreshed()
 	{
-		Menu("econom2");
-		Player sp = ServerPlayer();
-		lock (GameServer.Program.World) { Purse.Give(sp.Account.Online, sp, 2, 5000); }
-		Play.Until(() => GamePlayer.LocalPlayer.diamond == 5000, "diamonds");
+		Menu("econshop", 100);
+		Play.Do("click MainTable/addgold");
+		Play.UntilShown("BuyAttentionPanel/buybtn");
+		Play.Do("click BuyAttentionPanel/buybtn");
+		Play.UntilShown("BuyAttentionPanel/logs/log/gold_gain");
+		Play.Do("click BuyAttentionPanel/backbtn");
+		Play.Do("click MainTable/btns/shopBtn");
+		Play.UntilShown("ShopPanel/goods/item/name");
+		int gold = Has(GamePlayer.ITEM_GOLD_ID);
+		config_shop row = DataSet.GetShop(GamePlayer.LocalPlayer.Shop0.goods[0]);
+		Play.Do("click ShopPanel/goods/item");
+		Play.UntilShown("PopBuyPanel/btnbuy");
+		Play.Do("click PopBuyPanel/btnbuy");
+		Play.Until(() => PopBuyPanel.Instance == null, "bought");
+		Assert.True(ServerPlayer().Shops[0].Sold[0]);
+		Assert.Equal(gold - row.gold, Has(GamePlayer.ITEM_GOLD_ID));
+		Assert.Equal(row.number, Has(row.itemId));
+		Assert.Contains("ShopPanel/gold = " + (gold - row.gold), Play.Screen());
+
+		Play.Do("click ShopPanel/btnrefresh");
+		Play.UntilShown("Dialog/btnRoot/btnGreen");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.Until(() => !GamePlayer.LocalPlayer.Shop0.sold[0], "refreshed");
+		Assert.Equal(1, ServerPlayer().Shops[0].RefreshCount);
+		Assert.Equal(100 - DataSet.GetBuyGold(0).cost - DataSet.world.shop_item_refresh_cost[0], Has(GamePlayer.ITEM_DIAMOND_ID));
+		Assert.Contains("ShopPanel/diamond = " + Has(GamePlayer.ITEM_DIAMOND_ID), Play.Screen());
+	}
+
+	[Fact]
+	public void StaminaIsBoughtUpToTheVipTiersDailyCount()
+	{
+		Menu("econpower", 1000);
+		int power = GamePlayer.LocalPlayer.power;
+		int count = DataSet.GetVip(0).buy_power_count_everyday;
+		int spent = 0;
+		for (int i = 0; i <= count; i++)
+		{
+			Play.Do("click MainTable/addpowerbtn");
+			Play.UntilShown("BuyAttentionPanel/buybtn");
+			Play.Do("click BuyAttentionPanel/buybtn");
+			Play.UntilShown("Dialog/labelText");
+			if (i < count)
+				spent += DataSet.world.player_buy_power_cost[i];
+			else
+				Assert.Contains(DataSet.text("error_buy_count_full"), Play.Screen());
+			Play.Do("click Dialog");
+			BuyAttentionPanel.Close();
+		}
+		Assert.Equal(count, ServerPlayer().BuyPowerCount);
+		Assert.Equal(1000 - spent, Has(GamePlayer.ITEM_DIAMOND_ID));
+		Assert.Equal(power + count * DataSet.world.player_buy_power_number, Has(GamePlayer.ITEM_PWOER_ID));
+		Play.Do("wait 40");
+		Assert.Contains("MainTable/power = " + Has(GamePlayer.ITEM_PWOER_ID) + "/", Play.Screen());
+	}
+
+	[Fact]
+	public void TopUpIsRefusedAsUnpaidAndAPaidAnswerAddsNothingByItself()
+	{
+		Menu("econtopup", 0);
 		Play.Do("click MainTable/topupbtn");
-		Play.UntilShown("TopUpPanel/backbtn");
-		output.WriteLine(Play.Screen());
+		Play.UntilShown("TopUpPanel/panel1/orders/order/title");
 		Play.Do("click TopUpPanel/panel1/orders/order");
 		Play.UntilShown("Dialog/labelText");
-		output.WriteLine(Play.Screen());
+		Assert.Contains("Dialog/labelText = " + DataSet.text("ui_pay_fail"), Play.Screen());
 		Play.Do("click Dialog");
-		Play.Do("click TopUpPanel/backbtn");
-		Play.Until(() => MainTable.Instance != null, "menu");
-		Play.Do("wait 2");
-		Play.Do("click MainTable/btns/gainCardBtn");
-		Play.UntilShown("GainCardPanel/backbtn");
-		output.WriteLine(Play.Screen());
-		Play.Do("click GainCardPanel/gold1");
-		Play.UntilShown("PopGetOnePanel/confirmbtn");
-		output.WriteLine(Play.Screen());
-		Play.Do("click PopGetRobotPanel/state1");
-		Play.Do("click PopGetOnePanel/confirmbtn");
-		Play.Do("click GainCardPanel/diamond10");
-		Play.Until(() => PopGetTenPanel.Instance != null, "ten");
-		for (int i = 0; i < 400 && !Play.Screen().Contains("PopGetTenPanel/confirmbtn"); i++)
-		{
-			if (PopGetRobotPanel.Instance != null && PopGetRobotPanel.Instance.state1.gameObject.activeInHierarchy)
-				Play.Do("click PopGetRobotPanel/state1");
-			Play.Do("wait 3");
-		}
-		output.WriteLine(Play.Screen());
-		Play.Do("click PopGetTenPanel/confirmbtn");
-		Play.Do("click GainCardPanel/backbtn");
-		Play.Until(() => MainTable.Instance != null, "menu");
-		Play.Do("wait 2");
+
+		anysdk.AnySDKIAP.SetNextPaymentPaidForTest();
+		Play.Do("click TopUpPanel/panel1/orders/order");
+		Play.Do("wait 20");
+		Assert.DoesNotContain("Dialog/labelText", Play.Screen());
+		Assert.Equal(0, Has(GamePlayer.ITEM_DIAMOND_ID));
+		Assert.Equal(0, GamePlayer.LocalPlayer.diamond);
+	}
+
+	[Fact]
+	public void LuckyDrawTakesTheHalfPriceOnceAndLogsThePrize()
+	{
+		Menu("econlucky", 500);
 		Play.Do("click MainTable/ChouJiang");
-		Play.UntilShown("UILuckyPrizePanel/backbtn");
+		Play.UntilShown("UILuckyPrizePanel/buyone/price");
 		Play.Do("click UILuckyPrizePanel/buyone");
 		Play.UntilShown("PopGetOnePanel/confirmbtn");
-		output.WriteLine(Play.Screen());
+		int half = DataSet.world.luckyprize_choujiang_diamond / 2;
+		Assert.Equal(500 - half, Has(GamePlayer.ITEM_DIAMOND_ID));
+		Assert.Equal(1, ServerPlayer().LuckyHalfCount);
+		Play.Do("click PopGetOnePanel/confirmbtn");
+		Play.UntilShown("UILuckyPrizePanel/superegg_diamond = " + GameServer.Program.World.LuckyStore);
+		Play.Until(() => PopGetOnePanel.Instance == null, "prize closed");
+
+		Play.Do("click UILuckyPrizePanel/buyone");
+		Play.Until(() => Has(GamePlayer.ITEM_DIAMOND_ID) == 500 - half - DataSet.world.luckyprize_choujiang_diamond, "full price");
+		Play.UntilShown("PopGetOnePanel/confirmbtn");
 		Play.Do("click PopGetOnePanel/confirmbtn");
 		Play.Do("click UILuckyPrizePanel/mybuylog");
 		Play.UntilShown("mylogspanel/Panel/logs");
-		output.WriteLine(Play.Screen());
-		Play.Do("click UILuckyPrizePanel/backbtn");
-		Play.Until(() => MainTable.Instance != null, "menu");
-		Play.Do("wait 2");
-		Play.Do("click MainTable/actbtn");
-		Play.UntilShown("NationalDay/playerrank");
-		Play.Do("click NationalDay/randomgetcardbtn");
-		Play.UntilShown("PopGetOnePanel/confirmbtn");
-		Play.Do("wait 5");
-		output.WriteLine(Play.Screen());
-		lock (GameServer.Program.World) output.WriteLine("server diamonds " + sp.Item(2) + " gold " + sp.Item(1) + " cards " + sp.Cards.Count + " holiday " + sp.Item(6));
+		Assert.Contains(ServerPlayer().LuckyLogs[1], Play.Screen());
 	}
 
 	[Fact]
-	public void Scratch()
+	public void HolidayEventOpensAndRefusesTheRewardBeforeThePoints()
 	{
-		Menu("econom1");
-		Player sp = ServerPlayer();
-		lock (GameServer.Program.World) { sp.Items[1] = 5000; }
-		GamePlayer.LocalPlayer.diamond = 5000;
-		Play.Do("click MainTable/addgold");
-		Play.UntilShown("BuyAttentionPanel/buybtn");
-		output.WriteLine(Play.Screen());
-		Play.Do("click BuyAttentionPanel/buybtn");
-		Play.Until(() => GamePlayer.LocalPlayer.gold > 0, "gold");
-		Play.Do("wait 30");
-		output.WriteLine(Play.Screen());
-		Play.Do("click BuyAttentionPanel/backbtn");
+		Menu("econholiday", 0);
+		Play.Do("click MainTable/actbtn");
+		Play.UntilShown("NationalDay/playerrank");
+		Assert.Contains("NationalDay/actname = " + DataSet.world.holiday_name, Play.Screen());
+		Play.Do("click NationalDay/getrewardbtn");
+		Play.UntilShown("Dialog/labelText = " + DataSet.text("error_holiday_score_low"));
+		Assert.False(ServerPlayer().HolidayRewardTaken);
+	}
+
+	[Fact]
+	public void ShopRefreshWithoutDiamondsIsRefused()
+	{
+		Menu("econpoor", 0);
 		Play.Do("click MainTable/btns/shopBtn");
 		Play.UntilShown("ShopPanel/btnrefresh");
-		output.WriteLine(Play.Screen());
-		Play.Do("click ShopPanel/goods/item");
-		Play.UntilShown("PopBuyPanel/btnbuy");
-		output.WriteLine(Play.Screen());
-		Play.Do("click PopBuyPanel/btnbuy");
-		Play.Until(() => GamePlayer.LocalPlayer.Shop0.sold[0], "sold");
 		Play.Do("click ShopPanel/btnrefresh");
-		Play.Do("wait 2");
-		output.WriteLine(Play.Screen());
+		Play.UntilShown("Dialog/btnRoot/btnGreen");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.UntilShown("Dialog/labelText = " + DataSet.text("error_money_less"));
+		Assert.Equal(0, ServerPlayer().Shops[0].RefreshCount);
 	}
 }

@@ -15,23 +15,11 @@ public class SocialTests
 			return GameServer.Program.World.Players.Find(p => p.Name == GamePlayer.LocalPlayer.name);
 	}
 
-	static void Menu(string user)
-	{
-		Play.NewAccount(user);
-		Play.Do("type UICreatRolePanel/rolename " + user);
-		Play.Do("click UICreatRolePanel/btnconfirm");
-		Play.Until(() => Application.loadedLevelName == DataSet.GetLevel(1).staticMap, "tutorial scene");
-		lock (GameServer.Program.World) { ServerPlayer().Score[0] = 3; }
-		GamePlayer.LocalPlayer.score[0] = 3;
-		Engine.Instance.LoadLevelAsync("Main", () => MainTable.Open());
-		Play.Until(() => MainTable.Instance != null, "menu");
-		Play.Do("wait 2");
-	}
-
 	[Fact]
 	public void GmMailWithAnAttachmentIsReadAndTaken()
 	{
-		Menu("mailer1");
+		Play.ToMainMenu("mailer1");
+		int diamonds = GamePlayer.LocalPlayer.diamond;
 		Play.Do("click MainTable/com/switchbtn");
 		Play.Do("type MainTable/com/bigcommunity/input GMTool");
 		Play.Do("click MainTable/com/bigcommunity/deliver");
@@ -52,20 +40,20 @@ public class SocialTests
 		Play.UntilShown("UIPanelMail/content = Hello pilot");
 		Play.Do("click UIPanelMail/btnClose");
 		Play.UntilShown("UIPanelMailBox/list/mail/read = read");
-		Assert.Equal(5, GamePlayer.LocalPlayer.diamond);
+		Assert.Equal(diamonds + 5, GamePlayer.LocalPlayer.diamond);
 		lock (GameServer.Program.World)
 		{
 			Mail m = ServerPlayer().Mails[0];
 			Assert.Equal((int)GameMail.SMailState.HaveRead, m.State);
 			Assert.Equal(0, m.Diamond);
-			Assert.Equal(5, ServerPlayer().Item(GamePlayer.ITEM_DIAMOND_ID));
+			Assert.Equal(diamonds + 5, ServerPlayer().Item(GamePlayer.ITEM_DIAMOND_ID));
 		}
 	}
 
 	[Fact]
 	public void FriendRequestIsAcceptedByTheOtherPlayerAndBlessed()
 	{
-		Menu("friend1");
+		Play.ToMainMenu("friend1");
 		Peer buddy = new Peer("buddy1");
 		Play.Do("click MainTable/friendsbtn");
 		Play.UntilShown("UIFriendsPanel/state1/myfriendsnum = 0/30");
@@ -93,7 +81,7 @@ public class SocialTests
 	[Fact]
 	public void ChatLinesReachTheOtherPlayer()
 	{
-		Menu("talker1");
+		Play.ToMainMenu("talker1");
 		Peer buddy = new Peer("buddy2");
 		Play.Do("click MainTable/com/switchbtn");
 		Play.Do("type MainTable/com/bigcommunity/input hello all");
@@ -112,7 +100,9 @@ public class SocialTests
 	[Fact]
 	public void TaskRewardAndDailySignInAreTaken()
 	{
-		Menu("tasker1");
+		Play.ToMainMenu("tasker1");
+		int gold = GamePlayer.LocalPlayer.gold;
+		lock (GameServer.Program.World) { ServerPlayer().Exp = GamePlayer.LocalPlayer.exp = 0; }
 		Play.Do("click MainTable/btns/taskBtn");
 		Play.UntilShown("TaskPanel/list/task/GetAwardBtn/Label = Claim");
 		Play.Do("click TaskPanel/list/task/GetAwardBtn");
@@ -122,7 +112,7 @@ public class SocialTests
 		Play.UntilShown("UIDaySignPanel/days/day/canmark = today");
 		Play.Do("click UIDaySignPanel/days/day");
 		Play.UntilShown("UIDaySignPanel/days/day/signedmark = signed");
-		Assert.Equal(DataSet.GetTask(101).num1, GamePlayer.LocalPlayer.gold);
+		Assert.Equal(gold + DataSet.GetTask(101).num1, GamePlayer.LocalPlayer.gold);
 		lock (GameServer.Program.World)
 			Assert.Equal(new[] { 1, 101 }, ServerPlayer().TasksDone.OrderBy(x => x));
 	}
@@ -130,15 +120,17 @@ public class SocialTests
 	[Fact]
 	public void GuideStepsThroughItsScreensAndEnds()
 	{
-		Menu("guided1");
+		Play.NewAccount("guided1");
+		Play.Do("type UICreatRolePanel/rolename guided1");
+		Play.Do("click UICreatRolePanel/btnconfirm");
+		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/gold = "), "tutorial level won", 20000);
+		Play.Until(() => Click("UIPanelBattleSuccess/btnReturn") || UIPanelGuide.Instance != null, "back to the menu");
 		Play.UntilShown("UIGuide/dialog/text = " + DataSet.text("guide_2_1"));
 		Play.Do("click UIGuide/mask");
 		Play.UntilShown("UIGuide/dialog/text = " + DataSet.text("guide_2_2"));
 		Play.Do("click UIGuide/mask");
 		Play.Until(() => GamePlayer.LocalPlayer.guides[1], "guide end acknowledged");
-		Play.Do("click UIGuide/mask");
-		Play.Do("click UIGuide/mask");
-		Play.Until(() => UIPanelGuide.Instance == null, "guide closed");
+		Play.Until(() => !Click("UIGuide/mask"), "guide closed");
 		lock (GameServer.Program.World)
 			Assert.True(ServerPlayer().Guides[1]);
 	}
@@ -146,7 +138,7 @@ public class SocialTests
 	[Fact]
 	public void NameAndIconChangeForDiamondsAndAWrongGiftCodeIsRefused()
 	{
-		Menu("settler1");
+		Play.ToMainMenu("settler1");
 		lock (GameServer.Program.World) { ServerPlayer().Items[GamePlayer.ITEM_DIAMOND_ID - 1] = 100; }
 		GamePlayer.LocalPlayer.diamond = 100;
 		Play.Do("click MainTable/set");
@@ -173,7 +165,7 @@ public class SocialTests
 	[Fact]
 	public void PasswordChangesWithTheBoundQuestion()
 	{
-		Menu("binder1");
+		Play.ToMainMenu("binder1");
 		Play.Do("click MainTable/set");
 		Play.Do("click SystemSetPanel/stui/btnBindAccount");
 		Play.Do("type UIBindAccount/inputQuestion Pet?");
@@ -181,6 +173,9 @@ public class SocialTests
 		Play.Do("click UIBindAccount/btnOK");
 		Play.UntilShown("Dialog/labelText = " + DataSet.text("ui_bound_success"));
 		Play.Start();
+		Play.UntilShown("SelectLanguage/Content/English");
+		Play.Do("click English");
+		Play.Do("click ConfirmBtn");
 		Play.UntilShown("Login/loginBtn = [button]");
 		Play.Do("click Login/loginBtn");
 		Play.UntilShown("UIPanelCreateAccount/btnOK");
@@ -222,6 +217,13 @@ public class SocialTests
 		Assert.Equal(0, Reward(a, sign));
 		a.Close();
 		b.Close();
+	}
+
+	static bool Click(string path)
+	{
+		StringWriter w = new StringWriter();
+		UnityEngine.Internal.Player.Command("click " + path, w);
+		return w.ToString().Length == 0;
 	}
 
 	static string Ack(Peer p, long id, int type, object body)

@@ -4,16 +4,83 @@ using Xunit;
 [Collection("engine")]
 public class StoryLevelTests
 {
+	static GameServer.Player Server(string name)
+	{
+		lock (GameServer.Program.World)
+			return GameServer.Program.World.FindPlayerByName(name);
+	}
+
+	// From UIFighting: the gate's click (the N-th gate has no path of its own on screen), then "fight".
+	static void Fight(int gate)
+	{
+		UIFighting.Instance.gateObj[gate].gameObject.SendMessage("OnClick");
+		Play.UntilShown("PopFightPanel/fighting");
+		Play.Do("click PopFightPanel/fighting");
+		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/gold = ") || Play.Screen().Contains("UIPanelBattleFailed/spriteBG"), "battle result", 20000);
+	}
+
 	[Fact]
-	public void TutorialLevelIsWonAndTheServerKeepsTheReward()
+	public void ChosenLevelIsWonWithTheChangedTeamAndTheServerKeepsTheReward()
 	{
 		Play.ToMainMenu("story1");
-		GameServer.Player p = GameServer.Program.World.FindPlayerByName("story1");
+		GameServer.Player p = Server("story1");
 		config_level level = DataSet.GetLevel(1);
-		Assert.True(p.Score[0] >= 1);
 		Assert.Equal(level.gold, p.Item(GamePlayer.ITEM_GOLD_ID));
-		Assert.Equal(level.playerExp, p.Exp);
-		Assert.Equal(p.Score[0], GamePlayer.LocalPlayer.score[0]);
 		Assert.Contains("MainTable/gold = " + level.gold, Play.Screen());
+
+		Play.Do("click MainTable/btns/fightingBtn");
+		Play.UntilShown("UIFighting/Gateslist/Gate/gatename = " + level.name);
+		Play.Do("click UIFighting/Gateslist/Gate");
+		Play.UntilShown("PopFightPanel/fighting");
+		Play.Do("click PopFightPanel/group/slot0");
+		Assert.Equal(0, PopFightPanel.Instance.rtid[0]);
+		Play.Do("click PopFightPanel/list/Robot");
+		Assert.Equal(p.Cards[0].Id, PopFightPanel.Instance.rtid[0]);
+		Play.Do("click PopFightPanel/fighting");
+		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/gold = +" + level.gold), "second win", 20000);
+
+		Assert.Equal(2 * level.gold, p.Item(GamePlayer.ITEM_GOLD_ID));
+		Assert.Equal(2, p.Count[0]);
+		Assert.Equal(p.Cards[0].Id, p.Group[0]);
+		Assert.Equal(2 * level.playerExp, GamePlayer.LocalPlayer.exp);
+	}
+
+	[Fact]
+	public void LockedLevelsAreRefusedALossKeepsNothingAndASweepTakesATicket()
+	{
+		Play.ToMainMenu("story2");
+		GameServer.Player p = Server("story2");
+		Play.Do("click MainTable/btns/fightingBtn");
+		Play.UntilShown("UIFighting/Gateslist/Gate");
+
+		// Level 3 is locked until level 2 is cleared: the gate does nothing.
+		UIFighting.Instance.gateObj[2].gameObject.SendMessage("OnClick");
+		Assert.Null(PopFightPanel.Instance);
+		Fight(1);
+		Assert.True(p.Score[1] > 0);
+		Play.Do("click UIPanelBattleSuccess/btnReturn");
+		Play.Until(() => UIFighting.Instance != null && UIFighting.Instance.gateObj.Count > 0, "back to the levels");
+		Play.Until(() => Play.Screen().Contains("UIFighting/Gateslist/Gate"), "levels shown");
+
+		// Level 3's boss beats a lone robot: the failure panel, no stars, stamina kept.
+		int power = p.Item(GamePlayer.ITEM_PWOER_ID);
+		Fight(2);
+		Assert.Contains("UIPanelBattleFailed/spriteBG", Play.Screen());
+		Play.Until(() => p.BattleLevel == 0, "loss reported");
+		Assert.Equal(0, p.Score[2]);
+		Assert.Equal(power, p.Item(GamePlayer.ITEM_PWOER_ID));
+		Play.Do("click UIPanelBattleFailed/spriteBG");
+		Play.Until(() => Play.Screen().Contains("UIFighting/Gateslist/Gate"), "levels after the loss");
+
+		// The tutorial's three stars and a ticket allow a sweep; the server refuses one of a level without them.
+		UIFighting.Instance.gateObj[0].gameObject.SendMessage("OnClick");
+		Play.UntilShown("PopFightPanel/btnquickattack");
+		int gold = p.Item(GamePlayer.ITEM_GOLD_ID);
+		Play.Do("click PopFightPanel/btnquickattack");
+		Play.UntilShown("PopQuickBattleGainPanel/onelistpanel/rewardsgold = X" + DataSet.GetLevel(1).gold);
+		Assert.Equal(gold + DataSet.GetLevel(1).gold, p.Item(GamePlayer.ITEM_GOLD_ID));
+		Assert.Equal(power - DataSet.GetLevel(1).power, p.Item(GamePlayer.ITEM_PWOER_ID));
+		Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_SweepLevel, new GameWorld.Msg_c2s_SweepLevel { levelId = 3 });
+		Play.UntilShown(DataSet.GetErrorString("error_level_not_three_star"));
 	}
 }

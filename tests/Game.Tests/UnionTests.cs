@@ -89,14 +89,16 @@ public class UnionTests
 	{
 		Play.ToMainMenu("uniona1");
 		Union u = NewUnion(Other("Xenia"), "Night Owls");
-		OpenUnion("union1/searchinput");
+		NewUnion(Other("Yannick"), "Day Larks");
+		OpenUnion("union1/list/union/unionname = Day Larks");
 		Play.Do("type union1/searchinput " + u.Guid);
 		Play.Do("click union1/searchbtn");
 		Play.Until(() => Play.Screen().Split('\n').Count(l => l.Contains("list/union/unionname = ")) == 1 && Play.Screen().Contains("union/unionname = Night Owls"), "search result");
+		Play.Do("wait 1");
 		Play.Do("click union1/list/union/joinbtn");
-		Play.UntilShown("union/joinbtn/Label = Applied");
 		Player me = Me();
-		Assert.True(OnServer(() => u.Asks.Contains(me)));
+		Play.Until(() => OnServer(() => u.Asks.Contains(me)), "request kept");
+		Play.UntilShown("union/joinbtn/Label = Applied");
 	}
 
 	[Fact]
@@ -161,7 +163,7 @@ public class UnionTests
 	}
 
 	[Fact]
-	public void AColonelDeclaresWarOnALandAndChecksItsMap()
+	public void TheCommanderDeclaresWarOnALandAndChecksItsMap()
 	{
 		Play.ToMainMenu("uniont1");
 		Player me = Me();
