@@ -35,6 +35,7 @@ namespace GameServer
 	public static class CardHandler
 	{
 		public const string ITEM_LESS = "error_item_not_enough";
+		const int FRAGMENTS = 20;
 
 		public static bool Handle(Session s, Player p, Msg msg)
 		{
@@ -345,36 +346,42 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Item types the laboratory uses: 3 exp (no card: refused), 4 gold pack (arg1 gold each),
-		/// 5 diamond pack (arg1 diamonds each), 0 with canUse: taken with no further effect.
+		/// Item types the laboratory uses: 4 gold pack (arg1 gold each), 5 diamond pack (arg1
+		/// diamonds each), others with canUse: taken with no further effect. Results as
+		/// UILaboratory.OnUseItemAck reads them: 1 used, -1 not held, -2 not usable, 0 no such item.
 		/// </summary>
 		static int UseItem(Session s, Player p, GamePlayer.Msg_c2s_UseItem req)
 		{
 			config_item item = DataSet.GetItem(req.itemId);
 			int count = Math.Max(1, req.count);
-			if (item == null || item.canUse == 0 || item.type == 3 || item.type == (int)enumItemType.Equip)
-				return 1;
+			if (item == null)
+				return 0;
+			if (item.canUse == 0 || item.type == 3 || item.type == (int)enumItemType.Equip)
+				return -2;
 			if (!Purse.Pay(s, p, req.itemId, count))
-				return 2;
+				return -1;
 			if (item.type == 4)
 				Purse.Give(s, p, GamePlayer.ITEM_GOLD_ID, item.arg1 * count);
 			else if (item.type == 5)
 				Purse.Give(s, p, GamePlayer.ITEM_DIAMOND_ID, item.arg1 * count);
-			return 0;
+			return 1;
 		}
 
 		/// <summary>
-		/// A sellable item gives its price in gold each.
+		/// A sellable item gives its price in gold each: 1 sold, -1 not held, -2 not sellable,
+		/// 0 no such item (as OnSellItemAck reads them).
 		/// </summary>
 		static int Sell(Session s, Player p, GamePlayer.Msg_c2s_SellItem req)
 		{
 			config_item item = DataSet.GetItem(req.itemId);
-			if (item == null || item.canSell == 0 || req.count <= 0)
-				return 1;
+			if (item == null)
+				return 0;
+			if (item.canSell == 0 || req.count <= 0)
+				return -2;
 			if (!Purse.Pay(s, p, req.itemId, req.count))
-				return 2;
+				return -1;
 			Purse.Give(s, p, GamePlayer.ITEM_GOLD_ID, item.price * req.count);
-			return 0;
+			return 1;
 		}
 
 		/// <summary>
@@ -395,24 +402,23 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A robot's fragments (an item of type 2, arg1 = card id, price = the fragments it takes)
-		/// make the card when the player does not own one of its kind yet.
+		/// A robot's fragments (an item of type 2, arg1 = card id) make the card when the player
+		/// does not own one of its kind yet: 20 of them, as PopPartsPanel shows, and the price in
+		/// gold. Results as OnCompoundCardAck reads them: 1 made, -1 too few, 0 not compoundable.
 		/// </summary>
 		static void CompoundCard(Session s, Player p, int id)
 		{
 			GamePlayer.Msg_s2c_CompoundCardAck ack = new GamePlayer.Msg_s2c_CompoundCardAck();
 			config_item item = DataSet.GetItem(id);
 			config_card cfg = item != null && item.type == 2 ? DataSet.GetCard(item.arg1) : null;
-			int need = item != null ? Math.Max(1, item.num1) : 0;
-			if (cfg == null)
-				ack.result = 1;
-			else if (p.Cards.Exists(c => DataSet.GetCard(c.BaseId).ssId == cfg.ssId))
-				ack.result = 2;
-			else if (!Purse.Pay(s, p, id, need))
-				ack.result = 3;
+			if (cfg == null || p.Cards.Exists(c => DataSet.GetCard(c.BaseId).ssId == cfg.ssId))
+				ack.result = 0;
+			else if (!PayAll(s, p, id, FRAGMENTS, GamePlayer.ITEM_GOLD_ID, item.price))
+				ack.result = -1;
 			else
 			{
 				Card c = AddCard(s, p, cfg.id);
+				ack.result = 1;
 				ack.cardId = c.BaseId;
 				ack.star = c.Star;
 			}
@@ -420,26 +426,25 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Breaking equipment gives its compound parts back (item1, num1 each piece).
+		/// Breaking equipment gives its kn (item 11) each piece, as EquipBroken previews it.
 		/// </summary>
 		static string BreakEquip(Session s, Player p, GamePlayer.Msg_c2s_BreakEquip req)
 		{
 			if (req.equips == null || req.numbers == null || req.equips.Length != req.numbers.Length)
 				return "error_item_cant_break";
+			int kn = 0;
 			for (int i = 0; i < req.equips.Length; i++)
 			{
 				config_item item = DataSet.GetItem(req.equips[i]);
-				if (item == null || item.type != (int)enumItemType.Equip || item.item1 == 0 || req.numbers[i] <= 0)
+				if (item == null || item.type != (int)enumItemType.Equip || req.numbers[i] <= 0)
 					return "error_item_cant_break";
 				if (p.Item(req.equips[i]) < req.numbers[i])
 					return ITEM_LESS;
+				kn += DataSet.GetEquip(item.arg1).kn * req.numbers[i];
 			}
 			for (int i = 0; i < req.equips.Length; i++)
-			{
-				config_item item = DataSet.GetItem(req.equips[i]);
 				Purse.Pay(s, p, req.equips[i], req.numbers[i]);
-				Purse.Give(s, p, item.item1, item.num1 * req.numbers[i]);
-			}
+			Purse.Give(s, p, GamePlayer.ITEM_ID_KN, kn);
 			return string.Empty;
 		}
 

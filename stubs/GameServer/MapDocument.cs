@@ -91,11 +91,7 @@ namespace GameServer
 		/// </summary>
 		public static void AddCharactor(World world, Doc d, long id, long mapId, Player p, Card card, int x, int y, int dir)
 		{
-			Doc cardDoc = new Doc();
-			PlayerDocument.AddCard(cardDoc, card, 0);
-			NetSerialize loaded = new NetSerialize();
-			loaded.fromJSONString(cardDoc.ToJSON());
-			GameCard gc = (GameCard)loaded.Objects[0];
+			GameCard gc = Arena.LoadCard(card);
 
 			SkillState[] skills = {
 				Clone(world, card.Skill1), Clone(world, card.Skill2),
@@ -139,7 +135,6 @@ namespace GameServer
 			});
 			foreach (SkillState s in skills)
 				PlayerDocument.AddSkill(d, s);
-			loaded.Release();
 		}
 
 		/// <summary>

@@ -51,13 +51,8 @@ namespace GameServer
 				Card card = cards[i];
 				Actors.Add(id);
 				writers.Add(() => MapDocument.AddCharactor(world, doc, id, MapId, p, card, x, y, dir));
-				Doc cardDoc = new Doc();
-				PlayerDocument.AddCard(cardDoc, card, 0);
-				NetSerialize loaded = new NetSerialize();
-				loaded.fromJSONString(cardDoc.ToJSON());
-				GameCard gc = (GameCard)loaded.Objects[0];
+				GameCard gc = Arena.LoadCard(card);
 				units.Add(new Unit { Id = id, Group = PLAYER_GROUP, X = x, Y = y, Hp = gc.maxhp(), Atk = (int)(gc.atk() * AtkRate), Def = gc.pdef(), Hit = gc.hit(), Eva = gc.eva(), Skill = DataSet.GetCard(card.BaseId).attackSkill });
-				loaded.Release();
 			}
 		}
 

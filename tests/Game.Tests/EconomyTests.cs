@@ -117,6 +117,11 @@ public class EconomyTests
 		Assert.Equal(0, GamePlayer.LocalPlayer.diamond);
 	}
 
+	static void PrizeShown()
+	{
+		Play.Until(() => PopGetOnePanel.Instance != null && PopGetOnePanel.Instance.confirmbtn.gameObject.activeInHierarchy, "prize");
+	}
+
 	[Fact]
 	public void LuckyDrawTakesTheHalfPriceOnceAndLogsThePrize()
 	{
@@ -124,17 +129,19 @@ public class EconomyTests
 		Play.Do("click MainTable/ChouJiang");
 		Play.UntilShown("UILuckyPrizePanel/buyone/price");
 		Play.Do("click UILuckyPrizePanel/buyone");
-		Play.UntilShown("PopGetOnePanel/confirmbtn");
+		PrizeShown();
 		int half = DataSet.world.luckyprize_choujiang_diamond / 2;
 		Assert.Equal(500 - half, Has(GamePlayer.ITEM_DIAMOND_ID));
 		Assert.Equal(1, ServerPlayer().LuckyHalfCount);
-		Play.Do("click PopGetOnePanel/confirmbtn");
+		var w = new System.IO.StringWriter(); UnityEngine.Internal.Player.Command("click PopGetOnePanel/confirmbtn", w); System.Console.WriteLine("DBG click [" + w + "] " + (PopGetOnePanel.Instance != null));
+		Play.Do("wait 1");
 		Play.UntilShown("UILuckyPrizePanel/superegg_diamond = " + GameServer.Program.World.LuckyStore);
+		System.Console.WriteLine("DBG inst " + (PopGetOnePanel.Instance != null) + " " + (PopGetOnePanel.Instance != null ? PopGetOnePanel.Instance.gameObject.activeInHierarchy.ToString() : ""));
 		Play.Until(() => PopGetOnePanel.Instance == null, "prize closed");
 
 		Play.Do("click UILuckyPrizePanel/buyone");
 		Play.Until(() => Has(GamePlayer.ITEM_DIAMOND_ID) == 500 - half - DataSet.world.luckyprize_choujiang_diamond, "full price");
-		Play.UntilShown("PopGetOnePanel/confirmbtn");
+		PrizeShown();
 		Play.Do("click PopGetOnePanel/confirmbtn");
 		Play.Do("click UILuckyPrizePanel/mybuylog");
 		Play.UntilShown("mylogspanel/Panel/logs");

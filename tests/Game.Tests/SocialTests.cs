@@ -58,6 +58,8 @@ public class SocialTests
 		Play.Do("click MainTable/friendsbtn");
 		Play.UntilShown("UIFriendsPanel/state1/myfriendsnum = 0/30");
 		Play.Do("click UIFriendsPanel/tabs/newfriendsbtn");
+		Play.Do("type UIFriendsPanel/state2/input buddy1");
+		Play.Do("click UIFriendsPanel/state2/searchbtn");
 		Play.UntilShown("UIFriendsPanel/list/player/name = buddy1");
 		Play.Do("click UIFriendsPanel/list/player/addbtn");
 		buddy.Wait(buddy.Player.FriendMgrId, (int)GameFriendMgr.MsgType.eMT_s2c_AddAsk);
@@ -124,7 +126,7 @@ public class SocialTests
 		Play.Do("type UICreatRolePanel/rolename guided1");
 		Play.Do("click UICreatRolePanel/btnconfirm");
 		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/gold = "), "tutorial level won", 20000);
-		Play.Until(() => Click("UIPanelBattleSuccess/btnReturn") || UIPanelGuide.Instance != null, "back to the menu");
+		Play.Until(() => { Click("UIPanelBattleSuccess/btnReturn"); return Play.Screen().Contains("MainTable/playername"); }, "back to the menu");
 		Play.UntilShown("UIGuide/dialog/text = " + DataSet.text("guide_2_1"));
 		Play.Do("click UIGuide/mask");
 		Play.UntilShown("UIGuide/dialog/text = " + DataSet.text("guide_2_2"));
