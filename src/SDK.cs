@@ -199,7 +199,8 @@ public class SDK : MonoBehaviour
             case UserActionResultCode.kAntiAddictionQuery:
                 {
                     AntiAddictionQueryAck ack = JSON.ToObject<AntiAddictionQueryAck>(message);
-                    if (ack.error_code == 0)
+                    // The query runs at login, before a new account has a role to flag.
+                    if (ack.error_code == 0 && GamePlayer.LocalPlayer != null)
                     {
                         // Only the first entry is read. Status 0 also asks for real-name
                         // registration when the channel supports it, 1 only flags anti-addiction,

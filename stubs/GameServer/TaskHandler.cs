@@ -1,8 +1,8 @@
 // The server stand-in's tasks (GamePlayer 28 → 29, 30 → 31), daily sign-in (the tasks of show type
 // 5) and guide ends (51 → 52). A task's script and args say when it is done:
-//   ""      always;            "level" N   the player's level is N or more;
-//   "pass" L  level L cleared; "guide" G   guide G ended;
-//   "friends" N  N friends or more;        "sign"  the first sign-in day not yet taken, once a day.
+//   "level" N   the player's level is N or more;  "pass" L  level L cleared;  "guide" G  guide G ended;
+//   "friends" N  N friends or more;        "spend" N   N diamonds spent or more;
+//   "sign"  the first sign-in day not yet taken, once a day; any other (top-up tasks) never.
 using System;
 using System.Collections.Generic;
 using P = GamePlayer.MsgType;
@@ -70,6 +70,15 @@ namespace GameServer
 			return list;
 		}
 
+		/// <summary>
+		/// CheckNewInfoAck's flags: a task of TaskPanel's tabs (show types 0-4) to take, a sign-in day to take.
+		/// </summary>
+		public static void NewInfo(Player p, GamePlayer.Msg_s2c_CheckNewInfoAck ack)
+		{
+			ack.new_task = DataSet.task.Exists(t => t.showType >= 0 && t.showType <= 4 && State(p, t) == (int)task_state.TASK_STATE_READY);
+			ack.new_login = DataSet.task.Exists(t => t.showType == (int)TaskShowType.ONLY_1 && State(p, t) == (int)task_state.TASK_STATE_READY);
+		}
+
 		public static int State(Player p, config_task t)
 		{
 			if (p.TasksDone.Contains(t.id))
@@ -83,8 +92,6 @@ namespace GameServer
 			int.TryParse(t.args, out n);
 			switch (t.script ?? string.Empty)
 			{
-				case "":
-					return true;
 				case "level":
 					return p.Level >= n;
 				case "pass":
@@ -93,6 +100,8 @@ namespace GameServer
 					return n >= 1 && n <= p.Guides.Length && p.Guides[n - 1];
 				case "friends":
 					return p.Friends.Count >= n;
+				case "spend":
+					return p.SpentDiamonds >= n;
 				case "sign":
 					if (p.LastSign.Date == DateTime.Today)
 						return false;
@@ -111,6 +120,8 @@ namespace GameServer
 				have = p.Level;
 			else if (t.script == "friends")
 				have = p.Friends.Count;
+			else if (t.script == "spend")
+				have = p.SpentDiamonds;
 			if (have < 0)
 				return State(p, t) == (int)task_state.TASK_STATE_UNavailabel ? "0/1" : "1/1";
 			return string.Format("{0}/{1}", Math.Min(have, n), n);

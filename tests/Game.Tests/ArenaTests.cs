@@ -13,20 +13,9 @@ public class ArenaTests
 			return W.Players.Find(p => p.Name == name);
 	}
 
-	/// <summary>
-	/// A new role past the tutorial, at the level that opens the battle's auto button.
-	/// </summary>
 	static void Menu(string user)
 	{
-		Play.NewAccount(user);
-		Play.Do("type UICreatRolePanel/rolename " + user);
-		Play.Do("click UICreatRolePanel/btnconfirm");
-		Play.Until(() => Application.loadedLevelName == DataSet.GetLevel(1).staticMap, "tutorial scene");
-		lock (W) { ServerPlayer(user).Score[0] = 3; ServerPlayer(user).Level = 5; }
-		GamePlayer.LocalPlayer.score[0] = 3;
-		GamePlayer.LocalPlayer.level = 5;
-		Engine.Instance.LoadLevelAsync("Main", () => MainTable.Open());
-		Play.Until(() => MainTable.Instance != null, "menu");
+		Play.ToMainMenu(user);
 		Play.Do("wait 2");
 	}
 
@@ -104,6 +93,9 @@ public class ArenaTests
 		Rival("rivalB");
 		Menu("arena2");
 		Player me = ServerPlayer("arena2");
+		// The battle's auto button shows from level 5.
+		lock (W) me.Level = 5;
+		GamePlayer.LocalPlayer.level = 5;
 		Play.Do("click MainTable/btns/groupBtn");
 		Play.UntilShown("UIPanelGroup/panel/start/btnSearch");
 		Play.Do("click UIPanelGroup/panel/start/btnSearch");

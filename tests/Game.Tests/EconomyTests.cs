@@ -133,10 +133,8 @@ public class EconomyTests
 		int half = DataSet.world.luckyprize_choujiang_diamond / 2;
 		Assert.Equal(500 - half, Has(GamePlayer.ITEM_DIAMOND_ID));
 		Assert.Equal(1, ServerPlayer().LuckyHalfCount);
-		var w = new System.IO.StringWriter(); UnityEngine.Internal.Player.Command("click PopGetOnePanel/confirmbtn", w); System.Console.WriteLine("DBG click [" + w + "] " + (PopGetOnePanel.Instance != null));
-		Play.Do("wait 1");
+		Play.Do("click PopGetOnePanel/confirmbtn");
 		Play.UntilShown("UILuckyPrizePanel/superegg_diamond = " + GameServer.Program.World.LuckyStore);
-		System.Console.WriteLine("DBG inst " + (PopGetOnePanel.Instance != null) + " " + (PopGetOnePanel.Instance != null ? PopGetOnePanel.Instance.gameObject.activeInHierarchy.ToString() : ""));
 		Play.Until(() => PopGetOnePanel.Instance == null, "prize closed");
 
 		Play.Do("click UILuckyPrizePanel/buyone");

@@ -100,11 +100,14 @@ public static class Play
 		Do("click UICreatRolePanel/btnconfirm");
 		Until(() => Screen().Contains("UIPanelBattleSuccess/gold = "), "tutorial level won", 20000);
 		Until(() => { Click("UIPanelBattleSuccess/btnReturn"); return Screen().Contains("MainTable/playername"); }, "main menu");
+		Until(() => Click("UIGuide/mask"), "main menu guide");
 		Until(() => !Click("UIGuide/mask"), "main menu guide read");
 	}
 
-	// Clicks the object when it is on screen; false when it is not.
-	static bool Click(string path)
+	/// <summary>
+	/// Clicks the object when it is on screen; false when it is not.
+	/// </summary>
+	public static bool Click(string path)
 	{
 		StringWriter w = new StringWriter();
 		UnityEngine.Internal.Player.Command("click " + path, w);

@@ -1,33 +1,15 @@
 using GameServer;
 using Xunit;
 
+// The robot, pilot and item jobs from the main menu. After the tutorial level a role holds 200 gold,
+// card 1 (Striker, pilot Ray) and the level's drops: items 22 (Long Rifle), 41 and 48 (Heavy Rifle).
 [Collection("engine")]
 public class RobotTests
 {
-	/// <summary>
-	/// A new role whose tutorial the server counts as passed, logged in again up to the main menu.
-	/// </summary>
 	static Player ToMainMenu(string user)
 	{
-		Play.NewAccount(user);
-		Play.Do("type UICreatRolePanel/rolename " + user);
-		Play.Do("click UICreatRolePanel/btnconfirm");
-		Play.Until(() => UnityEngine.Application.loadedLevelName == DataSet.GetLevel(1).staticMap, "tutorial scene");
-		Player p = GameServer.Program.World.FindPlayerByName(user);
-		lock (GameServer.Program.World)
-			p.Score[0] = 3;
-		Play.Start();
-		Play.UntilShown("SelectLanguage/Content/English");
-		Play.Do("click English");
-		Play.Do("click ConfirmBtn");
-		Play.UntilShown("Login/loginBtn = [button]");
-		Play.Do("click Login/loginBtn");
-		Play.UntilShown("UIPanelCreateAccount/btnOK");
-		Play.Do("type UIPanelCreateAccount/account " + user);
-		Play.Do("type UIPanelCreateAccount/password secret1");
-		Play.Do("click UIPanelCreateAccount/btnOK");
-		Play.Until(() => MainTable.Instance != null, "main menu");
-		return p;
+		Play.ToMainMenu(user);
+		return GameServer.Program.World.FindPlayerByName(user);
 	}
 
 	/// <summary>
@@ -40,11 +22,17 @@ public class RobotTests
 		Play.Until(() => GamePlayer.LocalPlayer.Package.ItemNumber(item) == p.Item(item), "item " + item);
 	}
 
-	static void ToFactory()
+	static void ToFactory(string tab)
 	{
-		Play.Do("click btns/factoryBtn");
-		Play.Until(() => UIFactory.Instance != null, "factory");
+		Play.Do("click MainTable/btns/factoryBtn");
 		Play.UntilShown("UIFactory/btns/uplvBtn");
+		Play.Do("click UIFactory/btns/" + tab);
+	}
+
+	static void CloseDialog(string text)
+	{
+		Play.UntilShown("Dialog/labelText = " + text);
+		Play.Do("click Dialog");
 	}
 
 	[Fact]
@@ -52,12 +40,196 @@ public class RobotTests
 	{
 		Player p = ToMainMenu("robot1");
 		Give(p, 44, 1);
-		ToFactory();
-		Play.Do("click UIFactory/btns/uplvBtn");
+		ToFactory("uplvBtn");
 		Play.Do("click uplvpanel/pills/pill2/use");
-		Play.Until(() => p.Cards[0].Level == 6, "card level 6 on the server");
 		Play.Until(() => GamePlayer.LocalPlayer.Package.cards[0].level() == 6 && GamePlayer.LocalPlayer.Package.ItemNumber(44) == 0, "level 6 on the client");
-		Assert.Equal(0, p.Item(44));
-		Assert.Contains("UIFactory/attributes/hp = HP 1250", Play.Screen());
+		Play.UntilShown("UIFactory/attributes/hp = HP 1250");
+		lock (GameServer.Program.World)
+		{
+			Assert.Equal(6, p.Cards[0].Level);
+			Assert.Equal(0, p.Item(44));
+		}
+	}
+
+	[Fact]
+	public void SkillPointsAreRefilledAndASkillLearnt()
+	{
+		Player p = ToMainMenu("robot2");
+		Give(p, GamePlayer.ITEM_DIAMOND_ID, 10);
+		ToFactory("skillBtn");
+		// With no skill points the level-up button offers the refill first.
+		Play.Do("click skillpanel/skills/skill3/uplevel");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		CloseDialog("Bought.");
+		Play.UntilShown("skillpanel/skillpoints = Skill points: full");
+		Play.Do("click skillpanel/skills/skill3/uplevel");
+		Play.UntilShown("skillpanel/costs/gold3/Label = 150");
+		lock (GameServer.Program.World)
+		{
+			Assert.Equal(2, p.Cards[0].Skill1.Level);
+			Assert.Equal(9, p.Item(GamePlayer.ITEM_ID_SKILL_POINT));
+			Assert.Equal(0, p.Item(GamePlayer.ITEM_DIAMOND_ID));
+			Assert.Equal(100, p.Item(GamePlayer.ITEM_GOLD_ID));
+		}
+	}
+
+	[Fact]
+	public void EquipmentIsPutOnAndReplaced()
+	{
+		Player p = ToMainMenu("robot3");
+		ToFactory("equipBtn");
+		Play.Do("click equippanel/slots/slot0");
+		Play.Do("click PopPanel/list/Equipment");
+		Play.Do("click PopPanel/btnequip");
+		Play.UntilShown("equippanel/slots/slot0/name = Long Rifle");
+		// The Long Rifle is worn now: the Heavy Rifle is the only piece left for the slot.
+		Play.Do("click equippanel/slots/slot0");
+		Play.Do("click PopPanel/list/Equipment");
+		Play.Do("click PopPanel/btnequip");
+		Play.Do("click UIReplacePanel/confirm");
+		Play.UntilShown("equippanel/slots/slot0/name = Heavy Rifle");
+		lock (GameServer.Program.World)
+		{
+			Assert.Equal(48, p.Cards[0].Equips[0]);
+			Assert.Equal(1, p.Item(22));
+			Assert.Equal(0, p.Item(48));
+		}
+	}
+
+	[Fact]
+	public void ARobotEvolvesAndGainsAStar()
+	{
+		Player p = ToMainMenu("robot4");
+		Give(p, GamePlayer.ITEM_GOLD_ID, 2800);
+		Give(p, 52, 1);
+		Give(p, 27, 10);
+		ToFactory("evolveBtn");
+		Play.UntilShown("evolvepanel/notice = Evolve into Striker Mk II");
+		Play.Do("click evolvepanel/btnevolve");
+		Play.UntilShown("evolvepanel/notice = Upgrade to 2 stars");
+		Play.Do("click evolvepanel/btnevolve");
+		Play.UntilShown("evolvepanel/notice = Upgrade to 3 stars");
+		Assert.Contains("UIFactory/name = Striker Mk II", Play.Screen());
+		lock (GameServer.Program.World)
+		{
+			Assert.Equal(11, p.Cards[0].BaseId);
+			Assert.Equal(2, p.Cards[0].Star);
+			Assert.Equal(0, p.Item(52));
+			Assert.Equal(0, p.Item(27));
+			Assert.Equal(0, p.Item(GamePlayer.ITEM_GOLD_ID));
+		}
+	}
+
+	[Fact]
+	public void APilotIsTrainedAndPromoted()
+	{
+		Player p = ToMainMenu("pilot1");
+		Give(p, GamePlayer.ITEM_GOLD_ID, 800);
+		Give(p, GamePlayer.ITEM_DIAMOND_ID, 90);
+		Play.Do("click MainTable/pilotsbtn");
+		Play.Do("click UIPilotPanel/developbtn");
+		Play.Do("click developvaluepanel/ste1/developbtn");
+		Play.UntilShown("developvaluepanel/ste1/diamondcost = 90");
+		Play.Do("click developvaluepanel/ste1/onekeybtn");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.UntilShown("developvaluepanel/ste2/UpGradeBtn = [button]");
+		Play.Do("click developvaluepanel/ste2/UpGradeBtn");
+		CloseDialog("Promoted!");
+		Assert.Contains("UIPilotPanel/pilot/degree = Rank 2", Play.Screen());
+		lock (GameServer.Program.World)
+		{
+			Assert.Equal(2, p.Cards[0].Driver.Level);
+			Assert.Equal(0, p.Cards[0].Driver.Res);
+			Assert.Equal(0, p.Item(GamePlayer.ITEM_GOLD_ID));
+			Assert.Equal(0, p.Item(GamePlayer.ITEM_DIAMOND_ID));
+		}
+	}
+
+	[Fact]
+	public void AnItemIsSoldAndTwoPartsCompounded()
+	{
+		Player p = ToMainMenu("lab1");
+		Give(p, GamePlayer.ITEM_GOLD_ID, 500);
+		Give(p, 27, 1);
+		Give(p, 49, 2);
+		Play.Do("click MainTable/btns/laboratoryBtn");
+		Play.Do("click UILaboratory/movepanel/threepanel/storage/tabs/parts");
+		Play.Do("click UILaboratory/movepanel/list/Grid/Props");
+		Play.Do("click UILaboratory/poppanels/storage/btnsale");
+		CloseDialog("Sold.");
+		Play.Do("click UILaboratory/tabs/equipTab");
+		Play.Do("click UILaboratory/movepanel/list/Grid/Props");
+		Play.UntilShown("poppanels/equipment/parts/eq0/num = 2/2");
+		Play.Do("click UILaboratory/poppanels/equipment/btncompound");
+		CloseDialog("Compounded.");
+		Play.UntilShown("poppanels/equipment/num = Owned: 2");
+		lock (GameServer.Program.World)
+		{
+			Assert.Equal(0, p.Item(27));
+			Assert.Equal(0, p.Item(49));
+			Assert.Equal(2, p.Item(48));
+			Assert.Equal(300, p.Item(GamePlayer.ITEM_GOLD_ID));
+		}
+	}
+
+	[Fact]
+	public void AGemIsSetInTheHeavyRifle()
+	{
+		Player p = ToMainMenu("gem1");
+		Give(p, 50, 1);
+		lock (GameServer.Program.World)
+		{
+			Purse.Pay(p.Account.Online, p, 48, 1);
+			p.Cards[0].Equips[0] = 48;
+			CardHandler.SyncCard(p.Account.Online, p, p.Cards[0]);
+		}
+		Play.Until(() => GamePlayer.LocalPlayer.Package.cards[0].GetEquipID(0) == 48, "the Heavy Rifle worn");
+		Play.Do("click MainTable/diambtn");
+		Play.Do("click UIDiamondSystemPanel/holes/hole0");
+		Play.Do("click CrystalBagPanel/list/Grid/Props");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		CloseDialog("Gem set.");
+		Assert.Equal(50, GamePlayer.LocalPlayer.Package.cards[0].slots[0].diamonds[0]);
+		lock (GameServer.Program.World)
+		{
+			Assert.Equal(50, p.Cards[0].Slots[0][0]);
+			Assert.Equal(0, p.Item(50));
+		}
+	}
+
+	[Fact]
+	public void TheHandbookOpensOnARobot()
+	{
+		Play.ToMainMenu("book1");
+		Play.Do("click MainTable/handbookbtn");
+		Play.UntilShown("HandBookPanel/collect = Collected 1/2");
+		Play.Do("click HandBookPanel/list/Grid/Card");
+		Play.UntilShown("HandBookDetailPanel/robotname = Striker");
+		Assert.Contains("HandBookDetailPanel/pilot/name = Ray", Play.Screen());
+	}
+
+	[Fact]
+	public void WithTooLittleGoldTrainingAndCompoundingAreRefused()
+	{
+		Player p = ToMainMenu("poor1");
+		Give(p, 49, 2);
+		Play.Do("click MainTable/pilotsbtn");
+		Play.Do("click UIPilotPanel/developbtn");
+		Play.Do("click developvaluepanel/ste1/developbtn");
+		CloseDialog("Not enough money.");
+		Play.Do("click developvaluepanel/closebtn");
+		Play.Do("click UIPilotPanel/backbtn");
+		Play.Do("click MainTable/btns/laboratoryBtn");
+		Play.Do("click UILaboratory/tabs/equipTab");
+		Play.Do("click UILaboratory/movepanel/list/Grid/Props");
+		Play.Do("click UILaboratory/poppanels/equipment/btncompound");
+		CloseDialog("Not enough money.");
+		lock (GameServer.Program.World)
+		{
+			Assert.Equal(0, p.Cards[0].Driver.Res);
+			Assert.Equal(2, p.Item(49));
+			Assert.Equal(1, p.Item(48));
+			Assert.Equal(200, p.Item(GamePlayer.ITEM_GOLD_ID));
+		}
 	}
 }

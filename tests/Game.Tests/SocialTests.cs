@@ -96,6 +96,8 @@ public class SocialTests
 		buddy.Send(World.WORLD_ID, (int)GameWorld.MsgType.eMT_c2s_Chat, chat);
 		Play.Do("click MainTable/com/bigcommunity/personal");
 		Play.UntilShown("MainTable/com/bigcommunity/lines/line/content1 = talker1:hi back");
+		Play.Do("click MainTable/com/bigcommunity/lines/line/name");
+		Play.UntilShown("PopNameClickBtns/playername = Player: buddy2");
 		buddy.Close();
 	}
 
@@ -190,6 +192,23 @@ public class SocialTests
 		Play.UntilShown("Dialog/labelText = " + DataSet.text("ui_change_success"));
 		lock (GameServer.Program.World)
 			Assert.Equal("newpass1", GameServer.Program.World.FindAccount("binder1", false).Password);
+	}
+
+	[Fact]
+	public void AntiAddictionAnswerReachesTheServerAtTheNextLogin()
+	{
+		Play.ToMainMenu("minor1");
+		Play.Start();
+		Play.UntilShown("SelectLanguage/Content/English");
+		Play.Do("click English");
+		Play.Do("click ConfirmBtn");
+		Play.UntilShown("Login/loginBtn = [button]");
+		Play.Do("click Login/loginBtn");
+		Play.UntilShown("UIPanelCreateAccount/btnOK");
+		Play.Do("type UIPanelCreateAccount/account minor1");
+		Play.Do("type UIPanelCreateAccount/password secret1");
+		Play.Do("click UIPanelCreateAccount/btnOK");
+		Play.Until(() => { lock (GameServer.Program.World) return GameServer.Program.World.FindPlayerByName("minor1").NoAdult; }, "anti-addiction flag");
 	}
 
 	/// <summary>

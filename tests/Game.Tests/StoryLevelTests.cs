@@ -58,9 +58,7 @@ public class StoryLevelTests
 		Assert.Null(PopFightPanel.Instance);
 		Fight(1);
 		Assert.True(p.Score[1] > 0);
-		Play.Do("click UIPanelBattleSuccess/btnReturn");
-		Play.Until(() => UIFighting.Instance != null && UIFighting.Instance.gateObj.Count > 0, "back to the levels");
-		Play.Until(() => Play.Screen().Contains("UIFighting/Gateslist/Gate"), "levels shown");
+		Play.Until(() => { Play.Click("UIPanelBattleSuccess/btnReturn"); return Play.Screen().Contains("UIFighting/Gateslist/Gate"); }, "back to the levels");
 
 		// Level 3's boss beats a lone robot: the failure panel, no stars, stamina kept.
 		int power = p.Item(GamePlayer.ITEM_PWOER_ID);
@@ -69,8 +67,7 @@ public class StoryLevelTests
 		Play.Until(() => p.BattleLevel == 0, "loss reported");
 		Assert.Equal(0, p.Score[2]);
 		Assert.Equal(power, p.Item(GamePlayer.ITEM_PWOER_ID));
-		Play.Do("click UIPanelBattleFailed/spriteBG");
-		Play.Until(() => Play.Screen().Contains("UIFighting/Gateslist/Gate"), "levels after the loss");
+		Play.Until(() => { Play.Click("UIPanelBattleFailed/spriteBG"); return Play.Screen().Contains("UIFighting/Gateslist/Gate"); }, "levels after the loss");
 
 		// The tutorial's three stars and a ticket allow a sweep; the server refuses one of a level without them.
 		UIFighting.Instance.gateObj[0].gameObject.SendMessage("OnClick");
