@@ -17,9 +17,8 @@ namespace GameServer
 		const int MAX_BUFF = 10;
 		const int BUFF_PERCENT = 10;
 
-		public static void Handle(Session s, Player p, Msg msg)
+		static config_monster Renew(World w)
 		{
-			World w = s.World;
 			config_monster boss = DataSet.GetMonster(DataSet.world.world_boss_monster_id);
 			if (boss != null && (w.BossHp < 0 || DateTime.Now >= w.BossEnd))
 			{
@@ -27,6 +26,24 @@ namespace GameServer
 				w.BossEnd = DateTime.Now + BOSS_TIME;
 				w.BossDamage.Clear();
 			}
+			return boss;
+		}
+
+		/// <summary>
+		/// The main menu shows the boss button (and its guide 23) while the boss can be fought and the
+		/// function is open, once the main menu's own first guide is done so that it is not cut short.
+		/// </summary>
+		public static void NewInfo(World w, Player p, GamePlayer.Msg_s2c_CheckNewInfoAck ack)
+		{
+			int[] menuGuides = DataSet.world.id_guide_main_panel ?? new int[0];
+			bool menuGuideDone = menuGuides.Length == 0 || menuGuides[0] > p.Guides.Length || p.Guides[menuGuides[0] - 1];
+			ack.boss = Renew(w) != null && w.BossHp > 0 && p.OpenStates[(int)GamePlayer.Functions.WorldBoss] && menuGuideDone;
+		}
+
+		public static void Handle(Session s, Player p, Msg msg)
+		{
+			World w = s.World;
+			config_monster boss = Renew(w);
 			switch ((W)msg.Type)
 			{
 				case W.eMT_c2s_GetBossInfo:

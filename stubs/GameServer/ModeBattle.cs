@@ -77,7 +77,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The world boss: a GameBoss with the boss monster's values and the hp it has left.
+		/// The world boss: a GameBoss with the boss monster's values, the hp it has left, and its
+		/// attack skill and first three skills in the charactor's four slots.
 		/// </summary>
 		public void AddBoss(config_monster m, int hp, int x, int y)
 		{
@@ -86,7 +87,7 @@ namespace GameServer
 			BossHp = hp;
 			Unit u = new Unit { Id = id, Group = ENEMY_GROUP, X = x, Y = y, Hp = hp, Atk = m.atk, Hit = m.hit, Eva = m.eva, Skill = m.attackSkill };
 			units.Add(u);
-			SkillState attack = world.CreateSkill(m.attackSkill, true);
+			SkillState[] skills = { world.CreateSkill(m.attackSkill, true), world.CreateSkill(m.skill1, true), world.CreateSkill(m.skill2, true), world.CreateSkill(m.skill3, true) };
 			writers.Add(() =>
 			{
 				doc.Add(id, CT.CLASS_TYPE_BOSS, n =>
@@ -119,9 +120,11 @@ namespace GameServer
 					n.put("icon2", m.icon2);
 					n.put("ai", m.AI);
 					n.put("halfBody", m.halfBody);
-					n.put("skill1", attack.Id);
+					for (int i = 0; i < skills.Length; i++)
+						n.put("skill" + (i + 1), skills[i].Id);
 				});
-				PlayerDocument.AddSkill(doc, attack);
+				foreach (SkillState sk in skills)
+					PlayerDocument.AddSkill(doc, sk);
 			});
 		}
 

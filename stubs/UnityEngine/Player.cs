@@ -197,17 +197,32 @@ namespace UnityEngine
 		internal static Type FindType(string name)
 		{
 			if (types.TryGetValue(name, out var t)) return t;
+			t = Search(name);
+			if (t == null)
+			{
+				// A class of an assembly nothing has touched yet: load what the loaded ones reference.
+				foreach (var asm in AppDomain.CurrentDomain.GetAssemblies().ToArray())
+					foreach (var r in asm.GetReferencedAssemblies())
+						try { System.Reflection.Assembly.Load(r); } catch (Exception) { }
+				t = Search(name);
+			}
+			if (t != null) types[name] = t;
+			return t;
+		}
+
+		static Type Search(string name)
+		{
 			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
 			{
-				t = asm.GetType(name, false);
+				var t = asm.GetType(name, false);
 				if (t == null)
 				{
 					try { t = asm.GetTypes().FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x)); }
 					catch (System.Reflection.ReflectionTypeLoadException) { }
 				}
-				if (t != null) break;
+				if (t != null) return t;
 			}
-			return types[name] = t;
+			return null;
 		}
 
 		internal static string PathOf(GameObject go)
@@ -215,10 +230,16 @@ namespace UnityEngine
 			var p = go.transform.parent;
 			return p == null ? go.name : PathOf(p.gameObject) + "/" + go.name;
 		}
-		// The path as `screen` shows it and commands take it: clones without their "(Clone)" suffix.
+		// The path as `screen` shows it and commands take it: clones without their "(Clone)" suffix,
+		// and siblings of one name told apart as name#1, name#2...
 		internal static string ShownPath(GameObject go)
 		{
-			return PathOf(go).Replace("(Clone)", "");
+			string name = go.name.Replace("(Clone)", "");
+			var p = go.transform.parent;
+			var same = (p == null ? objects.Where(g => g.transform.parent == null) : p.Cast<Transform>().Select(t => t.gameObject))
+				.Where(g => g.name.Replace("(Clone)", "") == name).ToList();
+			if (same.Count > 1) name += "#" + (same.IndexOf(go) + 1);
+			return p == null ? name : ShownPath(p.gameObject) + "/" + name;
 		}
 
 		// Full path from a root first, then any object whose path ends with the given one (active ones first).
@@ -233,7 +254,12 @@ namespace UnityEngine
 				var t = slash < 0 ? root.transform : root.transform.Find(path.Substring(slash + 1));
 				if (t != null) return t.gameObject;
 			}
-			var all = objects.Where(g => PathOf(g).EndsWith("/" + path) || ("/" + ShownPath(g)).EndsWith("/" + path)).ToList();
+			var all = objects.Where(g =>
+			{
+				string shown = "/" + ShownPath(g);
+				return PathOf(g).EndsWith("/" + path) || shown.EndsWith("/" + path)
+					|| System.Text.RegularExpressions.Regex.Replace(shown, "#[0-9]+", "").EndsWith("/" + path);
+			}).ToList();
 			return all.FirstOrDefault(g => g.activeInHierarchy) ?? all.FirstOrDefault();
 		}
 

@@ -18,26 +18,43 @@ public class EconomyTests
 	}
 
 	/// <summary>
-	/// The main menu of a new role with diamonds given by the server, as a reward would give them.
-	/// Until the tutorial battle can be played to its end, the cleared first level is written on
-	/// both sides and "Main" is loaded as the battle's return does.
+	/// The main menu of a new role, with diamonds given by the server as a reward would give them.
 	/// </summary>
 	static void Menu(string user, int diamonds)
 	{
-		Play.NewAccount(user);
-		Play.Do("type UICreatRolePanel/rolename " + user);
-		Play.Do("click UICreatRolePanel/btnconfirm");
-		Play.Until(() => Application.loadedLevelName == DataSet.GetLevel(1).staticMap, "tutorial scene");
+		Play.ToMainMenu(user);
 		Player sp = ServerPlayer();
 		lock (GameServer.Program.World)
-		{
-			sp.Score[0] = 3;
 			Purse.Give(sp.Account.Online, sp, GamePlayer.ITEM_DIAMOND_ID, diamonds);
-		}
-		GamePlayer.LocalPlayer.score[0] = 3;
-		Engine.Instance.LoadLevelAsync("Main", () => MainTable.Open());
-		Play.Until(() => MainTable.Instance != null && GamePlayer.LocalPlayer.diamond == diamonds, "menu");
-		Play.Do("wait 2");
+		Play.Until(() => GamePlayer.LocalPlayer.diamond == diamonds, "diamonds");
+	}
+
+	static void PrizeShown()
+	{
+		Play.Until(() => PopGetOnePanel.Instance != null && PopGetOnePanel.Instance.confirmbtn.gameObject.activeInHierarchy, "prize");
+	}
+
+	[Fact]
+	public void OneCardAndTenCardsAreDrawnAndShown()
+	{
+		Menu("econgacha", 2000);
+		int cards = ServerPlayer().Cards.Count;
+		Play.Do("click MainTable/btns/gainCardBtn");
+		Play.UntilShown("GainCardPanel/gold1");
+		Play.Do("click GainCardPanel/gold1");
+		PrizeShown();
+		Assert.Equal(1, ServerPlayer().FreeGoldChoukaCount);
+		Play.Click("PopGetRobotPanel/state1");
+		Play.Do("click PopGetOnePanel/confirmbtn");
+		Play.Until(() => PopGetOnePanel.Instance == null, "prize closed");
+
+		Play.Do("click GainCardPanel/diamond10");
+		Play.Until(() => { Play.Click("PopGetRobotPanel/state1"); return Play.Click("PopGetTenPanel/confirmbtn"); }, "ten prizes", 20000);
+		Assert.Equal(2000 - 1800, Has(GamePlayer.ITEM_DIAMOND_ID));
+		Assert.Equal(10, ServerPlayer().DiamondChoukaCount);
+		Assert.Equal(ServerPlayer().Cards.Count, GamePlayer.LocalPlayer.Package.cards.Count);
+		Assert.True(ServerPlayer().Cards.Count > cards);
+		Assert.Contains("GainCardPanel/diamond = 200", Play.Screen());
 	}
 
 	[Fact]
@@ -50,10 +67,10 @@ public class EconomyTests
 		Play.UntilShown("BuyAttentionPanel/logs/log/gold_gain");
 		Play.Do("click BuyAttentionPanel/backbtn");
 		Play.Do("click MainTable/btns/shopBtn");
-		Play.UntilShown("ShopPanel/goods/item/name");
+		Play.UntilShown("ShopPanel/goods/item#1/name");
 		int gold = Has(GamePlayer.ITEM_GOLD_ID);
 		config_shop row = DataSet.GetShop(GamePlayer.LocalPlayer.Shop0.goods[0]);
-		Play.Do("click ShopPanel/goods/item");
+		Play.Do("click ShopPanel/goods/item#1");
 		Play.UntilShown("PopBuyPanel/btnbuy");
 		Play.Do("click PopBuyPanel/btnbuy");
 		Play.Until(() => PopBuyPanel.Instance == null, "bought");
@@ -103,23 +120,18 @@ public class EconomyTests
 	{
 		Menu("econtopup", 0);
 		Play.Do("click MainTable/topupbtn");
-		Play.UntilShown("TopUpPanel/panel1/orders/order/title");
-		Play.Do("click TopUpPanel/panel1/orders/order");
+		Play.UntilShown("TopUpPanel/panel1/orders/order#1/title");
+		Play.Do("click TopUpPanel/panel1/orders/order#1");
 		Play.UntilShown("Dialog/labelText");
 		Assert.Contains("Dialog/labelText = " + DataSet.text("ui_pay_fail"), Play.Screen());
 		Play.Do("click Dialog");
 
 		anysdk.AnySDKIAP.SetNextPaymentPaidForTest();
-		Play.Do("click TopUpPanel/panel1/orders/order");
+		Play.Do("click TopUpPanel/panel1/orders/order#1");
 		Play.Do("wait 20");
 		Assert.DoesNotContain("Dialog/labelText", Play.Screen());
 		Assert.Equal(0, Has(GamePlayer.ITEM_DIAMOND_ID));
 		Assert.Equal(0, GamePlayer.LocalPlayer.diamond);
-	}
-
-	static void PrizeShown()
-	{
-		Play.Until(() => PopGetOnePanel.Instance != null && PopGetOnePanel.Instance.confirmbtn.gameObject.activeInHierarchy, "prize");
 	}
 
 	[Fact]

@@ -38,6 +38,15 @@ public static class Play
 		return w.ToString();
 	}
 
+	/// <summary>
+	/// The text is on screen; a path in it without #N stands for any of the rows of that name.
+	/// </summary>
+	public static bool Shows(string text)
+	{
+		string screen = Screen();
+		return screen.Contains(text) || System.Text.RegularExpressions.Regex.Replace(screen, "#[0-9]+", "").Contains(text);
+	}
+
 	public static void Do(string command)
 	{
 		StringWriter w = new StringWriter();
@@ -67,7 +76,7 @@ public static class Play
 	/// </summary>
 	public static void UntilShown(string text)
 	{
-		Until(() => Screen().Contains(text), text);
+		Until(() => Shows(text), text);
 		UnityEngine.Internal.Player.Frame();
 	}
 

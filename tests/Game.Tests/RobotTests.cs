@@ -22,11 +22,12 @@ public class RobotTests
 		Play.Until(() => GamePlayer.LocalPlayer.Package.ItemNumber(item) == p.Item(item), "item " + item);
 	}
 
-	static void ToFactory(string tab)
+	static void ToFactory(string tab, string shown)
 	{
 		Play.Do("click MainTable/btns/factoryBtn");
 		Play.UntilShown("UIFactory/btns/uplvBtn");
 		Play.Do("click UIFactory/btns/" + tab);
+		Play.UntilShown(shown);
 	}
 
 	static void CloseDialog(string text)
@@ -40,9 +41,9 @@ public class RobotTests
 	{
 		Player p = ToMainMenu("robot1");
 		Give(p, 44, 1);
-		ToFactory("uplvBtn");
+		ToFactory("uplvBtn", "uplvpanel/pills/pill2/use = [button]");
 		Play.Do("click uplvpanel/pills/pill2/use");
-		Play.Until(() => GamePlayer.LocalPlayer.Package.cards[0].level() == 6 && GamePlayer.LocalPlayer.Package.ItemNumber(44) == 0, "level 6 on the client");
+		Play.Until(() => p.Cards[0].Level == 6, "level 6 on the server");
 		Play.UntilShown("UIFactory/attributes/hp = HP 1250");
 		lock (GameServer.Program.World)
 		{
@@ -56,7 +57,14 @@ public class RobotTests
 	{
 		Player p = ToMainMenu("robot2");
 		Give(p, GamePlayer.ITEM_DIAMOND_ID, 10);
-		ToFactory("skillBtn");
+		// A skill goes no higher than its robot's level.
+		lock (GameServer.Program.World)
+		{
+			p.Cards[0].Level = 2;
+			CardHandler.SyncCard(p.Account.Online, p, p.Cards[0]);
+		}
+		Play.Until(() => GamePlayer.LocalPlayer.Package.cards[0].level() == 2, "robot level 2");
+		ToFactory("skillBtn", "skillpanel/skillpoints = ");
 		// With no skill points the level-up button offers the refill first.
 		Play.Do("click skillpanel/skills/skill3/uplevel");
 		Play.Do("click Dialog/btnRoot/btnGreen");
@@ -77,7 +85,7 @@ public class RobotTests
 	public void EquipmentIsPutOnAndReplaced()
 	{
 		Player p = ToMainMenu("robot3");
-		ToFactory("equipBtn");
+		ToFactory("equipBtn", "equippanel/slots/slot0 = [button]");
 		Play.Do("click equippanel/slots/slot0");
 		Play.Do("click PopPanel/list/Equipment");
 		Play.Do("click PopPanel/btnequip");
@@ -103,8 +111,7 @@ public class RobotTests
 		Give(p, GamePlayer.ITEM_GOLD_ID, 2800);
 		Give(p, 52, 1);
 		Give(p, 27, 10);
-		ToFactory("evolveBtn");
-		Play.UntilShown("evolvepanel/notice = Evolve into Striker Mk II");
+		ToFactory("evolveBtn", "evolvepanel/notice = Evolve into Striker Mk II");
 		Play.Do("click evolvepanel/btnevolve");
 		Play.UntilShown("evolvepanel/notice = Upgrade to 2 stars");
 		Play.Do("click evolvepanel/btnevolve");
@@ -123,7 +130,7 @@ public class RobotTests
 	[Fact]
 	public void APilotIsTrainedAndPromoted()
 	{
-		Player p = ToMainMenu("pilot1");
+		Player p = ToMainMenu("robotpilot");
 		Give(p, GamePlayer.ITEM_GOLD_ID, 800);
 		Give(p, GamePlayer.ITEM_DIAMOND_ID, 90);
 		Play.Do("click MainTable/pilotsbtn");
@@ -148,7 +155,7 @@ public class RobotTests
 	[Fact]
 	public void AnItemIsSoldAndTwoPartsCompounded()
 	{
-		Player p = ToMainMenu("lab1");
+		Player p = ToMainMenu("robotlab");
 		Give(p, GamePlayer.ITEM_GOLD_ID, 500);
 		Give(p, 27, 1);
 		Give(p, 49, 2);
@@ -175,7 +182,7 @@ public class RobotTests
 	[Fact]
 	public void AGemIsSetInTheHeavyRifle()
 	{
-		Player p = ToMainMenu("gem1");
+		Player p = ToMainMenu("robotgem");
 		Give(p, 50, 1);
 		lock (GameServer.Program.World)
 		{
@@ -200,7 +207,7 @@ public class RobotTests
 	[Fact]
 	public void TheHandbookOpensOnARobot()
 	{
-		Play.ToMainMenu("book1");
+		Play.ToMainMenu("robotbook");
 		Play.Do("click MainTable/handbookbtn");
 		Play.UntilShown("HandBookPanel/collect = Collected 1/2");
 		Play.Do("click HandBookPanel/list/Grid/Card");
@@ -209,9 +216,29 @@ public class RobotTests
 	}
 
 	[Fact]
+	public void TwoRobotsAreFusedBySuperEvolution()
+	{
+		Player p = ToMainMenu("robotfuse");
+		Give(p, GamePlayer.ITEM_GOLD_ID, 4800);
+		lock (GameServer.Program.World)
+			CardHandler.AddCard(p.Account.Online, p, 2);
+		Play.Until(() => GamePlayer.LocalPlayer.Package.cards.Count == 2, "the second robot");
+		Play.Do("click MainTable/handbookbtn");
+		Play.Do("click HandBookPanel/btnjinhua");
+		Play.UntilShown("UIPanelSuperEvolution/materials/card1/count = 1/1");
+		Play.Do("click UIPanelSuperEvolution/btnSuperEvolution");
+		Play.UntilShown("PopGetRobotPanel2/robot/name = Titan");
+		lock (GameServer.Program.World)
+		{
+			Assert.Equal(12, Assert.Single(p.Cards).BaseId);
+			Assert.Equal(0, p.Item(GamePlayer.ITEM_GOLD_ID));
+		}
+	}
+
+	[Fact]
 	public void WithTooLittleGoldTrainingAndCompoundingAreRefused()
 	{
-		Player p = ToMainMenu("poor1");
+		Player p = ToMainMenu("robotpoor");
 		Give(p, 49, 2);
 		Play.Do("click MainTable/pilotsbtn");
 		Play.Do("click UIPilotPanel/developbtn");

@@ -10,10 +10,10 @@ public class StoryLevelTests
 			return GameServer.Program.World.FindPlayerByName(name);
 	}
 
-	// From UIFighting: the gate's click (the N-th gate has no path of its own on screen), then "fight".
+	// From UIFighting: the N-th gate (Gate#N on screen), then "fight".
 	static void Fight(int gate)
 	{
-		UIFighting.Instance.gateObj[gate].gameObject.SendMessage("OnClick");
+		Play.Do("click UIFighting/Gateslist/Gate#" + gate);
 		Play.UntilShown("PopFightPanel/fighting");
 		Play.Do("click PopFightPanel/fighting");
 		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/gold = ") || Play.Screen().Contains("UIPanelBattleFailed/spriteBG"), "battle result", 20000);
@@ -29,8 +29,8 @@ public class StoryLevelTests
 		Assert.Contains("MainTable/gold = " + level.gold, Play.Screen());
 
 		Play.Do("click MainTable/btns/fightingBtn");
-		Play.UntilShown("UIFighting/Gateslist/Gate/gatename = " + level.name);
-		Play.Do("click UIFighting/Gateslist/Gate");
+		Play.UntilShown("UIFighting/Gateslist/Gate#1/gatename = " + level.name);
+		Play.Do("click UIFighting/Gateslist/Gate#1");
 		Play.UntilShown("PopFightPanel/fighting");
 		Play.Do("click PopFightPanel/group/slot0");
 		Assert.Equal(0, PopFightPanel.Instance.rtid[0]);
@@ -54,15 +54,15 @@ public class StoryLevelTests
 		Play.UntilShown("UIFighting/Gateslist/Gate");
 
 		// Level 3 is locked until level 2 is cleared: the gate does nothing.
-		UIFighting.Instance.gateObj[2].gameObject.SendMessage("OnClick");
+		Play.Do("click UIFighting/Gateslist/Gate#3");
 		Assert.Null(PopFightPanel.Instance);
-		Fight(1);
+		Fight(2);
 		Assert.True(p.Score[1] > 0);
 		Play.Until(() => { Play.Click("UIPanelBattleSuccess/btnReturn"); return Play.Screen().Contains("UIFighting/Gateslist/Gate"); }, "back to the levels");
 
 		// Level 3's boss beats a lone robot: the failure panel, no stars, stamina kept.
 		int power = p.Item(GamePlayer.ITEM_PWOER_ID);
-		Fight(2);
+		Fight(3);
 		Assert.Contains("UIPanelBattleFailed/spriteBG", Play.Screen());
 		Play.Until(() => p.BattleLevel == 0, "loss reported");
 		Assert.Equal(0, p.Score[2]);
@@ -70,7 +70,7 @@ public class StoryLevelTests
 		Play.Until(() => { Play.Click("UIPanelBattleFailed/spriteBG"); return Play.Screen().Contains("UIFighting/Gateslist/Gate"); }, "levels after the loss");
 
 		// The tutorial's three stars and a ticket allow a sweep; the server refuses one of a level without them.
-		UIFighting.Instance.gateObj[0].gameObject.SendMessage("OnClick");
+		Play.Do("click UIFighting/Gateslist/Gate#1");
 		Play.UntilShown("PopFightPanel/btnquickattack");
 		int gold = p.Item(GamePlayer.ITEM_GOLD_ID);
 		Play.Do("click PopFightPanel/btnquickattack");

@@ -46,13 +46,14 @@ public class UnionTests
 		Play.UntilShown(shown);
 	}
 
-	// The management menu's entries are clones of one row: the entry is picked by its text.
+	// The management menu's entries are clones of one row: the entry is picked by its text, as
+	// `screen` shows it (btn#1, btn#2...).
 	static void Manage(string entry)
 	{
 		Play.Do("click partunion2/managebtn");
-		Play.UntilShown("UnionManagementBtns/list/btn/name = " + entry);
-		UILabel label = UnityEngine.Object.FindObjectsOfType<UILabel>().First(l => l.gameObject.activeInHierarchy && l.text == entry);
-		label.transform.parent.gameObject.SendMessage("OnClick");
+		Play.Until(() => Play.Screen().Contains("/name = " + entry), entry);
+		string line = Play.Screen().Split('\n').First(l => l.Contains("UnionManagementBtns/list/btn") && l.EndsWith("/name = " + entry));
+		Play.Do("click " + line.Substring(0, line.IndexOf("/name = ")));
 		Play.Do("wait 1");
 	}
 
