@@ -26,7 +26,7 @@ namespace GameServer
 					GamePlayer.Msg_s2c_CheckNewInfoAck ack = new GamePlayer.Msg_s2c_CheckNewInfoAck();
 					Purse.NewInfo(p, ack);
 					TaskHandler.NewInfo(p, ack);
-					BossHandler.NewInfo(s.World, p, ack);
+					ModeState.NewInfo(s, p, ack);
 					s.Send(p.Id, (int)P.eMT_s2c_CheckNewInfoAck, ack);
 					return true;
 				}

@@ -39,6 +39,7 @@ namespace GameServer
 		public int MirrorBless;
 		public int MirrorLevel;
 		public int WkWon;
+		public DateTime WkKeyDay;
 		public List<Plane> Planes = new List<Plane>();
 		public int SearchCount;
 		public Plane Searched;
@@ -103,6 +104,21 @@ namespace GameServer
 			n.put("owner", pl.Owner.Id);
 			n.put("logs", new long[0]);
 			n.put("attack_count", pl.AttackCount);
+		}
+
+		/// <summary>
+		/// The main menu's check: the world boss button, and the relic keys filled up to the
+		/// commander level's maxYs once a day.
+		/// </summary>
+		public static void NewInfo(Session s, Player p, GamePlayer.Msg_s2c_CheckNewInfoAck ack)
+		{
+			BossHandler.NewInfo(s.World, p, ack);
+			config_commander c = p.Level <= DataSet.commander.Count ? DataSet.commander[p.Level - 1] : null;
+			if (p.WkKeyDay != DateTime.Today && c != null)
+			{
+				p.WkKeyDay = DateTime.Today;
+				Purse.Give(s, p, GamePlayer.ITEM_ID_YS, Math.Max(0, c.maxYs - p.Item(GamePlayer.ITEM_ID_YS)));
+			}
 		}
 
 		public static bool World(Session s, Msg msg)

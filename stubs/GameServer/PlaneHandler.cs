@@ -170,8 +170,8 @@ namespace GameServer
 			else
 			{
 				ArenaFight fight = new ArenaFight(s.World, p, cards, target.Owner, ModeMap.Cards(target.Owner, target.Cards, 5));
-				fight.PlayToEnd();
 				ack.scene = fight.Document(Factory.ClassType.CLASS_TYPE_STAR_TRADE_MAP).ToJSON();
+				fight.PlayToEnd();
 				ack.video = fight.Video();
 				bool win = fight.Winner == 0;
 				ack.error = string.Empty;

@@ -110,7 +110,10 @@ public class SocialTests
 		Play.Do("click MainTable/btns/taskBtn");
 		Play.UntilShown("TaskPanel/list/task/GetAwardBtn/Label = Claim");
 		Play.Do("click TaskPanel/list/task/GetAwardBtn");
-		Play.Until(() => GamePlayer.LocalPlayer.exp == DataSet.GetTask(1).exp, "task exp");
+		Play.Until(() => { lock (GameServer.Program.World) return ServerPlayer().TasksDone.Contains(1); }, "task reward taken");
+		lock (GameServer.Program.World)
+			Assert.Equal(DataSet.GetTask(1).exp, ServerPlayer().Exp);
+		Play.Until(() => GamePlayer.LocalPlayer.exp == DataSet.GetTask(1).exp, "task exp shown");
 		Play.Do("click TaskPanel/backbtn");
 		Play.Do("click MainTable/signupbtn");
 		Play.UntilShown("UIDaySignPanel/days/day/canmark = today");

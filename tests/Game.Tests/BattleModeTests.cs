@@ -1,0 +1,233 @@
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The battle modes of the main menu: event dungeons, defense, world boss, mirror levels, relics
+/// floors and star trade, each from its menu button to its battle and result.
+/// </summary>
+[Collection("engine")]
+public class BattleModeTests
+{
+	static Player Menu(string user)
+	{
+		Play.ToMainMenu(user);
+		Play.Until(() => MainTable.Instance != null && MainTable.Instance.btns[0].GetComponent<UIEventListener>() != null, "main menu");
+		return GameServer.Program.World.FindPlayerByName(user);
+	}
+
+	static void Give(Player p, int item, int count)
+	{
+		lock (GameServer.Program.World)
+			Purse.Give(p.Account.Online, p, item, count);
+		Play.Until(() => GamePlayer.LocalPlayer.Package.ItemNumber(item) == p.Item(item), "item " + item);
+	}
+
+	/// <summary>
+	/// Clicks the group panel's first robot into the team and sends it.
+	/// </summary>
+	static void TeamGo()
+	{
+		Play.Until(() => PopSetGroupPanel.Instance != null && PopSetGroupPanel.Instance.robotObj.Count > 0, "team setup");
+		Play.Do("click PopSetGroupPanel/list/robot");
+		Play.Do("click PopSetGroupPanel/savegroupbtn");
+	}
+
+	/// <summary>
+	/// Leaves the battle's result panel until the mode's screen shows again.
+	/// </summary>
+	static void Return(string shown)
+	{
+		Play.Until(() =>
+		{
+			UnityEngine.Internal.Player.Command("click UIPanelBattleSuccess/btnReturn", new System.IO.StringWriter());
+			return Play.Screen().Contains(shown);
+		}, shown);
+		UnityEngine.Internal.Player.Frame();
+	}
+
+	[Fact]
+	public void EventDungeonIsEnteredWithATeamAndItsAttemptsAreCounted()
+	{
+		Player p = Menu("carbon1");
+		Play.Do("click btns/carbonBtn");
+		Play.UntilShown("UICarbonPanel/cards/carbon");
+		Play.Until(() => GamePlayer.LocalPlayer.activity_open_state[0], "event open");
+		Play.Do("click UICarbonPanel/cards/carbon");
+		Play.UntilShown("popdifpanel/dif0");
+		Play.Do("click popdifpanel/dif0");
+		TeamGo();
+		Play.Until(() => Application.loadedLevelName == DataSet.GetActivityLevel(1).static_map, "event battle scene");
+		Assert.Equal(1, p.ActivityBattleCount[0]);
+		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/gold = "), "event battle won", 20000);
+		Play.Until(() => p.Item(21) == 2, "reward kept");
+	}
+
+	[Fact]
+	public void EventDungeonWithoutAttemptsLeftIsRefused()
+	{
+		Player p = Menu("carbon2");
+		lock (GameServer.Program.World)
+			p.ActivityBattleCount[0] = GamePlayer.ACTIVITY_MAX_BATTLE_COUNT;
+		Play.Do("click btns/carbonBtn");
+		Play.UntilShown("UICarbonPanel/cards/carbon");
+		Play.Until(() => GamePlayer.LocalPlayer.activity_open_state[0], "event open");
+		Play.Do("click UICarbonPanel/cards/carbon");
+		Play.UntilShown("popdifpanel/dif0");
+		Play.Do("click popdifpanel/dif0");
+		TeamGo();
+		Play.UntilShown("Dialog/labelText = No attempts left today.");
+		Assert.Equal(GamePlayer.ACTIVITY_MAX_BATTLE_COUNT, p.ActivityBattleCount[0]);
+		Assert.Equal(0, p.ModeLevel);
+	}
+
+	[Fact]
+	public void DefenseWavesAreFoughtAndEachClearedWaveRewardedOnce()
+	{
+		Player p = Menu("defense1");
+		Play.Do("click btns/defenseBtn");
+		Play.UntilShown("PopVFightChoiceDifficultyPanel/dif0");
+		Play.Do("click PopVFightChoiceDifficultyPanel/dif0");
+		Play.UntilShown("UIVFightingPanel/setgroup6");
+		Play.Do("click UIVFightingPanel/fightbtn");
+		Play.UntilShown("Dialog/labelText = Set your team first.");
+		Play.Do("click Dialog");
+		Play.Do("click UIVFightingPanel/setgroup6");
+		Play.UntilShown("PopVFightingSetGroup6/list/robot");
+		Play.Do("click PopVFightingSetGroup6/list/robot");
+		Play.Do("click PopVFightingSetGroup6/confirm");
+		Play.Do("click UIVFightingPanel/fightbtn");
+		Play.Until(() => Application.loadedLevelName == DataSet.GetDefense(1).static_map, "defense battle scene");
+		Play.Until(() =>
+		{
+			if (Play.Screen().Contains("Dialog/btnRoot/btnRed"))
+				Play.Do("click Dialog/btnRoot/btnRed");
+			return p.DefPassed == DataSet.defLevelMap[1].Count;
+		}, "every wave cleared", 30000);
+		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/btnReturn"), "defense won");
+		Return("UIVFightingPanel/gates/gate0");
+		Play.Do("click UIVFightingPanel/gates/gate0");
+		Play.Until(() => p.DefBattleReward[0], "first wave's reward kept");
+		Play.UntilShown("popvfightrewardpanel/goldnum = X" + DataSet.defLevelMap[1][0].gold);
+	}
+
+	[Fact]
+	public void WorldBossIsAttackedAsAReplayAndTheDamageRanked()
+	{
+		Player p = Menu("bosses1");
+		Play.Do("click MainTable/relicsbtn");
+		Play.UntilShown("UIRelics/backbtn");
+		Play.Do("click UIRelics/backbtn");
+		Play.Until(() => Play.Screen().Contains("MainTable/worldbossbtn"), "boss button");
+		Play.Until(() => !Play.Click("UIGuide/mask"), "boss guide read");
+		Play.Do("click MainTable/worldbossbtn");
+		Play.UntilShown("UIWorldBossPanel/cdtime = Ready to fight");
+		Play.Do("click UIWorldBossPanel/challengebtn");
+		TeamGo();
+		Play.Until(() => Application.loadedLevelName == DataSet.world.world_boss_static_map, "boss battle scene");
+		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/btnReturn"), "boss fight over", 20000);
+		int damage = GameServer.Program.World.BossDamage[p];
+		Assert.True(damage > 0);
+		Return("UIWorldBossPanel/mydamage = " + damage);
+		Play.UntilShown("UIWorldBossPanel/rank/rankrow/name = bosses1");
+		Play.Do("click UIWorldBossPanel/challengebtn");
+		Play.UntilShown("Spend " + DataSet.world.world_boss_reset_cd_diamond + " diamonds to end the cooldown?");
+	}
+
+	[Fact]
+	public void MirrorLevelOfASuperRobotRewardsItsPrizes()
+	{
+		Player p = Menu("mirror1");
+		lock (GameServer.Program.World)
+			Social.GiveCard(p.Account.Online, p, 3, 1);
+		Play.Until(() => GamePlayer.LocalPlayer.Package.cards.Count == 2, "super robot");
+		Play.Do("click MainTable/supermirrorbtn");
+		Play.UntilShown("UISuperMirrorPanel/icons/icon");
+		Play.Do("click UISuperMirrorPanel/icons/icon");
+		Play.Do("click UISuperMirrorPanel/fightbtn");
+		Play.Until(() => PopSetGroupPanel.Instance != null && PopSetGroupPanel.Instance.rtid != null, "team setup");
+		Play.Do("click PopSetGroupPanel/savegroupbtn");
+		Play.Until(() => Application.loadedLevelName == DataSet.GetMirrorLevel(1).static_map, "mirror battle scene");
+		Assert.Equal(0, p.MirrorLeft);
+		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/gold = "), "mirror battle won", 20000);
+		Play.Until(() => p.Item(DataSet.GetMirrorLevel(1).prob_item_1) == 1, "prize kept");
+		Return("UISuperMirrorPanel/todaycount = 0 times");
+		Play.Do("click UISuperMirrorPanel/icons/icon");
+		Play.Do("click UISuperMirrorPanel/buybtn");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.UntilShown(DataSet.text(Purse.NOT_ENOUGH));
+	}
+
+	/// <summary>
+	/// Leaving the mirror battle through the menu reports the loss (PassMirrorLevel): the battle is
+	/// over on the server and nothing is won.
+	/// </summary>
+	[Fact]
+	public void MirrorLevelLeftEarlyReportsTheLoss()
+	{
+		Player p = Menu("mirror2");
+		lock (GameServer.Program.World)
+			Social.GiveCard(p.Account.Online, p, 3, 1);
+		Play.Until(() => GamePlayer.LocalPlayer.Package.cards.Count == 2, "super robot");
+		Play.Do("click MainTable/supermirrorbtn");
+		Play.UntilShown("UISuperMirrorPanel/icons/icon");
+		Play.Do("click UISuperMirrorPanel/icons/icon");
+		Play.Do("click UISuperMirrorPanel/fightbtn");
+		Play.Until(() => PopSetGroupPanel.Instance != null && PopSetGroupPanel.Instance.rtid != null, "team setup");
+		Play.Do("click PopSetGroupPanel/savegroupbtn");
+		Play.Until(() => Play.Click("UIPanelHUD/btnMenu"), "battle menu");
+		Play.Until(() => { Play.Click("UIPanelMenu/GameOver"); return p.MirrorLevel == 0; }, "loss reported");
+		Play.UntilShown("UISuperMirrorPanel/todaycount = 0 times");
+		Assert.Equal(0, p.Item(DataSet.GetMirrorLevel(1).prob_item_1));
+	}
+
+	[Fact]
+	public void RelicFloorIsFoughtForAKeyAndClearedOnAWin()
+	{
+		Player p = Menu("relics1");
+		Play.Do("click MainTable/relicsbtn");
+		Play.UntilShown("UIRelics/challengebtn/Label = Enter");
+		Play.Do("click UIRelics/challengebtn");
+		Assert.Equal(10, p.Item(GamePlayer.ITEM_ID_YS));
+		lock (GameServer.Program.World)
+			Purse.Give(p.Account.Online, p, GamePlayer.ITEM_ID_YS, -10);
+		TeamGo();
+		Play.UntilShown("Not enough keys.");
+		Give(p, GamePlayer.ITEM_ID_YS, 1);
+		Play.Do("click Dialog");
+		Play.Do("click PopSetGroupPanel/savegroupbtn");
+		Play.Until(() => Application.loadedLevelName == DataSet.world.wk_static_map, "relics battle scene");
+		Play.Until(() => p.WkState[0] == 1, "floor 1 cleared", 20000);
+		Play.UntilShown("UIPanelBattleSuccess/gold = +" + DataSet.wk[0].gold);
+		Return("UIRelics/floortitle = Floor 2");
+	}
+
+	[Fact]
+	public void StarTradeShipIsRaidedForPartOfItsCargo()
+	{
+		Player p = Menu("trade1");
+		Player other;
+		lock (GameServer.Program.World)
+		{
+			other = GameServer.Program.World.CreatePlayer(GameServer.Program.World.CreateAccount("trader2", "x", false), "Trader2", "", 1);
+			other.Planes[0].Cards[0] = other.Cards[0].Id;
+			other.Planes[0].Gold = 1000;
+			other.Planes[0].LandAt = System.DateTime.Now.AddHours(1);
+			p.Cards[0].Level = 40;
+		}
+		Give(p, GamePlayer.ITEM_GOLD_ID, 500);
+		Play.Do("click btns/tradeBtn");
+		Play.UntilShown("UITradePanel/setgroupbtn");
+		Play.Do("click UITradePanel/setgroupbtn");
+		TeamGo();
+		Play.Until(() => p.Planes[0].Cards[0] != 0 && PopSetGroupPanel.Instance == null, "ship's team");
+		Play.Do("click UITradePanel/searchbtn");
+		Play.UntilShown("robboatpanel/boatname = Trader2*Cargo Ship");
+		Play.Do("click robboatpanel/robbtn");
+		Play.Until(() => Application.loadedLevelName == DataSet.world.star_trade_static_map, "raid battle scene");
+		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/gold = "), "raid won", 20000);
+		Assert.Equal(800, other.Planes[0].Gold);
+		Play.UntilShown("UIPanelBattleSuccess/gold = +200");
+		Return("UITradePanel/flybtn");
+	}
+}
