@@ -139,7 +139,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Up to five own cards against the boss with the hp it has left, three turns a side; the
+		/// Up to five own cards against the boss with the hp it has left, two turns a side; the
 		/// cheers raise the cards' atk. The damage done is the player's score, a tenth of it paid in gold.
 		/// </summary>
 		static void Attack(Session s, Player p, config_monster boss, GameWorld.Msg_c2s_AttackBoss req)
@@ -161,7 +161,7 @@ namespace GameServer
 				map.AddBoss(boss, w.BossHp, 8, 8);
 				bool win;
 				ack.scene = map.Finish(Factory.ClassType.CLASS_TYPE_MAP_WORLD_BOSS, p, boss.name, true, null).ToJSON();
-				ack.video = map.Video(3, out win);
+				ack.video = map.Video(2, out win);
 				ack.error = string.Empty;
 				w.BossHp = map.BossHp;
 				w.BossDamage[p] = (w.BossDamage.ContainsKey(p) ? w.BossDamage[p] : 0) + map.Damage;
