@@ -86,6 +86,42 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// A card's battle values as the client's battler reads them, worked out by the game's GameCard.
+		/// </summary>
+		public static void WriteCardStats(Document.SNode n, GameCard gc, int maxhp, int maxsp)
+		{
+			n.put("name", gc.BaseData().name);
+			n.put("level", gc.level());
+			n.put("star", gc.star());
+			n.put("quality", gc.quality());
+			n.put("patkCorrect", gc.patkCorrect());
+			n.put("matkCorrect", gc.matkCorrect());
+			n.put("catkCorrect", gc.catkCorrect());
+			n.put("pdmgCorrect", gc.pdmgCorrect());
+			n.put("mdmgCorrect", gc.mdmgCorrect());
+			n.put("cdmgCorrect", gc.cdmgCorrect());
+			n.put("criticalDmgCorrect", gc.criticalDmgCorrect());
+			n.put("maxhp", maxhp);
+			n.put("maxen", gc.maxen());
+			n.put("maxsp", maxsp);
+			n.put("movement", gc.movement());
+			n.put("atk", gc.atk());
+			n.put("pdef", gc.pdef());
+			n.put("mdef", gc.mdef());
+			n.put("hit", gc.hit());
+			n.put("eva", gc.eva());
+			n.put("critical", gc.critical());
+			n.put("hp_recover", gc.hp_recover());
+			n.put("en_recover", gc.en_recover());
+			n.put("rage_recover", gc.rage_recover());
+			n.put("resource", gc.resource());
+			n.put("icon1", gc.icon1());
+			n.put("icon2", gc.icon2());
+			n.put("ai", gc.AI());
+			n.put("halfBody", gc.BaseData().halfBody);
+		}
+
+		/// <summary>
 		/// A unit of the player's: its stats are those the game's own GameCard works out for the
 		/// card, read from the card's document loaded as the client loads it.
 		/// </summary>
@@ -102,35 +138,7 @@ namespace GameServer
 				WriteBattler(n, mapId, x, y, dir, maxhp, maxsp, PLAYER_GROUP);
 				n.put("player", p.Id);
 				n.put("card", card.Id);
-				n.put("name", gc.BaseData().name);
-				n.put("level", gc.level());
-				n.put("star", gc.star());
-				n.put("quality", gc.quality());
-				n.put("patkCorrect", gc.patkCorrect());
-				n.put("matkCorrect", gc.matkCorrect());
-				n.put("catkCorrect", gc.catkCorrect());
-				n.put("pdmgCorrect", gc.pdmgCorrect());
-				n.put("mdmgCorrect", gc.mdmgCorrect());
-				n.put("cdmgCorrect", gc.cdmgCorrect());
-				n.put("criticalDmgCorrect", gc.criticalDmgCorrect());
-				n.put("maxhp", maxhp);
-				n.put("maxen", gc.maxen());
-				n.put("maxsp", maxsp);
-				n.put("movement", gc.movement());
-				n.put("atk", gc.atk());
-				n.put("pdef", gc.pdef());
-				n.put("mdef", gc.mdef());
-				n.put("hit", gc.hit());
-				n.put("eva", gc.eva());
-				n.put("critical", gc.critical());
-				n.put("hp_recover", gc.hp_recover());
-				n.put("en_recover", gc.en_recover());
-				n.put("rage_recover", gc.rage_recover());
-				n.put("resource", gc.resource());
-				n.put("icon1", gc.icon1());
-				n.put("icon2", gc.icon2());
-				n.put("ai", gc.AI());
-				n.put("halfBody", gc.BaseData().halfBody);
+				WriteCardStats(n, gc, maxhp, maxsp);
 				WriteSkillLinks(n, skills);
 			});
 			foreach (SkillState s in skills)
