@@ -3,14 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class UIGrid : MonoBehaviour
+// What grids and tables share: they lay out their children at the start and when asked to.
+public abstract class UILayout : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
 	public bool sorted;
 	public bool hideInactive = true;
 	public bool repositionNow;
@@ -24,8 +19,20 @@ public class UIGrid : MonoBehaviour
 		Reposition();
 	}
 
+	public abstract void Reposition();
+}
+
+public class UIGrid : UILayout
+{
+	public enum Arrangement { Horizontal, Vertical }
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public int maxPerLine;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+
 	// Places the children cell by cell, sorted by name if asked (keeping their order otherwise).
-	public void Reposition()
+	public override void Reposition()
 	{
 		List<Transform> list = Layout.Children(transform, sorted, hideInactive);
 		int x = 0, y = 0;
@@ -38,25 +45,13 @@ public class UIGrid : MonoBehaviour
 	}
 }
 
-public class UITable : MonoBehaviour
+public class UITable : UILayout
 {
 	public int columns;
 	public Vector2 padding = Vector2.zero;
-	public bool sorted;
-	public bool hideInactive = true;
-	public bool repositionNow;
-
-	void Start() { Reposition(); }
-
-	void Update()
-	{
-		if (!repositionNow) return;
-		repositionNow = false;
-		Reposition();
-	}
 
 	// Rows (or a single column) sized by each child's widget.
-	public void Reposition()
+	public override void Reposition()
 	{
 		List<Transform> list = Layout.Children(transform, sorted, hideInactive);
 		float x = 0f, y = 0f, rowHeight = 0f;
