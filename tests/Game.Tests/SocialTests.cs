@@ -108,6 +108,9 @@ public class SocialTests
 		int gold = GamePlayer.LocalPlayer.gold;
 		lock (GameServer.Program.World) { ServerPlayer().Exp = GamePlayer.LocalPlayer.exp = 0; }
 		Play.Do("click MainTable/btns/taskBtn");
+		// Each of the five task-list replies rebuilds the rows, whose click is wired on their next
+		// frame: wait for all five lists and that frame before clicking.
+		Play.Until(() => TaskPanel.Instance != null && TaskPanel.Instance.tasklist.All(l => l != null) && !TaskPanel.Instance.regettask, "all task lists in");
 		Play.UntilShown("TaskPanel/list/task/GetAwardBtn/Label = Claim");
 		Play.Do("click TaskPanel/list/task/GetAwardBtn");
 		Play.Until(() => { lock (GameServer.Program.World) return ServerPlayer().TasksDone.Contains(1); }, "task reward taken");
