@@ -327,7 +327,10 @@ namespace GameServer
 			NewLog(world, target, attacker, target, !win, -shift, video);
 		}
 
-		static void NewLog(World world, Player owner, Player attacker, Player target, bool victory, int shift, ArenaVideo video)
+		/// <summary>
+		/// The owner's record of a fight (an arena fight, a star-trade raid).
+		/// </summary>
+		public static ArenaLog Log(World world, Player owner, Player attacker, Player target, bool victory, int shift, ArenaVideo video)
 		{
 			ArenaLog l = new ArenaLog();
 			l.Id = world.NextId();
@@ -342,6 +345,12 @@ namespace GameServer
 			l.AttackerWon = owner == attacker ? victory : !victory;
 			l.RankShift = shift;
 			l.Video = video;
+			return l;
+		}
+
+		static void NewLog(World world, Player owner, Player attacker, Player target, bool victory, int shift, ArenaVideo video)
+		{
+			ArenaLog l = Log(world, owner, attacker, target, victory, shift, video);
 			owner.ArenaLogs.Add(l);
 			if (owner.ArenaLogs.Count > GameArenaMember.MAX_LOG_COUNT)
 				owner.ArenaLogs.RemoveAt(0);
@@ -364,7 +373,7 @@ namespace GameServer
 		static ArenaLog FindLog(World world, long id)
 		{
 			foreach (Player o in world.Players)
-				foreach (ArenaLog l in o.ArenaLogs)
+				foreach (ArenaLog l in o.ArenaLogs.Concat(o.Planes.SelectMany(pl => pl.Logs)))
 					if (l.Id == id)
 						return l;
 			return null;
@@ -456,7 +465,7 @@ namespace GameServer
 			n.put("buyAreanFightNum", p.ArenaBuyCount);
 		}
 
-		static void AddLog(Doc d, ArenaLog l)
+		public static void AddLog(Doc d, ArenaLog l)
 		{
 			d.Add(l.Id, CT.CLASS_TYPE_ARENA_LOG, n =>
 			{

@@ -3,6 +3,7 @@
 // damage ranked.
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using W = GameWorld.MsgType;
 
 namespace GameServer
@@ -40,17 +41,20 @@ namespace GameServer
 			ack.boss = Renew(w) != null && w.BossHp > 0 && p.OpenStates[(int)GamePlayer.Functions.WorldBoss] && menuGuideDone;
 		}
 
+		static Timer auto;
+
 		public static void Handle(Session s, Player p, Msg msg)
 		{
 			World w = s.World;
 			config_monster boss = Renew(w);
+			auto ??= new Timer(_ => { lock (w) AutoAttack(w); }, null, 1000, 1000);
 			switch ((W)msg.Type)
 			{
 				case W.eMT_c2s_GetBossInfo:
 					Info(s, p, boss);
 					break;
 				case W.eMT_c2s_AttackBoss:
-					Attack(s, p, boss, msg.BodyToObject<GameWorld.Msg_c2s_AttackBoss>());
+					s.Send(World.WORLD_ID, (int)W.eMT_s2c_AttackBossAck, Attack(w, s, p, boss, msg.BodyToObject<GameWorld.Msg_c2s_AttackBoss>().group));
 					break;
 				case W.eMT_c2s_AddBuff:
 				{
@@ -130,7 +134,7 @@ namespace GameServer
 				{
 					GameWorld.PlayerDamageInfo d = new GameWorld.PlayerDamageInfo();
 					d.player = FriendHandler.Friend(o).player;
-					d.cards = FriendHandler.Friend(o).cards;
+					d.cards = FriendHandler.Team(o, o.BossTeam);
 					d.damage = w.BossDamage[o];
 					return d;
 				}).ToArray();
@@ -139,14 +143,26 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// Each second, every player with auto-attack on whose cooldown is over attacks with the team
+		/// of the last attack, or else the first five of the group; s is null for one offline.
+		/// </summary>
+		static void AutoAttack(World w)
+		{
+			config_monster boss = Renew(w);
+			foreach (Player p in w.Players)
+				if (p.AutoBoss && p.BossCd <= DateTime.Now && boss != null && w.BossHp > 0)
+					Attack(w, Social.Online(p), p, boss, ModeMap.Cards(p, p.BossTeam, 5).Count > 0 ? p.BossTeam : p.Group);
+		}
+
+		/// <summary>
 		/// Up to five own cards against the boss with the hp it has left, two turns a side; the
 		/// cheers raise the cards' atk. The damage done is the player's score, a tenth of it paid in gold.
+		/// The five slots are kept as the team the rank list shows.
 		/// </summary>
-		static void Attack(Session s, Player p, config_monster boss, GameWorld.Msg_c2s_AttackBoss req)
+		static GameWorld.Msg_s2c_AttackBossAck Attack(World w, Session s, Player p, config_monster boss, long[] group)
 		{
-			World w = s.World;
 			GameWorld.Msg_s2c_AttackBossAck ack = new GameWorld.Msg_s2c_AttackBossAck();
-			List<Card> cards = ModeMap.Cards(p, req.group, 5);
+			List<Card> cards = ModeMap.Cards(p, group, 5);
 			if (boss == null || w.BossHp <= 0)
 				ack.error = "error_boss_dead";
 			else if (p.BossCd > DateTime.Now)
@@ -166,11 +182,13 @@ namespace GameServer
 				w.BossHp = map.BossHp;
 				w.BossDamage[p] = (w.BossDamage.ContainsKey(p) ? w.BossDamage[p] : 0) + map.Damage;
 				p.BossCd = DateTime.Now + ATTACK_CD;
+				p.BossTeam = new long[5];
+				Array.Copy(group, p.BossTeam, Math.Min(group.Length, 5));
 				ack.gold = map.Damage / 10;
 				ack.def_money = 0;
 				Purse.Give(s, p, GamePlayer.ITEM_GOLD_ID, ack.gold);
 			}
-			s.Send(World.WORLD_ID, (int)W.eMT_s2c_AttackBossAck, ack);
+			return ack;
 		}
 	}
 }

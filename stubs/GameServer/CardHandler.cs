@@ -178,11 +178,22 @@ namespace GameServer
 			config_item item = DataSet.GetItem(req.item);
 			if (c == null || item == null || item.arg1 <= 0 || item.type != 3 || req.number <= 0)
 				return "error_item_cant_use";
-			if (c.Level >= MaxLevel(p) && c.Exp >= LevelUpExp(c))
+			if (Full(p, c))
 				return "error_card_max_level";
 			if (!PayAll(s, p, req.item, req.number))
 				return ITEM_LESS;
-			c.Exp += item.arg1 * req.number;
+			AddExp(s, p, c, item.arg1 * req.number);
+			return string.Empty;
+		}
+
+		static bool Full(Player p, Card c)
+		{
+			return c.Level >= MaxLevel(p) && c.Exp >= LevelUpExp(c);
+		}
+
+		static void AddExp(Session s, Player p, Card c, int exp)
+		{
+			c.Exp += exp;
 			while (c.Exp >= LevelUpExp(c) && c.Level < MaxLevel(p))
 			{
 				c.Exp -= LevelUpExp(c);
@@ -190,7 +201,6 @@ namespace GameServer
 			}
 			c.Exp = Math.Min(c.Exp, LevelUpExp(c));
 			SyncCard(s, p, c);
-			return string.Empty;
 		}
 
 		/// <summary>
@@ -346,7 +356,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Item types the laboratory uses: 4 gold pack (arg1 gold each), 5 diamond pack (arg1
+		/// Item types the laboratory uses: 3 exp (arg1 exp each, to the team's lead robot, as the
+		/// factory's pills), 4 gold pack (arg1 gold each), 5 diamond pack (arg1
 		/// diamonds each), others with canUse: taken with no further effect. Results as
 		/// UILaboratory.OnUseItemAck reads them: 1 used, -1 not held, -2 not usable, 0 no such item.
 		/// </summary>
@@ -354,13 +365,16 @@ namespace GameServer
 		{
 			config_item item = DataSet.GetItem(req.itemId);
 			int count = Math.Max(1, req.count);
+			Card lead = p.FindCard(p.Group[0]) ?? p.Cards[0];
 			if (item == null)
 				return 0;
-			if (item.canUse == 0 || item.type == 3 || item.type == (int)enumItemType.Equip)
+			if (item.canUse == 0 || (item.type == 3 && Full(p, lead)) || item.type == (int)enumItemType.Equip)
 				return -2;
 			if (!Purse.Pay(s, p, req.itemId, count))
 				return -1;
-			if (item.type == 4)
+			if (item.type == 3)
+				AddExp(s, p, lead, item.arg1 * count);
+			else if (item.type == 4)
 				Purse.Give(s, p, GamePlayer.ITEM_GOLD_ID, item.arg1 * count);
 			else if (item.type == 5)
 				Purse.Give(s, p, GamePlayer.ITEM_DIAMOND_ID, item.arg1 * count);
@@ -533,7 +547,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A learnt pilot skill goes up a level for its gold, up to the pilot's rank and maxLevel.
+		/// A learnt pilot skill becomes its next skill (the row's to) for the row's kills pilot
+		/// points, as UIPilotPanel shows them; a skill with no next one is at its top.
 		/// </summary>
 		static string DriverSkillUp(Session s, Player p, Card c, long skillId)
 		{
@@ -541,11 +556,11 @@ namespace GameServer
 			config_skill cfg = sk != null ? DataSet.GetSkill(sk.BaseId) : null;
 			if (cfg == null || !sk.Learn)
 				return "error_skill_not_learn";
-			if (sk.Level >= cfg.maxLevel || sk.Level >= c.Driver.Level)
+			if (DataSet.GetSkill(cfg.to) == null)
 				return "error_skill_max_level";
-			if (!Purse.Pay(s, p, GamePlayer.ITEM_GOLD_ID, cfg.gold1 + (sk.Level - 1) * cfg.gold2))
-				return Purse.NOT_ENOUGH;
-			sk.Level++;
+			if (!Purse.Pay(s, p, GamePlayer.ITEM_ID_PP, cfg.kills))
+				return ITEM_LESS;
+			sk.BaseId = cfg.to;
 			Sync(s, p, (sk.Id, n => PlayerDocument.WriteSkill(sk, n)));
 			return string.Empty;
 		}

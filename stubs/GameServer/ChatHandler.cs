@@ -22,7 +22,12 @@ namespace GameServer
 				return false;
 			if ((W)msg.Type == W.eMT_c2s_ClickLink)
 			{
-				MsgBox(s, "error_link_not_exist");
+				// A replay link (link_type 0, as a shared replay's line has it) plays its log arg1.
+				GameWorld.Msg_c2s_ClickLink link = msg.BodyToObject<GameWorld.Msg_c2s_ClickLink>();
+				if (link.link_type == 0)
+					Arena.PlayVideo(s, p, link.arg1);
+				else
+					MsgBox(s, "error_link_not_exist");
 				return true;
 			}
 			if ((W)msg.Type != W.eMT_c2s_Chat)

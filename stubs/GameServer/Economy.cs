@@ -74,7 +74,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Adds count (negative takes) and tells the client, clamped to the item's max_count as the client clamps it.
+		/// Adds count (negative takes) and tells the client when online, clamped to the item's max_count as the client clamps it.
 		/// </summary>
 		public static void Give(Session s, Player p, int itemId, int count)
 		{
@@ -85,7 +85,7 @@ namespace GameServer
 			if (cfg.max_count > 0)
 				n = Math.Max(0, Math.Min(n, cfg.max_count));
 			p.Items[itemId - 1] = n;
-			s.Send(p.PackageId, 0, new { id = itemId, count = count });
+			s?.Send(p.PackageId, 0, new { id = itemId, count = count });
 		}
 
 		public static void SyncBuyCount(Session s, Player p)

@@ -15,6 +15,7 @@ namespace GameServer
 		public int Gold;
 		public int AttackCount;
 		public Player Owner;
+		public List<ArenaLog> Logs = new List<ArenaLog>();
 
 		public bool Flying
 		{
@@ -34,6 +35,7 @@ namespace GameServer
 		public DateTime BossCd;
 		public int BossBuff;
 		public bool AutoBoss;
+		public long[] BossTeam = new long[5];
 		public int MirrorLeft = 1;
 		public int MirrorBought;
 		public int MirrorBless;
@@ -89,7 +91,11 @@ namespace GameServer
 		public static void AddPlanes(Doc d, Player p)
 		{
 			foreach (Plane pl in p.Planes)
+			{
 				d.Add(pl.Id, CT.CLASS_TYPE_PLANE, n => WritePlane(pl, n));
+				foreach (ArenaLog l in pl.Logs)
+					Arena.AddLog(d, l);
+			}
 		}
 
 		public static void WritePlane(Plane pl, Document.SNode n)
@@ -102,7 +108,7 @@ namespace GameServer
 			n.put("searchCount", 0);
 			n.put("state", pl.Flying ? 1 : 0);
 			n.put("owner", pl.Owner.Id);
-			n.put("logs", new long[0]);
+			n.put("logs", pl.Logs.ConvertAll(l => l.Id).ToArray());
 			n.put("attack_count", pl.AttackCount);
 		}
 

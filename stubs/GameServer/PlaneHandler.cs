@@ -1,5 +1,6 @@
 // Star trade (GamePlane 0, 2, 4, 7; GameWorld 22, 24): a ship's robots, its trade run, its upgrade;
-// searching other players' ships under way and raiding one as a replay for part of its cargo.
+// searching other players' ships under way and raiding one as a replay for part of its cargo, each
+// side's ship keeping a log of the raid.
 using System;
 using System.Collections.Generic;
 using PM = GamePlane.MsgType;
@@ -94,6 +95,7 @@ namespace GameServer
 					break;
 				}
 				case PM.eMT_c2s_ClearPlaneVideoCheckState:
+					pl.Logs.ForEach(l => l.Check = true);
 					break;
 			}
 		}
@@ -141,9 +143,8 @@ namespace GameServer
 				ack.pi.baseId = found.BaseId;
 				ack.pi.gold = found.Gold;
 				ack.pi.can_losed_gold = Loot(found);
-				GameFriendMgr.Friend f = FriendHandler.Friend(found.Owner);
-				ack.playerInfo = f.player;
-				ack.pi.cards = Array.ConvertAll(found.Cards, id => Array.Find(f.cards, c => c.id == id));
+				ack.playerInfo = FriendHandler.Friend(found.Owner).player;
+				ack.pi.cards = FriendHandler.Team(found.Owner, found.Cards);
 			}
 			ack.search_count = p.SearchCount;
 			s.Send(World.WORLD_ID, (int)W.eMT_s2c_SearchPlaneAck, ack);
@@ -170,23 +171,47 @@ namespace GameServer
 			else
 			{
 				ArenaFight fight = new ArenaFight(s.World, p, cards, target.Owner, ModeMap.Cards(target.Owner, target.Cards, 5));
-				ack.scene = fight.Document(Factory.ClassType.CLASS_TYPE_STAR_TRADE_MAP).ToJSON();
+				ArenaVideo video = new ArenaVideo();
+				video.StaticMap = DataSet.world.star_trade_static_map;
+				video.Scene = ack.scene = fight.Document(Factory.ClassType.CLASS_TYPE_STAR_TRADE_MAP).ToJSON();
 				fight.PlayToEnd();
-				ack.video = fight.Video();
+				video.Video = ack.video = fight.Video();
 				bool win = fight.Winner == 0;
 				ack.error = string.Empty;
 				target.AttackCount++;
 				p.Searched = null;
+				p.SearchCount = 0;
 				if (win)
 				{
 					ack.gold = Loot(target);
 					target.Gold -= ack.gold;
 					Purse.Give(s, p, GamePlayer.ITEM_GOLD_ID, ack.gold);
 				}
+				NewLog(s.World, p, mine, p, target.Owner, win, video);
+				NewLog(s.World, target.Owner, target, p, target.Owner, !win, video);
 				if (target.Owner.Account.Online != null)
 					Sync(target.Owner.Account.Online, target.Owner, target);
 			}
 			s.Send(World.WORLD_ID, (int)W.eMT_s2c_AttackPlaneAck, ack);
+		}
+
+		/// <summary>
+		/// The raid's record on the owner's ship (at most GameArenaMember.MAX_LOG_COUNT, as the
+		/// arena keeps), created on the owner's client and added to the ship there when online.
+		/// </summary>
+		static void NewLog(World world, Player owner, Plane pl, Player attacker, Player target, bool victory, ArenaVideo video)
+		{
+			ArenaLog l = Arena.Log(world, owner, attacker, target, victory, 0, video);
+			pl.Logs.Add(l);
+			if (pl.Logs.Count > GameArenaMember.MAX_LOG_COUNT)
+				pl.Logs.RemoveAt(0);
+			Session s = Social.Online(owner);
+			if (s == null)
+				return;
+			Doc d = new Doc();
+			Arena.AddLog(d, l);
+			Social.Create(s, owner, d);
+			s.Send(pl.Id, (int)PM.eMT_s2c_AddLog, new GamePlane.Msg_s2c_AddLog { logId = l.Id });
 		}
 	}
 }

@@ -1,5 +1,6 @@
 // The game server stand-in's answers to messages sent to a player's objects: GamePlayer, its
 // GameFriendMgr and its GameAntiAddiction.
+using System;
 using System.Collections.Generic;
 using P = GamePlayer.MsgType;
 using F = GameFriendMgr.MsgType;
@@ -116,6 +117,15 @@ namespace GameServer
 				return ci;
 			}).ToArray();
 			return f;
+		}
+
+		/// <summary>
+		/// The cards of a five-slot team as Friend lists them, null for an empty slot.
+		/// </summary>
+		public static CardInfo[] Team(Player o, long[] ids)
+		{
+			CardInfo[] cards = Friend(o).cards;
+			return Array.ConvertAll(ids, id => Array.Find(cards, c => c.id == id));
 		}
 	}
 

@@ -2,6 +2,9 @@
 // exp and cards given to a player, objects synced or created on the client, the online session.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using LitJson;
 using P = GamePlayer.MsgType;
 
 namespace GameServer
@@ -41,15 +44,23 @@ namespace GameServer
 	public partial class World
 	{
 		/// <summary>
-		/// Gift codes the stand-in accepts, each with the items (id, count) it gives.
+		/// Gift codes the stand-in accepts, each with the items (id, count) it gives: the rows of
+		/// giftcode.json beside the program.
 		/// </summary>
-		public readonly Dictionary<string, int[]> GiftCodes = new Dictionary<string, int[]>();
+		public readonly Dictionary<string, int[]> GiftCodes = JsonMapper.ToObject<GiftCode[]>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "giftcode.json")))
+			.ToDictionary(g => g.code, g => new[] { g.item1, g.num1, g.item2, g.num2 });
 		public readonly List<string> Questions = new List<string>();
 
 		public Player FindPlayer(long id)
 		{
 			return Players.Find(p => p.Id == id);
 		}
+	}
+
+	public class GiftCode
+	{
+		public string code;
+		public int item1, num1, item2, num2;
 	}
 
 	public static class Social
