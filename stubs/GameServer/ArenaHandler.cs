@@ -373,10 +373,18 @@ namespace GameServer
 		static ArenaLog FindLog(World world, long id)
 		{
 			foreach (Player o in world.Players)
-				foreach (ArenaLog l in o.ArenaLogs.Concat(o.Planes.SelectMany(pl => pl.Logs)))
+				foreach (ArenaLog l in Logs(o))
 					if (l.Id == id)
 						return l;
 			return null;
+		}
+
+		/// <summary>
+		/// The player's arena logs and the raid logs of the player's ships.
+		/// </summary>
+		static IEnumerable<ArenaLog> Logs(Player o)
+		{
+			return o.ArenaLogs.Concat(o.Planes.SelectMany(pl => pl.Logs));
 		}
 
 		/// <summary>
@@ -409,7 +417,7 @@ namespace GameServer
 		/// </summary>
 		static void Share(Session s, Player p, GameWorld.Msg_c2s_ShareVideo req)
 		{
-			ArenaLog l = p.ArenaLogs.Find(x => x.Id == req.vedioId);
+			ArenaLog l = Logs(p).FirstOrDefault(x => x.Id == req.vedioId);
 			if (l == null)
 			{
 				ChatHandler.MsgBox(s, "error_video_not_exist");

@@ -111,10 +111,11 @@ public class BattleModeTests
 		Play.UntilShown("popvfightrewardpanel/goldnum = X" + DataSet.defLevelMap[1][0].gold);
 	}
 
-	[Fact]
-	public void WorldBossIsAttackedAsAReplayAndTheDamageRanked()
+	/// <summary>
+	/// The boss button shows once the relics screen's guide has been seen; its panel opens ready to fight.
+	/// </summary>
+	static void OpenBoss()
 	{
-		Player p = Menu("bosses1");
 		Play.Do("click MainTable/relicsbtn");
 		Play.UntilShown("UIRelics/backbtn");
 		Play.Do("click UIRelics/backbtn");
@@ -122,6 +123,13 @@ public class BattleModeTests
 		Play.Until(() => !Play.Click("UIGuide/mask"), "boss guide read");
 		Play.Do("click MainTable/worldbossbtn");
 		Play.UntilShown("UIWorldBossPanel/cdtime = Ready to fight");
+	}
+
+	[Fact]
+	public void WorldBossIsAttackedAsAReplayAndTheDamageRanked()
+	{
+		Player p = Menu("bosses1");
+		OpenBoss();
 		Play.Do("click UIWorldBossPanel/challengebtn");
 		TeamGo();
 		Play.Until(() => Application.loadedLevelName == DataSet.world.world_boss_static_map, "boss battle scene");
@@ -132,6 +140,35 @@ public class BattleModeTests
 		Play.UntilShown("UIWorldBossPanel/rank/rankrow/name = bosses1");
 		Play.Do("click UIWorldBossPanel/challengebtn");
 		Play.UntilShown("Spend " + DataSet.world.world_boss_reset_cd_diamond + " diamonds to end the cooldown?");
+	}
+
+	/// <summary>
+	/// Auto-attack, once bought, attacks with the team when the cooldown is over; a rank row shows
+	/// that team in its five slots.
+	/// </summary>
+	[Fact]
+	public void BossAutoAttackAddsDamageAndTheRankRowShowsTheTeam()
+	{
+		Player p = Menu("bosses2");
+		// The only row of the rank list: other tests' damage on the same boss is cleared.
+		lock (GameServer.Program.World)
+			GameServer.Program.World.BossDamage.Clear();
+		Give(p, GamePlayer.ITEM_DIAMOND_ID, DataSet.world.world_boss_auto_atk_cost_diamond);
+		OpenBoss();
+		Play.Do("click UIWorldBossPanel/autobtn");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.UntilShown("Dialog/labelText = Auto attack is on.");
+		Play.Do("click Dialog");
+		Play.Until(() => { lock (GameServer.Program.World) return GameServer.Program.World.BossDamage.ContainsKey(p); }, "auto attack");
+		Play.UntilShown("UIWorldBossPanel/rank/rankrow/name = bosses2");
+		Play.Do("click UIWorldBossPanel/rank/rankrow/groupviewbtn");
+		Play.UntilShown("UIWorldBossPanel/detailbub/playername = bosses2");
+		DetailBubble team = UIWorldBoss.Instance.detailbub;
+		Assert.True(team.kuang[0].gameObject.activeSelf);
+		Assert.Equal(p.Cards[0].Level, team.showlevel[0].number);
+		Assert.False(team.kuang[1].gameObject.activeSelf);
+		lock (GameServer.Program.World)
+			p.AutoBoss = false;
 	}
 
 	[Fact]
@@ -229,5 +266,14 @@ public class BattleModeTests
 		Assert.Equal(800, other.Planes[0].Gold);
 		Play.UntilShown("UIPanelBattleSuccess/gold = +200");
 		Return("UITradePanel/flybtn");
+		Play.Do("click UITradePanel/flyrecordbtn");
+		Play.UntilShown("UITradePanel/flyrecordpanel/list/record/playername = Trader2");
+		lock (GameServer.Program.World)
+		{
+			// The raid starts the search prices again, as the client's count does.
+			Assert.Equal(0, p.SearchCount);
+			Assert.True(Assert.Single(p.Planes[0].Logs).Victory);
+			Assert.False(Assert.Single(other.Planes[0].Logs).Victory);
+		}
 	}
 }

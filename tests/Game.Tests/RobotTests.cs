@@ -152,6 +152,50 @@ public class RobotTests
 		}
 	}
 
+	/// <summary>
+	/// A pilot skill becomes its next skill for its pilot points, refused with too few. Focus (11)
+	/// leads to Zeal (13) for 20 points here, whatever the table holds.
+	/// </summary>
+	[Fact]
+	public void APilotSkillBecomesItsNextSkillForPilotPoints()
+	{
+		Player p = ToMainMenu("robotpp");
+		DataSet.GetSkill(11).to = 13;
+		DataSet.GetSkill(11).kills = 20;
+		Give(p, GamePlayer.ITEM_ID_PP, 19);
+		Play.Do("click MainTable/pilotsbtn");
+		Play.UntilShown("UIPilotPanel/skills/skill0/cost = PP20");
+		Play.Do("click UIPilotPanel/skills/skill0/uplvbtn");
+		CloseDialog("Not enough items.");
+		Give(p, GamePlayer.ITEM_ID_PP, 1);
+		Play.Do("click UIPilotPanel/skills/skill0/uplvbtn");
+		CloseDialog("Level up!");
+		Play.UntilShown("UIPilotPanel/skills/skill0/name = Zeal");
+		lock (GameServer.Program.World)
+		{
+			Assert.Equal(13, p.Cards[0].Driver.Skill1.BaseId);
+			Assert.Equal(0, p.Item(GamePlayer.ITEM_ID_PP));
+		}
+	}
+
+	[Fact]
+	public void AnExpChipUsedInTheLaboratoryRaisesTheLeadRobot()
+	{
+		Player p = ToMainMenu("robotchip");
+		Give(p, 24, 1);
+		Play.Do("click MainTable/btns/laboratoryBtn");
+		Play.Do("click UILaboratory/movepanel/threepanel/storage/tabs/props");
+		Play.Do("click UILaboratory/movepanel/list/Grid/Props");
+		Play.UntilShown("poppanels/storage/name = Exp Chip");
+		Play.Do("click UILaboratory/poppanels/storage/btnuse");
+		CloseDialog("Used.");
+		lock (GameServer.Program.World)
+		{
+			Assert.Equal(3, p.Cards[0].Level);
+			Assert.Equal(0, p.Item(24));
+		}
+	}
+
 	[Fact]
 	public void AnItemIsSoldAndTwoPartsCompounded()
 	{

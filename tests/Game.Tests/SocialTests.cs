@@ -169,6 +169,58 @@ public class SocialTests
 		}
 	}
 
+	/// <summary>
+	/// A code of the server's gift-code table gives its items once; the second time it is refused.
+	/// </summary>
+	[Fact]
+	public void AValidGiftCodeGivesItsRewardOnce()
+	{
+		Play.ToMainMenu("gifted1");
+		int gold = GamePlayer.LocalPlayer.gold;
+		Play.Do("click MainTable/set");
+		Play.Do("type SystemSetPanel/stui/exchangecode WELCOME");
+		Play.Do("click SystemSetPanel/stui/exchangebtn");
+		Play.Until(() => GamePlayer.LocalPlayer.gold == gold + 1000 && GamePlayer.LocalPlayer.diamond == 50, "reward given");
+		Play.Do("click SystemSetPanel/stui/exchangebtn");
+		Play.UntilShown("Dialog/labelText = " + DataSet.text("error_code_used"));
+		lock (GameServer.Program.World)
+		{
+			Assert.Equal(gold + 1000, ServerPlayer().Item(GamePlayer.ITEM_GOLD_ID));
+			Assert.Equal(50, ServerPlayer().Item(GamePlayer.ITEM_DIAMOND_ID));
+		}
+	}
+
+	/// <summary>
+	/// A shared replay's chat line, sent back as a click on its link sends it, plays that replay.
+	/// </summary>
+	[Fact]
+	public void AReplayLinkInChatPlaysTheReplay()
+	{
+		Play.Start();
+		Peer sharer = new Peer("sharer1"), viewer = new Peer("viewer1");
+		ArenaVideo video = new ArenaVideo { StaticMap = DataSet.world.arena_static_map, Scene = "{}", Video = "{}" };
+		GameWorld.Msg_c2s_ShareVideo share = new GameWorld.Msg_c2s_ShareVideo();
+		lock (GameServer.Program.World)
+		{
+			Arena.Result(GameServer.Program.World, sharer.Player, viewer.Player, true, video);
+			share.vedioId = sharer.Player.ArenaLogs[0].Id;
+		}
+		share.text = string.Empty;
+		sharer.Send(World.WORLD_ID, (int)GameWorld.MsgType.eMT_c2s_ShareVideo, share);
+		GameWorld.Msg_s2c_Chat line = viewer.Wait(World.WORLD_ID, (int)GameWorld.MsgType.eMT_s2c_ChatAck).BodyToObject<GameWorld.Msg_s2c_Chat>();
+		GameWorld.Msg_c2s_ClickLink click = new GameWorld.Msg_c2s_ClickLink();
+		click.link_type = line.link_type;
+		click.arg1 = line.arg1;
+		click.arg2 = line.arg2;
+		click.arg3 = line.arg3;
+		viewer.Send(World.WORLD_ID, (int)GameWorld.MsgType.eMT_c2s_ClickLink, click);
+		GameWorld.Msg_s2c_PlayVideoAck ack = viewer.Wait(World.WORLD_ID, (int)GameWorld.MsgType.eMT_s2c_PlayVideoAck).BodyToObject<GameWorld.Msg_s2c_PlayVideoAck>();
+		Assert.Equal("sharer1", ack.attackerName);
+		Assert.Equal(video.Scene, ack.scene);
+		sharer.Close();
+		viewer.Close();
+	}
+
 	[Fact]
 	public void PasswordChangesWithTheBoundQuestion()
 	{
