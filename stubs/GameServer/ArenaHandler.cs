@@ -327,7 +327,10 @@ namespace GameServer
 			NewLog(world, target, attacker, target, !win, -shift, video);
 		}
 
-		static void NewLog(World world, Player owner, Player attacker, Player target, bool victory, int shift, ArenaVideo video)
+		/// <summary>
+		/// The owner's record of a fight (an arena fight, a star-trade raid).
+		/// </summary>
+		public static ArenaLog Log(World world, Player owner, Player attacker, Player target, bool victory, int shift, ArenaVideo video)
 		{
 			ArenaLog l = new ArenaLog();
 			l.Id = world.NextId();
@@ -342,6 +345,12 @@ namespace GameServer
 			l.AttackerWon = owner == attacker ? victory : !victory;
 			l.RankShift = shift;
 			l.Video = video;
+			return l;
+		}
+
+		static void NewLog(World world, Player owner, Player attacker, Player target, bool victory, int shift, ArenaVideo video)
+		{
+			ArenaLog l = Log(world, owner, attacker, target, victory, shift, video);
 			owner.ArenaLogs.Add(l);
 			if (owner.ArenaLogs.Count > GameArenaMember.MAX_LOG_COUNT)
 				owner.ArenaLogs.RemoveAt(0);
@@ -364,10 +373,18 @@ namespace GameServer
 		static ArenaLog FindLog(World world, long id)
 		{
 			foreach (Player o in world.Players)
-				foreach (ArenaLog l in o.ArenaLogs)
+				foreach (ArenaLog l in Logs(o))
 					if (l.Id == id)
 						return l;
 			return null;
+		}
+
+		/// <summary>
+		/// The player's arena logs and the raid logs of the player's ships.
+		/// </summary>
+		static IEnumerable<ArenaLog> Logs(Player o)
+		{
+			return o.ArenaLogs.Concat(o.Planes.SelectMany(pl => pl.Logs));
 		}
 
 		/// <summary>
@@ -400,7 +417,7 @@ namespace GameServer
 		/// </summary>
 		static void Share(Session s, Player p, GameWorld.Msg_c2s_ShareVideo req)
 		{
-			ArenaLog l = p.ArenaLogs.Find(x => x.Id == req.vedioId);
+			ArenaLog l = Logs(p).FirstOrDefault(x => x.Id == req.vedioId);
 			if (l == null)
 			{
 				ChatHandler.MsgBox(s, "error_video_not_exist");
@@ -456,7 +473,7 @@ namespace GameServer
 			n.put("buyAreanFightNum", p.ArenaBuyCount);
 		}
 
-		static void AddLog(Doc d, ArenaLog l)
+		public static void AddLog(Doc d, ArenaLog l)
 		{
 			d.Add(l.Id, CT.CLASS_TYPE_ARENA_LOG, n =>
 			{
