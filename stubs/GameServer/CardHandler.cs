@@ -346,8 +346,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Item types the laboratory uses: 4 gold pack (arg1 gold each), 5 diamond pack (arg1
-		/// diamonds each), others with canUse: taken with no further effect. Results as
+		/// A pack (a consumable, type 0, whose arg2 names the money it holds: 1 gold, 2 diamonds) gives
+		/// arg1 of it each; others with canUse: taken with no further effect. Results as
 		/// UILaboratory.OnUseItemAck reads them: 1 used, -1 not held, -2 not usable, 0 no such item.
 		/// </summary>
 		static int UseItem(Session s, Player p, GamePlayer.Msg_c2s_UseItem req)
@@ -360,10 +360,8 @@ namespace GameServer
 				return -2;
 			if (!Purse.Pay(s, p, req.itemId, count))
 				return -1;
-			if (item.type == 4)
-				Purse.Give(s, p, GamePlayer.ITEM_GOLD_ID, item.arg1 * count);
-			else if (item.type == 5)
-				Purse.Give(s, p, GamePlayer.ITEM_DIAMOND_ID, item.arg1 * count);
+			if (item.type == config_item.ITEM_TYPE_CONSUME && item.arg2 != 0)
+				Purse.Give(s, p, item.arg2, item.arg1 * count);
 			return 1;
 		}
 

@@ -209,7 +209,7 @@ public class RobotTests
 	{
 		Play.ToMainMenu("robotbook");
 		Play.Do("click MainTable/handbookbtn");
-		Play.UntilShown("HandBookPanel/collect = Collected 1/2");
+		Play.UntilShown("HandBookPanel/collect = Collected 1/5");
 		Play.Do("click HandBookPanel/list/Grid/Card");
 		Play.UntilShown("HandBookDetailPanel/robotname = Striker");
 		Assert.Contains("HandBookDetailPanel/pilot/name = Ray", Play.Screen());
