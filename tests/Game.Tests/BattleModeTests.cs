@@ -167,7 +167,7 @@ public class BattleModeTests
 	{
 		Player p = Menu("mirror2");
 		lock (GameServer.Program.World)
-			Social.GiveCard(p.Account.Online, p, 3, 1);
+			Social.GiveCard(p.Account.Online, p, 12, 1);
 		Play.Until(() => GamePlayer.LocalPlayer.Package.cards.Count == 2, "super robot");
 		Play.Do("click MainTable/supermirrorbtn");
 		Play.UntilShown("UISuperMirrorPanel/icons/icon");
@@ -178,7 +178,7 @@ public class BattleModeTests
 		Play.Until(() => Play.Click("UIPanelHUD/btnMenu"), "battle menu");
 		Play.Until(() => { Play.Click("UIPanelMenu/GameOver"); return p.MirrorLevel == 0; }, "loss reported");
 		Play.UntilShown("UISuperMirrorPanel/todaycount = 0 times");
-		Assert.Equal(0, p.Item(DataSet.GetMirrorLevel(1).prob_item_1));
+		Assert.Equal(0, p.Item(DataSet.GetMirrorLevel(DataSet.GetCard(12).mirror_level_id).prob_item_1));
 	}
 
 	[Fact]

@@ -89,6 +89,27 @@ public class EconomyTests
 	}
 
 	[Fact]
+	public void ArenaShopSellsForMedals()
+	{
+		Menu("econmedal", 0);
+		Player sp = ServerPlayer();
+		lock (GameServer.Program.World)
+			Purse.Give(sp.Account.Online, sp, GamePlayer.ITEM_MEDAL_ID, 100);
+		Play.Until(() => GamePlayer.LocalPlayer.medal == 100, "medals");
+		Play.Do("click MainTable/btns/jjcBtn");
+		Play.UntilShown("UIJJCPanel/medalshopbtn");
+		Play.Do("click UIJJCPanel/medalshopbtn");
+		Play.UntilShown("MedalShopPanel/goods/item#1/name");
+		config_shop row = DataSet.GetShop(GamePlayer.LocalPlayer.Shop2.goods[0]);
+		Play.Do("click MedalShopPanel/goods/item#1");
+		Play.UntilShown("PopBuyPanel/btnbuy");
+		Play.Do("click PopBuyPanel/btnbuy");
+		Play.UntilShown("MedalShopPanel/coin = " + (100 - row.diamond));
+		Assert.True(ServerPlayer().Shops[2].Sold[0]);
+		Assert.Equal(row.number, Has(row.itemId));
+	}
+
+	[Fact]
 	public void StaminaIsBoughtUpToTheVipTiersDailyCount()
 	{
 		Menu("econpower", 1000);
