@@ -180,35 +180,27 @@ public class RobotTests
 	}
 
 	[Fact]
-	public void ADiamondPackIsLookedAtAndUsed()
+	public void ADiamondPackIsUsedAndBladeMadeFromItsFragments()
 	{
 		Player p = ToMainMenu("robotpack");
 		Give(p, 26, 1);
+		Give(p, 28, 20);
 		Play.Do("click MainTable/btns/laboratoryBtn");
 		Play.Do("click UILaboratory/movepanel/list/Grid/Props#1");
 		Play.UntilShown("poppanels/storage/name = Diamond Pack");
 		Play.Do("click UILaboratory/poppanels/storage/btnuse");
 		CloseDialog("Used.");
-		lock (GameServer.Program.World)
-		{
-			Assert.Equal(0, p.Item(26));
-			Assert.Equal(DataSet.GetItem(26).arg1, p.Item(GamePlayer.ITEM_DIAMOND_ID));
-		}
-	}
-
-	[Fact]
-	public void BladeIsMadeFromItsFragments()
-	{
-		Player p = ToMainMenu("robotblade");
-		Give(p, 28, 20);
-		Play.Do("click MainTable/btns/laboratoryBtn");
 		Play.Do("click UILaboratory/tabs/partsTab");
 		Play.Do("click UILaboratory/movepanel/list/Grid/Props");
 		Play.UntilShown("poppanels/parts/num = Owned: 20/20");
 		Play.Do("click UILaboratory/poppanels/parts/btncompound");
 		Play.UntilShown("PopGetRobotPanel2/robot/name = Blade");
 		lock (GameServer.Program.World)
+		{
+			Assert.Equal(0, p.Item(26));
+			Assert.Equal(DataSet.GetItem(26).arg1, p.Item(GamePlayer.ITEM_DIAMOND_ID));
 			Assert.Contains(p.Cards, c => c.BaseId == 2);
+		}
 	}
 
 	[Fact]
