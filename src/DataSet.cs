@@ -130,6 +130,7 @@ public static class DataSet
 
 	public static config_item GetItem(int id) { return Find(item, id); }
 	public static config_card GetCard(int id) { return Find(cards, id); }
+	public static IEnumerable<config_card> GetCards() { return cards.Values; }
 	public static config_skill GetSkill(int id) { return Find(skills, id); }
 	public static config_task GetTask(int id) { return Find(tasks, id); }
 	public static config_equip GetEquip(int id) { return Find(equips, id); }

@@ -39,7 +39,8 @@ namespace GameServer
 		public readonly List<battle.Action> Actions = new List<battle.Action>();
 
 		/// <summary>
-		/// The two teams face each other across the map's middle: group 1 (the first player) on the left.
+		/// The two teams face each other across the map's middle: group 1 (the first player) on the left, in
+		/// columns of six (a union war's land holds up to 18).
 		/// </summary>
 		public ArenaFight(World world, Player a, List<Card> ca, Player b, List<Card> cb)
 		{
@@ -47,9 +48,9 @@ namespace GameServer
 			Players[0] = a;
 			Players[1] = b;
 			for (int i = 0; i < ca.Count; i++)
-				Fighters.Add(NewFighter(world, ca[i], 1, 3, 4 + 2 * i, (int)GameActor.Deriction.Right));
+				Fighters.Add(NewFighter(world, ca[i], 1, 3 - i / 6, 4 + 2 * (i % 6), (int)GameActor.Deriction.Right));
 			for (int i = 0; i < cb.Count; i++)
-				Fighters.Add(NewFighter(world, cb[i], 2, 12, 4 + 2 * i, (int)GameActor.Deriction.Left));
+				Fighters.Add(NewFighter(world, cb[i], 2, 12 + i / 6, 4 + 2 * (i % 6), (int)GameActor.Deriction.Left));
 		}
 
 		static Fighter NewFighter(World world, Card c, int group, int x, int y, int d)

@@ -363,15 +363,11 @@ namespace GameServer
 
 		static ArenaLog FindLog(World world, long id)
 		{
-			foreach (Player o in world.Players)
-				foreach (ArenaLog l in o.ArenaLogs)
-					if (l.Id == id)
-						return l;
-			return null;
+			return world.Players.SelectMany(o => o.ArenaLogs).Concat(world.Unions.SelectMany(u => u.Logs)).FirstOrDefault(l => l.Id == id);
 		}
 
 		/// <summary>
-		/// Any kept log can be replayed (a shared one too): its map and actions with both sides' names.
+		/// Any kept log, a union's war too, can be replayed (a shared one too): its map and actions with both sides' names.
 		/// </summary>
 		public static void PlayVideo(Session s, Player p, long id)
 		{
@@ -456,7 +452,7 @@ namespace GameServer
 			n.put("buyAreanFightNum", p.ArenaBuyCount);
 		}
 
-		static void AddLog(Doc d, ArenaLog l)
+		public static void AddLog(Doc d, ArenaLog l)
 		{
 			d.Add(l.Id, CT.CLASS_TYPE_ARENA_LOG, n =>
 			{
@@ -480,9 +476,7 @@ namespace GameServer
 		{
 			Doc d = new Doc();
 			AddMember(d, p);
-			GamePlayer.Msg_s2c_SyncObject m = new GamePlayer.Msg_s2c_SyncObject();
-			m.data = d.ToJSON();
-			s.Send(p.Id, (int)GamePlayer.MsgType.eMI_s2c_SyncObject, m);
+			d.Sync(s, p);
 		}
 
 		/// <summary>
@@ -493,9 +487,7 @@ namespace GameServer
 			Doc d = new Doc();
 			d.Add(p.Id, CT.CLASS_TYPE_PLAYER, n => PlayerDocument.WritePlayer(p, n));
 			AddMember(d, p);
-			GamePlayer.Msg_s2c_SyncObject m = new GamePlayer.Msg_s2c_SyncObject();
-			m.data = d.ToJSON();
-			s.Send(p.Id, (int)GamePlayer.MsgType.eMI_s2c_SyncObject, m);
+			d.Sync(s, p);
 		}
 	}
 }

@@ -3,6 +3,7 @@
 // links as object IDs (0 = none). Written with the game's own JSDocument nodes.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using CT = Factory.ClassType;
 
@@ -33,6 +34,14 @@ namespace GameServer
 				writers[i](ns[i]);
 			}
 			return root.toJSONString();
+		}
+
+		/// <summary>
+		/// Sends the objects to the player as a SyncObject, each with its __id (CardHandler.Sync).
+		/// </summary>
+		public void Sync(Session s, Player p)
+		{
+			CardHandler.Sync(s, p, ids.Select((id, i) => (id, writers[i])).ToArray());
 		}
 
 		public byte[] ToBytes()

@@ -58,6 +58,8 @@ namespace GameServer
 			p.LuckyHalfCount = 0;
 			foreach (Shop s in p.Shops)
 				s.RefreshCount = 0;
+			Array.Clear(p.Count, 0, p.Count.Length);
+			Array.Clear(p.LevelResetCount, 0, p.LevelResetCount.Length);
 		}
 
 		/// <summary>

@@ -112,10 +112,10 @@ namespace GameServer
 		static List<int> Pool(int cardType)
 		{
 			List<int> pool = new List<int>();
-			for (int id = 1; DataSet.GetCard(id) != null; id++)
+			foreach (config_card c in DataSet.GetCards())
 			{
-				if (DataSet.GetCard(id).type == cardType)
-					pool.Add(id);
+				if (c.type == cardType)
+					pool.Add(c.id);
 			}
 			return pool;
 		}

@@ -13,6 +13,7 @@ namespace GameServer
 
 		public static bool Handle(Session s, Player p, Msg msg)
 		{
+			Purse.NewDay(p);
 			switch ((P)msg.Type)
 			{
 				case P.eMT_c2s_PassLevel:
@@ -155,6 +156,7 @@ namespace GameServer
 		/// </summary>
 		public static bool HasAttempt(Player p, config_level level)
 		{
+			Purse.NewDay(p);
 			return level.difficulty != 1 || p.Count[level.id - 1] < DataSet.world.instance_elite_max_battle_count;
 		}
 

@@ -264,7 +264,8 @@ namespace GameServer
 
 		/// <summary>
 		/// Ends a side's turn when all its battlers have acted, plays the sides the server plays, and sends the
-		/// new steps to both clients; at the end the winner's win is counted and the match closed.
+		/// new steps to both clients; at the end the winner's win is counted and the match closed. A human side
+		/// that lets arena2_action_time pass without a battler ending its action loses the rest of its turn.
 		/// </summary>
 		static void Play(World w, RealTimeMatch m)
 		{
@@ -273,7 +274,20 @@ namespace GameServer
 			{
 				List<Fighter> left = f.Fighters.FindAll(x => x.Group == f.PlayCamp && x.Hp > 0 && !x.Acted);
 				if (left.Count > 0 && !m.Auto[f.PlayCamp - 1])
+				{
+					int tuns = f.Tuns, camp = f.PlayCamp, count = left.Count;
+					Task.Delay(TimeSpan.FromSeconds(DataSet.world.arena2_action_time)).ContinueWith(_ =>
+					{
+						lock (w)
+						{
+							if (f.Winner >= 0 || f.Tuns != tuns || f.PlayCamp != camp || f.Fighters.Count(x => x.Group == camp && x.Hp > 0 && !x.Acted) != count)
+								return;
+							f.EndTurn();
+							Play(w, m);
+						}
+					});
 					break;
+				}
 				foreach (Fighter b in left)
 					if (f.Winner < 0)
 						f.AutoAct(b);

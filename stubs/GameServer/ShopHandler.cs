@@ -187,8 +187,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Up to count purchases, each at the buygold row of today's count (the table's rows are the
-		/// day's limit, as the client checks), giving player_buy_gold_number times a lucky multiplier.
+		/// Up to count purchases, each at the buygold row of today's count, at most the VIP tier's
+		/// buy_gold_count_everyday a day, giving player_buy_gold_number times a lucky multiplier. A batch
+		/// buys only the purchases at the first one's price, as BuyAttentionPanel's confirmation counts them.
 		/// </summary>
 		static void BuyGold(Session s, Player p, int count)
 		{
@@ -196,14 +197,17 @@ namespace GameServer
 			int[] booms = { 1, 1, 1, 1, 1, 1, 2, 2, 4, 10 };
 			List<int> gold = new List<int>();
 			List<int> boom = new List<int>();
+			config_vip vip = DataSet.GetVip(p.VipLevel);
 			for (int i = 0; i < Math.Max(1, count); i++)
 			{
 				config_buygold row = DataSet.GetBuyGold(p.BuyGoldCount);
-				if (row == null)
+				if (row == null || vip == null || p.BuyGoldCount >= vip.buy_gold_count_everyday)
 				{
 					ack.error = "error_buy_count_full";
 					break;
 				}
+				if (i > 0 && row.cost != DataSet.GetBuyGold(p.BuyGoldCount - 1).cost)
+					break;
 				if (!Purse.Pay(s, p, GamePlayer.ITEM_DIAMOND_ID, row.cost))
 				{
 					ack.error = Purse.NOT_ENOUGH;

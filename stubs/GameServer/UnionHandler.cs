@@ -2,6 +2,8 @@
 // search, join, dissolve, lands and their war) and those sent to a player's GameUnion object.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using CT = Factory.ClassType;
 using U = GameUnion.MsgType;
 using W = GameWorld.MsgType;
@@ -11,9 +13,10 @@ namespace GameServer
 	public static class UnionHandler
 	{
 		/// <summary>
-		/// How long a land stays open to bids after the first declaration of war.
+		/// How long a land stays open to bids after the first declaration of war; the two unions then
+		/// place their robots for as long again before the war is fought.
 		/// </summary>
-		public static readonly TimeSpan DeclarePeriod = TimeSpan.FromSeconds(30);
+		public static TimeSpan DeclarePeriod = TimeSpan.FromSeconds(30);
 
 		const int Commander = (int)GameUnion.LevelType.Commander;
 		const int Colonel = (int)GameUnion.LevelType.Colonel;
@@ -263,7 +266,15 @@ namespace GameServer
 					ClearDeclarer(land);
 				}
 				else
-					land.DeclareEnd = DateTime.Now + DeclarePeriod;
+				{
+					DateTime end = land.DeclareEnd = DateTime.Now + DeclarePeriod;
+					Task.Delay(DeclarePeriod + DeclarePeriod).ContinueWith(_ =>
+					{
+						lock (s.World)
+							if (land.Declarer != null && land.DeclareEnd == end)
+								War(s.World, land);
+					});
+				}
 				u.Gold -= req.gold;
 				land.Declarer = u;
 				land.DeclareMan = p;
@@ -557,6 +568,75 @@ namespace GameServer
 			s.Send(u.Id, (int)U.eMT_s2c_SendMercenaryToLevelAck, ack);
 		}
 
+		/// <summary>
+		/// The bidder's placed robots fight the holder's with the arena's fight (a side without robots
+		/// loses to any, the bidder wins when neither has one). The winners guard the land and earn its
+		/// union_territory_gold, the bidder holds it on a win, the losers' robots leave; both unions keep the
+		/// log, its replay a GameMapUnion battle.
+		/// </summary>
+		public static void War(World world, Land land)
+		{
+			Union att = land.Declarer, def = land.Owner;
+			List<Mercenary> a = land.Slots.Where(m => m != null && m.DeclareWar).ToList();
+			List<Mercenary> d = land.Slots.Where(m => m != null && m.Guard).ToList();
+			Player holder = def != null ? def.Members.Find(m => m.Rank == Commander).Player : land.DeclareMan;
+			ArenaFight fight = new ArenaFight(world, land.DeclareMan, a.ConvertAll(m => m.Card), holder, d.ConvertAll(m => m.Card));
+			ArenaVideo video = new ArenaVideo();
+			video.StaticMap = DataSet.GetLevel(land.LevelId).staticMap;
+			video.Scene = fight.Document(CT.CLASS_TYPE_MAP_UNION).ToJSON();
+			fight.PlayToEnd();
+			video.Video = fight.Video();
+			bool won = fight.Winner == 0;
+
+			int[] gold = DataSet.world.union_territory_gold ?? new int[0];
+			int earn = gold.Length > 0 ? gold[Math.Min(DataSet.GetLevel(land.LevelId).level, gold.Length) - 1] : 0;
+			foreach (Mercenary m in won ? a : d)
+			{
+				if (won)
+					m.AttackerMoney += earn;
+				else
+					m.DefenserMoney += earn;
+				m.Guard = true;
+				m.DeclareWar = false;
+			}
+			if (won)
+			{
+				foreach (Mercenary m in d)
+					Unplace(land, m);
+				land.Owner = att;
+				land.OccupiedAt = DateTime.Now;
+			}
+			ClearDeclarer(land);
+			foreach (Union u in new[] { att, def })
+			{
+				if (u == null)
+					continue;
+				ArenaLog l = new ArenaLog();
+				l.Id = world.NextId();
+				l.AttackerName = att.Name;
+				l.AttackerIcon = att.Icon;
+				l.AttackerLevel = fight.Players[0].Level;
+				l.TargetName = def != null ? def.Name : DataSet.text("ui_gwzl");
+				l.TargetIcon = def != null ? def.Icon : string.Empty;
+				l.TargetLevel = fight.Players[1].Level;
+				l.Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm");
+				l.Victory = u == att ? won : !won;
+				l.AttackerWon = won;
+				l.Video = video;
+				u.Logs.Add(l);
+				Doc doc = new Doc();
+				Arena.AddLog(doc, l);
+				foreach (Member m in u.Members)
+				{
+					Session online = m.Player.Account.Online;
+					if (online == null)
+						continue;
+					online.Send(m.Player.Id, (int)GamePlayer.MsgType.eMT_s2c_CreateObject, new GamePlayer.Msg_s2c_CreateObject { data = doc.ToJSON() });
+					online.Send(u.Id, (int)U.eMT_s2c_AddLog, new GameUnion.Msg_s2c_AddLog { logId = l.Id });
+				}
+			}
+		}
+
 		static void Unplace(Land land, Mercenary m)
 		{
 			int i = Array.IndexOf(land.Slots, m);
@@ -640,6 +720,8 @@ namespace GameServer
 		public static void AddUnion(Doc d, Union u)
 		{
 			d.Add(u.Id, CT.CLASS_TYPE_UNION, n => WriteUnion(u, n));
+			foreach (ArenaLog l in u.Logs)
+				Arena.AddLog(d, l);
 		}
 
 		static void WriteUnion(Union u, Document.SNode n)
@@ -652,7 +734,7 @@ namespace GameServer
 			n.put("minLevel", u.MinLevel);
 			n.put("declaration", u.Declaration);
 			n.put("gold", u.Gold);
-			n.put("logs", new long[0]);
+			n.put("logs", u.Logs.ConvertAll(l => l.Id).ToArray());
 		}
 
 		/// <summary>
@@ -715,6 +797,7 @@ namespace GameServer
 			i.level_id = m.LevelId;
 			i.guard = m.Guard;
 			i.declare_war = m.DeclareWar;
+			i.price = Price(m);
 			i.timeElpased = (float)(DateTime.Now - m.Posted).TotalSeconds;
 			i.card = new CardInfo();
 			i.card.id = m.Card.Id;
@@ -722,6 +805,28 @@ namespace GameServer
 			i.card.star = m.Card.Star;
 			i.card.level = m.Card.Level;
 			return i;
+		}
+
+		/// <summary>
+		/// A barracks robot's hire price: its card's gold.
+		/// </summary>
+		public static int Price(Mercenary m)
+		{
+			return DataSet.GetCard(m.Card.BaseId).gold;
+		}
+
+		/// <summary>
+		/// The barracks robot of another member of the player's union with that card, as GetAvliableMCList offers them.
+		/// </summary>
+		public static Mercenary Hire(Player p, long cardId)
+		{
+			if (p == null || p.Union == null || cardId == 0)
+				return null;
+			foreach (Member m in p.Union.Members)
+				foreach (Mercenary x in m.Mercenaries)
+					if (m.Player != p && x != null && x.Card.Id == cardId)
+						return x;
+			return null;
 		}
 
 		static GameWorld.LvInfo LvInfo(Land land)

@@ -18,6 +18,10 @@ namespace GameServer
 		public int Gold;
 		public List<Member> Members = new List<Member>();
 		public List<Player> Asks = new List<Player>();
+		/// <summary>
+		/// The records of its lands' wars (GameUnion.logs).
+		/// </summary>
+		public List<ArenaLog> Logs = new List<ArenaLog>();
 
 		public Member Find(long playerId)
 		{

@@ -151,7 +151,8 @@ namespace GameServer
 		/// <summary>
 		/// A story level opens when every earlier level of its difficulty is cleared; the group's
 		/// cards must be the player's own (at most the level's maxTroops) and the player needs the
-		/// level's power. The reply carries the level's scene and its map document.
+		/// level's power. A union member's barracks robot in group slot 5 fights beside them for its
+		/// hire price in gold, paid to its owner's earnings. The reply carries the level's scene and its map document.
 		/// </summary>
 		static void EnterLevel(Session s, GameWorld.Msg_c2s_EnterLevel req)
 		{
@@ -168,6 +169,7 @@ namespace GameServer
 						cards.Add(c);
 				}
 			}
+			Mercenary merc = req.group != null && req.group.Length > 5 ? UnionHandler.Hire(p, req.group[5]) : null;
 
 			if (p == null)
 				ack.result = "error_no_player";
@@ -181,8 +183,12 @@ namespace GameServer
 				ack.result = "error_level_count_max";
 			else if (cards.Count == 0)
 				ack.result = "error_group_empty";
+			else if (merc != null && !Purse.Pay(s, p, GamePlayer.ITEM_GOLD_ID, UnionHandler.Price(merc)))
+				ack.result = Purse.NOT_ENOUGH;
 			else
 			{
+				if (merc != null)
+					merc.AttackerMoney += UnionHandler.Price(merc);
 				for (int i = 0; i < p.Group.Length; i++)
 					p.Group[i] = req.group != null && i < req.group.Length && p.FindCard(req.group[i]) != null ? req.group[i] : 0;
 				s.Send(p.Id, (int)GamePlayer.MsgType.eMT_s2c_SyncGroup, new GamePlayer.Msg_s2c_SyncGroup { groupMembers = p.Group });
@@ -190,7 +196,7 @@ namespace GameServer
 				p.BattleCards = cards;
 				ack.result = string.Empty;
 				ack.static_map = level.staticMap;
-				ack.map = MapDocument.ForLevel(s.World, p, level, cards).ToBytes();
+				ack.map = MapDocument.ForLevel(s.World, p, level, merc != null ? new List<Card>(cards) { merc.Card } : cards).ToBytes();
 			}
 			s.Send(World.WORLD_ID, (int)W.eMT_s2c_EnterLevelAck, ack);
 		}
