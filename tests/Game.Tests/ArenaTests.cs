@@ -28,6 +28,12 @@ public class ArenaTests
 			return W.CreatePlayer(W.CreateAccount(name, "x", false), name, "", 1);
 	}
 
+	static ArenaFight OnServerFight(Player p)
+	{
+		lock (W)
+			return W.ArenaMatches.Find(m => m.Side(p) >= 0).Fight;
+	}
+
 	static void CloseDialog()
 	{
 		Play.Do(Play.Screen().Contains("Dialog/btnRoot/btnGreen") ? "click Dialog/btnRoot/btnGreen" : "click Dialog");
@@ -112,8 +118,19 @@ public class ArenaTests
 		Assert.Contains("searchOk/member/labelName = " + other.Name, Play.Screen());
 
 		Play.Do("click Dialog/btnRoot/btnGreen");
-		Play.Do("click UIPanelGroup/panel/searchOk/btnReadyStart");
-		Play.Until(() => GameMap.Instance is GameMapArena2, "live map");
+		// An idle turn passes to the other side once arena2_action_time is over.
+		float actionTime = DataSet.world.arena2_action_time;
+		DataSet.world.arena2_action_time = 1;
+		try
+		{
+			Play.Do("click UIPanelGroup/panel/searchOk/btnReadyStart");
+			Play.Until(() => GameMap.Instance is GameMapArena2, "live map");
+			Play.Until(() => OnServerFight(me).Tuns > 1, "idle turn passed");
+		}
+		finally
+		{
+			DataSet.world.arena2_action_time = actionTime;
+		}
 		Play.UntilShown("UIPanelHUD/Control");
 		Play.Do("click UIPanelHUD/Control");
 		Play.Until(BattleOver, "live result", 6000);
@@ -169,6 +186,31 @@ public class ArenaTests
 			Assert.Empty(me.ArenaLogs);
 			Assert.True(me.ArenaCDEnd > System.DateTime.Now);
 		}
+	}
+
+	/// <summary>
+	/// A bought fight shows at once: the purchases left and today's fights come from the synced player and member.
+	/// </summary>
+	[Fact]
+	public void ABoughtFightShowsAtOnce()
+	{
+		Play.Start();
+		Rival("rivalD");
+		Menu("arena4");
+		Player me = ServerPlayer("arena4");
+		lock (W)
+		{
+			me.ArenaBattleCount = DataSet.world.arena_max_battle_count;
+			Purse.Give(me.Account.Online, me, GamePlayer.ITEM_DIAMOND_ID, DataSet.world.arean_buy_num_cost_diamond[0]);
+		}
+		OpenArena("rivalD");
+		Play.UntilShown("UIJJCPanel/vipbuycut = Purchases left today: 1/1");
+		Play.Do("click UIJJCPanel/buybtn");
+		Play.UntilShown("Dialog/btnRoot/btnGreen");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.UntilShown("Dialog/labelText = Bought.");
+		Assert.Contains("UIJJCPanel/vipbuycut = Purchases left today: 0/1", Play.Screen());
+		Assert.Equal(DataSet.world.arena_max_battle_count - 1, GamePlayer.LocalPlayer.ArenaMember.arenaBattleCountToday);
 	}
 
 	/// <summary>

@@ -115,6 +115,33 @@ public class EconomyTests
 		Assert.Contains("MainTable/power = " + Has(GamePlayer.ITEM_PWOER_ID) + "/", Play.Screen());
 	}
 
+	/// <summary>
+	/// A ten-buy takes what its confirmation counted (the buys at today's price within the VIP tier's
+	/// count); one buy past buy_gold_count_everyday is refused.
+	/// </summary>
+	[Fact]
+	public void GoldIsBoughtAsConfirmedUpToTheVipTiersDailyCount()
+	{
+		Menu("econgold", 1000);
+		int limit = DataSet.GetVip(0).buy_gold_count_everyday;
+		int batch = DataSet.buygold.Take(limit).Count(r => r.cost == DataSet.GetBuyGold(0).cost);
+		Play.Do("click MainTable/addgold");
+		Play.UntilShown("BuyAttentionPanel/buytenbtn");
+		Play.Do("click BuyAttentionPanel/buytenbtn");
+		Play.UntilShown("tips_show/buycount = " + string.Format(DataSet.text("ui_buy_count_1"), batch));
+		Play.Do("click BuyAttentionPanel/tips_show/okbtn");
+		Play.Until(() => ServerPlayer().BuyGoldCount == batch, "the confirmed buys");
+		for (int i = batch; i <= limit; i++)
+		{
+			Play.Do("click BuyAttentionPanel/buybtn");
+			if (i < limit)
+				Play.Until(() => GamePlayer.LocalPlayer.buy_gold_count_today == i + 1, "one buy");
+		}
+		Play.UntilShown("Dialog/labelText = " + DataSet.text("error_buy_count_full"));
+		Assert.Equal(limit, ServerPlayer().BuyGoldCount);
+		Assert.Equal(1000 - DataSet.buygold.Take(limit).Sum(r => r.cost), Has(GamePlayer.ITEM_DIAMOND_ID));
+	}
+
 	[Fact]
 	public void TopUpIsRefusedAsUnpaidAndAPaidAnswerAddsNothingByItself()
 	{

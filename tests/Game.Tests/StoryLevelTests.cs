@@ -43,6 +43,12 @@ public class StoryLevelTests
 		Assert.Equal(2, p.Count[0]);
 		Assert.Equal(p.Cards[0].Id, p.Group[0]);
 		Assert.Equal(2 * level.playerExp, GamePlayer.LocalPlayer.exp);
+
+		// The day's counts start again the next day.
+		lock (GameServer.Program.World)
+			p.EconomyDay = System.DateTime.Today.AddDays(-1);
+		Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_CheckNewInfo, null);
+		Play.Until(() => p.Count[0] == 0, "a new day's count");
 	}
 
 	[Fact]

@@ -190,6 +190,100 @@ public class UnionTests
 		Assert.Equal(DataSet.GetLevel(land.LevelId).staticMap, Application.loadedLevelName);
 	}
 
+	/// <summary>
+	/// The bidding and then the placing time pass: the bidder's robot beats the empty land, which its
+	/// union then holds, and the war's log reaches the member and replays as a union battle.
+	/// </summary>
+	[Fact]
+	public void ADeclaredWarEndsWithAnOwnerAndALog()
+	{
+		Play.ToMainMenu("unionw1");
+		Player me = Me();
+		Union u = NewUnion(me, "War Hounds");
+		Land land = OnServer(() => W.GetLand(DataSet.UnionLandIDList()[0]));
+		TimeSpan period = UnionHandler.DeclarePeriod;
+		UnionHandler.DeclarePeriod = TimeSpan.FromSeconds(2);
+		try
+		{
+			lock (W)
+			{
+				u.Gold = 1000;
+				u.Find(me.Id).Mercenaries[0] = new Mercenary { Owner = u.Find(me.Id), Card = me.Cards[0], Posted = DateTime.Now };
+			}
+			OpenUnion("partunion2/unionname = War Hounds");
+			Play.Do("click partunion2/battlesbtn");
+			Play.UntilShown("lands/land/landname");
+			Play.Do("click lands/land");
+			Play.UntilShown("op1/fightbtn = [button]");
+			Play.Do("click op1/fightbtn");
+			Play.UntilShown("Dialog/labelText = War declared.");
+			lock (W)
+			{
+				Mercenary m = u.Find(me.Id).Mercenaries[0];
+				m.LevelId = land.LevelId;
+				m.DeclareWar = true;
+				land.Slots[0] = m;
+			}
+			Play.Until(() => GameUnion.Instance.logs.Count == 1 && GameUnion.Instance.logs[0] != null, "war log pushed", 6000);
+		}
+		finally
+		{
+			UnionHandler.DeclarePeriod = period;
+		}
+		lock (W)
+		{
+			Assert.Same(u, land.Owner);
+			Assert.Null(land.Declarer);
+			Assert.True(u.Logs[0].Victory);
+			Assert.True(land.Slots[0].Guard);
+		}
+		Play.Do("click Dialog");
+		Play.Do("click partunion2/salarybtn");
+		Play.UntilShown("RecordPanel/list/record/playername = " + DataSet.text("ui_gwzl"));
+		Play.Do("click RecordPanel/list/record/replaybtn");
+		Play.Until(() => UnityEngine.Object.FindObjectOfType<GameMapUnion>() != null, "war replay");
+	}
+
+	/// <summary>
+	/// Another member's barracks robot, hired for a story level, fights beside the team; its price
+	/// goes from the hirer's gold to the robot's earnings.
+	/// </summary>
+	[Fact]
+	public void AHiredUnionRobotFightsBesideTheTeamForItsPrice()
+	{
+		Play.ToMainMenu("unionh1");
+		Player me = Me();
+		Player hank = Other("Hank");
+		Union u = NewUnion(hank, "Hired Guns");
+		Join(u, me, GameUnion.LevelType.Soldier);
+		Play.Until(() => GameUnion.Instance != null, "union object");
+		Mercenary m = new Mercenary { Owner = u.Find(hank.Id), Card = hank.Cards[0], Posted = DateTime.Now };
+		int price = UnionHandler.Price(m), gold;
+		lock (W)
+		{
+			u.Find(hank.Id).Mercenaries[0] = m;
+			Purse.Give(me.Account.Online, me, GamePlayer.ITEM_GOLD_ID, price);
+			gold = me.Item(GamePlayer.ITEM_GOLD_ID);
+		}
+		Play.Do("click MainTable/btns/fightingBtn");
+		Play.UntilShown("UIFighting/Gateslist/Gate#1");
+		Play.Do("click UIFighting/Gateslist/Gate#1");
+		Play.UntilShown("PopFightPanel/frirt");
+		Play.Do("click PopFightPanel/frirt");
+		Play.UntilShown("PopFightPanel/list/UnionRobot");
+		Play.Do("click PopFightPanel/list/UnionRobot");
+		Assert.Equal(m.Card.Id, PopFightPanel.Instance.rtid[5]);
+		Play.Do("click PopFightPanel/fighting");
+		Play.UntilShown("Dialog/labelText = " + string.Format(DataSet.text("ui_hire_cost_1"), price));
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.Until(() => GameMap.Instance is GameMapFB && GameMap.Instance.aStar._actors.OfType<GameCharactor>().Any(c => c.card == null && c.player == GamePlayer.LocalPlayer), "the hired robot in the battle");
+		lock (W)
+		{
+			Assert.Equal(gold - price, me.Item(GamePlayer.ITEM_GOLD_ID));
+			Assert.Equal(price, m.AttackerMoney);
+		}
+	}
+
 	[Fact]
 	public void AMemberLeavesTheUnionFromTheSettings()
 	{
