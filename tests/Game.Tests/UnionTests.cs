@@ -200,7 +200,7 @@ public class UnionTests
 		Play.ToMainMenu("unionw1");
 		Player me = Me();
 		Union u = NewUnion(me, "War Hounds");
-		Land land = OnServer(() => W.GetLand(DataSet.UnionLandIDList()[0]));
+		Land land = OnServer(() => W.GetLand(DataSet.UnionLandIDList()[1]));
 		TimeSpan period = UnionHandler.DeclarePeriod;
 		UnionHandler.DeclarePeriod = TimeSpan.FromSeconds(2);
 		try
@@ -212,8 +212,8 @@ public class UnionTests
 			}
 			OpenUnion("partunion2/unionname = War Hounds");
 			Play.Do("click partunion2/battlesbtn");
-			Play.UntilShown("lands/land/landname");
-			Play.Do("click lands/land");
+			Play.UntilShown("lands/land#2/landname");
+			Play.Do("click lands/land#2");
 			Play.UntilShown("op1/fightbtn = [button]");
 			Play.Do("click op1/fightbtn");
 			Play.UntilShown("Dialog/labelText = War declared.");
