@@ -363,16 +363,20 @@ namespace GameServer
 
 		static ArenaLog FindLog(World world, long id)
 		{
-			return world.Players.SelectMany(o => o.ArenaLogs).Concat(world.Unions.SelectMany(u => u.Logs)).FirstOrDefault(l => l.Id == id);
+			foreach (Player o in world.Players)
+				foreach (ArenaLog l in o.ArenaLogs)
+					if (l.Id == id)
+						return l;
+			return null;
 		}
 
 		/// <summary>
-		/// Any kept log, a union's war too, can be replayed (a shared one too): its map and actions with both sides' names.
+		/// Any kept log can be replayed (a shared one too): its map and actions with both sides' names.
 		/// </summary>
 		public static void PlayVideo(Session s, Player p, long id)
 		{
 			GameWorld.Msg_s2c_PlayVideoAck ack = new GameWorld.Msg_s2c_PlayVideoAck();
-			ArenaLog l = FindLog(s.World, id);
+			ArenaLog l = FindLog(s.World, id) ?? s.World.Unions.SelectMany(u => u.Logs).FirstOrDefault(x => x.Id == id);
 			if (l == null)
 				ack.error = "error_video_not_exist";
 			else
