@@ -393,7 +393,7 @@ namespace GameServer
 		public static void PlayVideo(Session s, Player p, long id)
 		{
 			GameWorld.Msg_s2c_PlayVideoAck ack = new GameWorld.Msg_s2c_PlayVideoAck();
-			ArenaLog l = FindLog(s.World, id);
+			ArenaLog l = FindLog(s.World, id) ?? s.World.Unions.SelectMany(u => u.Logs).FirstOrDefault(x => x.Id == id);
 			if (l == null)
 				ack.error = "error_video_not_exist";
 			else
@@ -497,9 +497,7 @@ namespace GameServer
 		{
 			Doc d = new Doc();
 			AddMember(d, p);
-			GamePlayer.Msg_s2c_SyncObject m = new GamePlayer.Msg_s2c_SyncObject();
-			m.data = d.ToJSON();
-			s.Send(p.Id, (int)GamePlayer.MsgType.eMI_s2c_SyncObject, m);
+			d.Sync(s, p);
 		}
 
 		/// <summary>
@@ -510,9 +508,7 @@ namespace GameServer
 			Doc d = new Doc();
 			d.Add(p.Id, CT.CLASS_TYPE_PLAYER, n => PlayerDocument.WritePlayer(p, n));
 			AddMember(d, p);
-			GamePlayer.Msg_s2c_SyncObject m = new GamePlayer.Msg_s2c_SyncObject();
-			m.data = d.ToJSON();
-			s.Send(p.Id, (int)GamePlayer.MsgType.eMI_s2c_SyncObject, m);
+			d.Sync(s, p);
 		}
 	}
 }
