@@ -45,10 +45,10 @@ public class AddCapatityPanel : MonoBehaviour {
 
         // Remaining count is daily allowance minus today's purchases, e.g. allowance 10 with 3
         // bought shows 7/10; nothing clamps it below zero.
-        buytimelimit[1].text = string.Format(DataSet.text("ui_can_buy_count_2"), DataSet.GetVip(GamePlayer.LocalPlayer.vipLevel).buy_gold_count_everyday - GamePlayer.LocalPlayer.buy_power_count_today, DataSet.GetVip(GamePlayer.LocalPlayer.vipLevel).buy_gold_count_everyday);
+        buytimelimit[1].text = string.Format(DataSet.text("ui_can_buy_count_2"), DataSet.GetVip(GamePlayer.LocalPlayer.vipLevel).buy_power_count_everyday - GamePlayer.LocalPlayer.buy_power_count_today, DataSet.GetVip(GamePlayer.LocalPlayer.vipLevel).buy_power_count_everyday);
 
         buytimelimit[2].text = string.Format(DataSet.text("ui_can_buy_count_2"), 4,5);
-        buytimelimit[3].text = string.Format(DataSet.text("ui_can_buy_count_2"), DataSet.GetVip(GamePlayer.LocalPlayer.vipLevel).buy_power_count_everyday - GamePlayer.LocalPlayer.buy_gold_count_today, DataSet.GetVip(GamePlayer.LocalPlayer.vipLevel).buy_power_count_everyday);
+        buytimelimit[3].text = string.Format(DataSet.text("ui_can_buy_count_2"), DataSet.GetVip(GamePlayer.LocalPlayer.vipLevel).buy_gold_count_everyday - GamePlayer.LocalPlayer.buy_gold_count_today, DataSet.GetVip(GamePlayer.LocalPlayer.vipLevel).buy_gold_count_everyday);
 
         buyprice[0].text = string.Format("{0}", 0);
         // The price is indexed by today's purchase count, so the cost table must have an entry for
@@ -77,7 +77,7 @@ public class AddCapatityPanel : MonoBehaviour {
 	public void OnAddPower(GameObject go){
 
         buyflag = 1;
-        string content = string.Format(DataSet.text("ui_cost_get_tl_2"), DataSet.world.player_buy_gold_cost, DataSet.world.player_buy_power_number);
+        string content = string.Format(DataSet.text("ui_cost_get_tl_2"), DataSet.world.player_buy_power_cost[GamePlayer.LocalPlayer.buy_power_count_today], DataSet.world.player_buy_power_number);
         UIDialog.Open(content, new string[] { DataSet.text("ui_ok"), DataSet.text("ui_cancel") }, SendPayMsg);
 	}
 
@@ -98,7 +98,7 @@ public class AddCapatityPanel : MonoBehaviour {
 	public void OnAddGold(GameObject go){
 
         buyflag = 3;
-        string content = string.Format(DataSet.text("ui_cost_get_jb_2"), DataSet.world.player_buy_power_cost[GamePlayer.LocalPlayer.buy_power_count_today], DataSet.world.player_buy_gold_number);
+        string content = string.Format(DataSet.text("ui_cost_get_jb_2"), DataSet.world.player_buy_gold_cost, DataSet.world.player_buy_gold_number);
         UIDialog.Open(content, new string[] { DataSet.text("ui_ok"), DataSet.text("ui_cancel") }, SendPayMsg);
 	}
 

@@ -97,8 +97,8 @@ public class FlyPanel : MonoBehaviour {
 		{
 			underprotect.SetActive(true);
 		}
-		// Reset time together with lt? time is never reset here, so it keeps growing across calls.
 		lt = pl.flyTime;
+		time = 0;
 		int sc = GamePlayer.LocalPlayer.search_plane_count;
 		// Search cost steps up with each search; past the end of the table the last entry is used.
 		if(GamePlayer.LocalPlayer.search_plane_count>=DataSet.world.star_trade_search_plane_gold.Length)

@@ -1791,8 +1791,8 @@ public abstract class GameBattler : GameActor
 
     /// <summary>
     /// Returns the first matching static (turn 0) tile buff for the cell under this battler, picked
-    /// by the flags. atk is a fraction of base_atk. def1 and def2 return base defence plus
-    /// value*10000, so atk() adds base defence twice. It is 0 when no buff set exists.
+    /// by the flags. atk is a fraction of base_atk, def1 and def2 are value*10000; the caller adds
+    /// the base. It is 0 when no buff set exists.
     /// </summary>
     public int AddBattleMapBaseBuff(bool a,bool b,bool c,bool d)
     {
@@ -1820,12 +1820,12 @@ public abstract class GameBattler : GameActor
                             if (DataSet.world.local_battle_buff[j].type == "def1" && b)
                             {
                                 UnityEngine.Debug.Log(DataSet.world.local_battle_buff[j].value);
-                                return (int)(base_pdef() + DataSet.world.local_battle_buff[j].value * 10000);
+                                return (int)(DataSet.world.local_battle_buff[j].value * 10000);
                             }
                             if (DataSet.world.local_battle_buff[j].type == "def2" && c)
                             {
                                 UnityEngine.Debug.Log(DataSet.world.local_battle_buff[j].value);
-                                return (int)(base_mdef() + DataSet.world.local_battle_buff[j].value * 10000);
+                                return (int)(DataSet.world.local_battle_buff[j].value * 10000);
                             }
                             if (DataSet.world.local_battle_buff[j].type == "hp" && d)
                             {

@@ -1259,9 +1259,7 @@ public partial class GameCard : NetObject, IBattler
         }
         if (_skill.statePlus2() != 0)
         {
-            // The second state's chance is printed from prob1, the same probability as the first
-            // state.
-            info += string.Format(DataSet.text("client_gamecard_skill_34"), ((int)(_skill.prob1() * 100))) + DataSet.GetState(_skill.statePlus2()).name + ":" + DataSet.GetState(_skill.statePlus2()).description + "\n";
+            info += string.Format(DataSet.text("client_gamecard_skill_34"), ((int)(_skill.prob2() * 100))) + DataSet.GetState(_skill.statePlus2()).name + ":" + DataSet.GetState(_skill.statePlus2()).description + "\n";
         }
         return info;
     }

@@ -57,8 +57,6 @@ public class GameMail : NetObject
 			title =	node.get ( "title", title );
 			text =	node.get ( "text", text );
 			date =	node.get ( "date", date );
-			// Loads from "deleteTime", but the save writes "keepTime", so a round trip through
-			// this class loses keepTime.
 			keepTime = node.get("deleteTime", keepTime);
 			state =	node.get ( "state", state );
 			gold =	node.get ( "gold", gold );
@@ -82,7 +80,7 @@ public class GameMail : NetObject
 			node.put ( "title",		title );
 			node.put ( "text",		text );
 			node.put ( "date",		date );
-			node.put ( "keepTime",	keepTime );
+			node.put ( "deleteTime",	keepTime );
 			node.put ( "state",		state );
 			node.put ( "gold",		gold );
 			node.put ( "diamond",	diamond );

@@ -55,7 +55,7 @@ public class GameMapArena2 : GameMapHand
 				{
 					// The first battler whose group id matches the local group id becomes the
 					// initial target, and the method returns there.
-					if (bat.group.id == LocalPlayerGroup.group_id)
+					if (bat.group.id == LocalPlayerGroup.id)
 					{
 						target = bat;
 						return;

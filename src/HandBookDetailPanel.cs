@@ -347,8 +347,7 @@ public class HandBookDetailPanel : MonoBehaviour {
             }
             if (DataSet.GetSkill(skillid).statePlus2 != 0)
             {
-                // The second state line reuses prob1 as its chance.
-                _tips += string.Format(DataSet.text("client_gamecard_skill_34"), (int)(DataSet.GetSkill(skillid).prob1 * 100)) + DataSet.GetState(DataSet.GetSkill(skillid).statePlus2).name + ":" + DataSet.GetState(DataSet.GetSkill(skillid).statePlus2).description + "\n";
+                _tips += string.Format(DataSet.text("client_gamecard_skill_34"), (int)(DataSet.GetSkill(skillid).prob2 * 100)) + DataSet.GetState(DataSet.GetSkill(skillid).statePlus2).name + ":" + DataSet.GetState(DataSet.GetSkill(skillid).statePlus2).description + "\n";
             }
 
             // The tip is placed at the pressed bubble's world origin.

@@ -38,9 +38,8 @@ public class RandomFlyBoat : MonoBehaviour
     public string randomboat()
     {
         string res = string.Empty;
-        // Unity's integer Random.Range excludes the upper bound, so r is 0 to 6 and case 7 is
-        // never reached.
-        int r = Random.Range(0, 7);
+        // Unity's integer Random.Range excludes the upper bound, so r is 0 to 7.
+        int r = Random.Range(0, 8);
         switch (r)
         {
             case 0:res="19星级贸易_F战舰";

@@ -5,7 +5,7 @@ public class StoragePanel : MonoBehaviour {
     public UIButton[] tab;
 	// Use this for initialization
 	void Start () {
-       // Opens on the "all" tab, using list type 3, the same as OnAll.
+       // Opens on the "all" tab, using list type 0, the same as OnAll.
        Frush1();
 
        UIEventListener.Get(tab[0].gameObject).onClick = OnAll;
@@ -27,7 +27,7 @@ public class StoragePanel : MonoBehaviour {
     public void Frush1()
     {
         //创建显示列表
-        List<UILaboratory.IDAndNum> al = UILaboratory.IDN(3);
+        List<UILaboratory.IDAndNum> al = UILaboratory.IDN(0);
         UILaboratory.Instance.mainshowlist = al;
         //buildgrid
         UILaboratory.Instance.Frush(al);
@@ -51,9 +51,6 @@ public class StoragePanel : MonoBehaviour {
         UILaboratory.Instance.Frush(al);
     }
 
-    /// <summary>
-    /// Uses the same type 3 as Frush1, so the props tab lists the same items as "all".
-    /// </summary>
     public void Frush4()
     {
         //创建显示列表

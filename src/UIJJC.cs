@@ -112,10 +112,8 @@ public class UIJJC : MonoBehaviour
 
     void Update()
     {
-        // time is never reset, not even when a new cdf arrives from the arena info reply, so
-        // elapsed time keeps counting from the moment the screen started.
         time += Time.deltaTime;
-        // Remaining cooldown is cdf minus the seconds elapsed since this screen started, truncated
+        // Remaining cooldown is cdf minus the seconds elapsed since cdf arrived, truncated
         // to whole seconds. Example: 3725 seconds left gives 1 hour, 2 minutes, 5 seconds, shown
         // as 01, 02, 05.
         int hours = (int)(cdf - time) / 3600;
@@ -556,6 +554,7 @@ public class UIJJC : MonoBehaviour
         // The cooldown is stored before InitInfo runs, because InitInfo reads cdf to decide
         // whether to show the reset and buy buttons.
         cdf = playerself.battleCD;
+        time = 0;
         InitInfo(playerself);
 
     }

@@ -339,9 +339,8 @@ public class UIVFighting : MonoBehaviour
         
         if (string.IsNullOrEmpty(ack.error))
         {
-            // For claim-all the summary dialog shows only when a dialog instance already exists;
-            // getallclick is reset only then.
-            if ((getallclick == true) && UIDialog.Instance != null)
+            // For claim-all the summary dialog shows once, when no dialog is open yet.
+            if ((getallclick == true) && UIDialog.Instance == null)
             {
                 BattlesRefresh();
                 UIDialog.Open(DataSet.text("ui_v_getall_tostore"));

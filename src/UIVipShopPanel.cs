@@ -92,11 +92,10 @@ public class UIVipShopPanel : MonoBehaviour {
             rcount.text = string.Empty;
         }
         int count = GamePlayer.LocalPlayer.Shop4.refreshCountToDay;
-        // Refresh counts past the table's end use the last cost. The clamp uses
-        // shop_item_refresh_cost's length but indexes shop_vip_refresh_cost.
-        if (GamePlayer.LocalPlayer.Shop4.refreshCountToDay >= DataSet.world.shop_item_refresh_cost.Length)
+        // Refresh counts past the table's end use the last cost.
+        if (GamePlayer.LocalPlayer.Shop4.refreshCountToDay >= DataSet.world.shop_vip_refresh_cost.Length)
         {
-            count = DataSet.world.shop_item_refresh_cost.Length - 1;
+            count = DataSet.world.shop_vip_refresh_cost.Length - 1;
         }
         rstVipCD = DataSet.world.shop_vip_refresh_cost[count];
         this.rcost.text = string.Format("{0}", DataSet.world.shop_vip_refresh_cost[count]);  
