@@ -105,10 +105,16 @@ public class BattleModeTests
 			return p.DefPassed == DataSet.defLevelMap[1].Count;
 		}, "every wave cleared", 30000);
 		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/btnReturn"), "defense won");
-		Return("UIVFightingPanel/gates/gate0");
-		Play.Do("click UIVFightingPanel/gates/gate0");
-		Play.Until(() => p.DefBattleReward[0], "first wave's reward kept");
-		Play.UntilShown("popvfightrewardpanel/goldnum = X" + DataSet.defLevelMap[1][0].gold);
+		Return("UIVFightingPanel/gates/gate2");
+		int gold = p.Item(GamePlayer.ITEM_GOLD_ID);
+		Play.Do("click UIVFightingPanel/gates/gate2");
+		Play.Until(() => p.DefBattleReward[2], "last wave's reward kept");
+		Play.UntilShown("popvfightrewardpanel/goldnum = X" + DataSet.defLevelMap[1][2].gold);
+		Play.Do("click UIVFightingPanel/getall");
+		Play.UntilShown("Dialog/labelText = All rewards went to your storage.");
+		Play.Until(() => p.DefBattleReward[0] && p.DefBattleReward[1], "the other waves' rewards kept");
+		lock (GameServer.Program.World)
+			Assert.Equal(gold + DataSet.defLevelMap[1].Sum(w => w.gold), p.Item(GamePlayer.ITEM_GOLD_ID));
 	}
 
 	[Fact]

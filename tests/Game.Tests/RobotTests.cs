@@ -180,6 +180,17 @@ public class RobotTests
 	}
 
 	[Fact]
+	public void TheStorageAllTabListsEveryItemButCurrency()
+	{
+		Player p = ToMainMenu("robotstore");
+		Give(p, 27, 1);
+		Play.Do("click MainTable/btns/laboratoryBtn");
+		Play.Do("click UILaboratory/movepanel/threepanel/storage/tabs/props");
+		Play.Do("click UILaboratory/movepanel/threepanel/storage/tabs/all");
+		Assert.Equal(new[] { 22, 27, 41, 48 }, UILaboratory.Instance.mainshowlist.Select(i => i.id));
+	}
+
+	[Fact]
 	public void AGemIsSetInTheHeavyRifle()
 	{
 		Player p = ToMainMenu("robotgem");

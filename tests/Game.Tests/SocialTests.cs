@@ -38,6 +38,11 @@ public class SocialTests
 		Play.UntilShown("UIPanelMailBox/list/mail/unread = unread");
 		Play.Do("click UIPanelMailBox/list/mail");
 		Play.UntilShown("UIPanelMail/content = Hello pilot");
+		FileSerialize save = new FileSerialize();
+		save.AddObject(GamePlayer.LocalPlayer.MailBox.mails[0]);
+		FileSerialize load = new FileSerialize();
+		load.fromJSONString(save.toJSONString());
+		Assert.Equal(7, ((GameMail)load.Objects[0]).keepTime);
 		Play.Do("click UIPanelMail/btnClose");
 		Play.UntilShown("UIPanelMailBox/list/mail/read = read");
 		Assert.Equal(diamonds + 5, GamePlayer.LocalPlayer.diamond);
