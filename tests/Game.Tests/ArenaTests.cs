@@ -126,7 +126,8 @@ public class ArenaTests
 
 	/// <summary>
 	/// The server refuses a fight with no fights left today and one during the cooldown; buying a fight
-	/// and ending the cooldown cost diamonds the new player lacks.
+	/// and ending the cooldown cost diamonds the new player lacks. The countdown restarts from each cooldown
+	/// the server sends.
 	/// </summary>
 	[Fact]
 	public void ArenaRefusesFightsWithoutAttemptsOrDuringCooldown()
@@ -163,6 +164,13 @@ public class ArenaTests
 		Play.UntilShown("Dialog/btnRoot/btnGreen");
 		Play.Do("click Dialog/btnRoot/btnGreen");
 		Play.UntilShown("Dialog/labelText = Not enough diamonds.");
+		CloseDialog();
+		// A minute counted down on the screen, then a team change brings the server's cooldown again.
+		Play.Do("wait 1800");
+		Play.Do("click UIJJCPanel/groupsetbtn");
+		Play.UntilShown("PopSetGroupPanel/savegroupbtn");
+		Play.Do("click PopSetGroupPanel/savegroupbtn");
+		Play.UntilShown("UIJJCPanel/cdtime = Next fight in 00:04:");
 		lock (W)
 		{
 			Assert.Equal(0, me.ArenaBattleCount);
