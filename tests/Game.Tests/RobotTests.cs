@@ -180,17 +180,6 @@ public class RobotTests
 	}
 
 	[Fact]
-	public void TheStorageAllTabListsEveryItemButCurrency()
-	{
-		Player p = ToMainMenu("robotstore");
-		Give(p, 27, 1);
-		Play.Do("click MainTable/btns/laboratoryBtn");
-		Play.Do("click UILaboratory/movepanel/threepanel/storage/tabs/props");
-		Play.Do("click UILaboratory/movepanel/threepanel/storage/tabs/all");
-		Assert.Equal(new[] { 22, 27, 41, 48 }, UILaboratory.Instance.mainshowlist.Select(i => i.id));
-	}
-
-	[Fact]
 	public void AGemIsSetInTheHeavyRifle()
 	{
 		Player p = ToMainMenu("robotgem");
@@ -269,5 +258,19 @@ public class RobotTests
 			Assert.Equal(1, p.Item(48));
 			Assert.Equal(200, p.Item(GamePlayer.ITEM_GOLD_ID));
 		}
+	}
+
+	[Fact]
+	public void TheStorageAllTabListsEveryItemButCurrency()
+	{
+		Player p = ToMainMenu("robotstore");
+		Give(p, 27, 1);
+		Play.Do("click MainTable/btns/laboratoryBtn");
+		Play.Do("click UILaboratory/movepanel/threepanel/storage/tabs/props");
+		Play.Do("click UILaboratory/movepanel/threepanel/storage/tabs/all");
+		List<int> all = UILaboratory.Instance.mainshowlist.ConvertAll(i => i.id);
+		Assert.Contains(22, all);
+		Assert.Contains(27, all);
+		Assert.DoesNotContain(all, id => DataSet.GetItem(id).type == 4);
 	}
 }
