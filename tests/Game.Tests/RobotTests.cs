@@ -230,6 +230,7 @@ public class RobotTests
 		Give(p, 26, 1);
 		Give(p, 28, 20);
 		Play.Do("click MainTable/btns/laboratoryBtn");
+		Play.Do("click UILaboratory/movepanel/threepanel/storage/tabs/props");
 		Play.Do("click UILaboratory/movepanel/list/Grid/Props#1");
 		Play.UntilShown("poppanels/storage/name = Diamond Pack");
 		Play.Do("click UILaboratory/poppanels/storage/btnuse");
