@@ -88,10 +88,15 @@ public static class Program
 		go.SetActive(true);
 	}
 
+	// A battle scene: the camera above the map looking down on it, and the ground (a terrain with its collider)
+	// that the taps' rays hit.
 	static void BuildBattle()
 	{
 		GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(AudioListener));
 		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(6f, 16f, -6f);
+		camera.transform.rotation = Quaternion.Euler(53f, 0f, 0f);
+		new GameObject("Terrain", typeof(Terrain), typeof(TerrainCollider)).transform.position = new Vector3(-50f, 0f, -50f);
 	}
 
 	// The robot workshop: the preview map (the chosen robot and the dummy it shows its skills on)
@@ -105,9 +110,15 @@ public static class Program
 		map.SetActive(false);
 		map.AddComponent<AudioSource>();
 		GameMapFactory factory = map.AddComponent<GameMapFactory>();
+		// The dummy: a unit with its stats set in the scene and its model as a child.
 		GameObject defenser = new GameObject("defenser");
 		defenser.transform.SetParent(map.transform, false);
-		factory.defenser = defenser.AddComponent<GameCharactor>();
+		new GameObject("model", typeof(Animator)).transform.SetParent(defenser.transform, false);
+		TestGameBattler dummy = defenser.AddComponent<TestGameBattler>();
+		dummy._name = "defenser";
+		dummy._level = 1;
+		dummy._maxhp = dummy._maxen = 1000;
+		factory.defenser = dummy;
 		map.SetActive(true);
 		GameObject.Instantiate(Resources.Load<GameObject>("UIFactory")).name = "UIFactory";
 	}

@@ -1,4 +1,5 @@
-// Stand-in for NGUI's value controls (UIInput, UIPopupList, UIProgressBar, UISlider): they keep their value and fire onChange/onSubmit.
+// Stand-in for NGUI's value controls (UIInput, UIPopupList, UIProgressBar, UISlider): they keep their value and fire onChange/onSubmit;
+// `type` sets an input's text or a slider's value.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Internal;
@@ -112,6 +113,13 @@ public class UIProgressBar : MonoBehaviour, IScreenText
 	public string ScreenText { get { return Mathf.RoundToInt(mValue * 100f) + "%"; } }
 }
 
-public class UISlider : UIProgressBar
+public class UISlider : UIProgressBar, ITypeTarget
 {
+	// `type PATH VALUE` drags the thumb to VALUE: 0 to 1, or a percentage as `screen` shows it ("50%").
+	public void TypeText(string text)
+	{
+		text = text.Trim();
+		if (float.TryParse(text.TrimEnd('%'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float v))
+			value = text.EndsWith("%") ? v / 100f : v;
+	}
 }

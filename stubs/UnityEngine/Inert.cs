@@ -158,15 +158,30 @@ namespace UnityEngine
 	}
 	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Home = 278, Menu = 319, Mouse0 = 323, Mouse1 = 324 }
 
-	// No touch, key or mouse ever arrives: the typed commands stand in for them.
+	// No key ever arrives; the typed `tap` command is the one finger: its touch begins in one frame and ends in the
+	// next at the same point, and the left mouse button goes down and up with it.
 	public static class Input
 	{
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException(nameof(index), "Index out of bounds."); }
+		static readonly Queue<TouchPhase> pending = new Queue<TouchPhase>();
+		static Touch[] current = new Touch[0];
+		static Vector2 tapAt;
+		internal static void Tap(Vector2 position) { tapAt = position; pending.Enqueue(TouchPhase.Began); pending.Enqueue(TouchPhase.Ended); }
+		internal static void NextFrame()
+		{
+			current = pending.Count == 0 ? new Touch[0] : new[] { new Touch { position = tapAt, phase = pending.Dequeue(), tapCount = 1, deltaTime = Time.deltaTime } };
+		}
+		internal static void Reset() { pending.Clear(); current = new Touch[0]; }
+		static bool Phase(TouchPhase phase) { return current.Length > 0 && current[0].phase == phase; }
+		public static int touchCount { get { return current.Length; } }
+		public static Touch[] touches { get { return (Touch[])current.Clone(); } }
+		public static Touch GetTouch(int index)
+		{
+			if (index < 0 || index >= current.Length) throw new ArgumentOutOfRangeException(nameof(index), "Index out of bounds.");
+			return current[index];
+		}
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static Vector3 acceleration { get { return Vector3.zero; } }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static Vector3 mousePosition { get { return tapAt; } }
 		public static bool anyKey { get { return false; } }
 		public static bool anyKeyDown { get { return false; } }
 		public static bool GetKey(KeyCode key) { return false; }
@@ -174,9 +189,9 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return false; }
 		public static bool GetKeyDown(string name) { return false; }
 		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButton(int button) { return button == 0 && Phase(TouchPhase.Began); }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && Phase(TouchPhase.Began); }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && Phase(TouchPhase.Ended); }
 		public static float GetAxis(string axisName) { return 0f; }
 		public static string inputString { get { return ""; } }
 	}
@@ -515,13 +530,28 @@ namespace UnityEngine
 		public float SampleHeight(Vector3 worldPosition) { return 0f; }
 	}
 
-	// Physics: colliders keep their shape; no ray ever hits (touches do not arrive either).
+	// Physics: colliders keep their shape; rays hit the terrain's collider (a flat ground, as SampleHeight has it)
+	// and nothing else.
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
+		public virtual bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
+	}
+	public class TerrainCollider : Collider
+	{
+		public override bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+		{
+			hitInfo = default;
+			var size = GetComponent<Terrain>()?.terrainData.size ?? Vector3.zero;
+			var p = transform.position;
+			if (!new Plane(Vector3.up, p).Raycast(ray, out float d) || d > maxDistance) return false;
+			var at = ray.GetPoint(d);
+			if (at.x < p.x || at.z < p.z || at.x > p.x + size.x || at.z > p.z + size.z) return false;
+			hitInfo = new RaycastHit { point = at, normal = Vector3.up, distance = d, collider = this };
+			return true;
+		}
 	}
 	public class BoxCollider : Collider
 	{
@@ -546,12 +576,20 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = -5;
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return new RaycastHit[0]; }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(ray, out hitInfo, maxDistance); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance); }
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return Raycast(ray, out var hit, maxDistance) ? new[] { hit } : new RaycastHit[0]; }
+		// The nearest hit of the enabled colliders of active objects.
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+		{
+			hitInfo = default;
+			bool any = false;
+			foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)))
+				if (c.enabled && c.Raycast(ray, out var hit, maxDistance) && (!any || hit.distance < hitInfo.distance)) { hitInfo = hit; any = true; }
+			return any;
+		}
 	}
 	public struct LayerMask
 	{

@@ -3,8 +3,10 @@
 //   Player.RegisterScene(name, build)  build() creates that scene's objects (level index = order of registration)
 //   Player.LoadScene(name)             loads a scene now (the first scene); Application.LoadLevel(Async) loads on the next frame
 //   Player.Frame()                     one frame: scene load, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate,
-//                                      end-of-frame coroutines, due Destroy calls; Time advances a fixed 1/30 s (x timeScale)
-//   Player.Command(line, output)       one typed command: screen | click PATH | type PATH TEXT | wait N | quit; false on quit
+//                                      end-of-frame coroutines, due Destroy calls; Time advances a fixed 1/30 s (x timeScale),
+//                                      in Run by the wall time since the last frame (at most maximumDeltaTime)
+//   Player.Command(line, output)       one typed command: screen | click PATH | type PATH TEXT | world | tap PATH | wait N | quit;
+//                                      false on quit
 //   Player.Run(input, output)          the frame loop: a frame every ~10 ms, commands as lines arrive, ends on quit,
 //                                      end of input or Application.Quit
 //   Player.Build(resourceName)         instantiates a description of src/Resources into the scene under its own name
@@ -12,7 +14,8 @@
 //   Player.Reset()                     drops all objects, scenes, timers and state (between tests)
 // PATH is the object's hierarchy path as `screen` prints it ("UI Root/Login/loginBtn"); a trailing part of it
 // ("Login/loginBtn") finds the object too. `screen` prints "PATH = text" for each active object whose enabled
-// component implements IScreenText; `click` sends OnClick; `type` calls ITypeTarget.TypeText.
+// component implements IScreenText; `click` sends OnClick; `type` calls ITypeTarget.TypeText; `world` prints the objects
+// drawn in the world with their position; `tap` touches the screen where the main camera shows the object (Input).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -41,7 +44,7 @@ namespace UnityEngine.Internal
 			if (prefab == null) throw new FileNotFoundException("no description Resources/" + resourceName + ".json");
 			return (GameObject)Cloner.Clone(prefab, null, null, null, prefab.name);
 		}
-		public static void FillPlaceholders(GameObject go) { Prefabs.FillPlaceholders(go, 0); }
+		public static void FillPlaceholders(GameObject go) { Prefabs.FillPlaceholders(go); }
 
 		public static void Reset()
 		{
@@ -58,6 +61,7 @@ namespace UnityEngine.Internal
 			Resources.cache.Clear();
 			PlayerPrefs.Reload();
 			Time.Reset();
+			Input.Reset();
 			Application.loadedLevelName = "";
 		}
 
@@ -87,6 +91,18 @@ namespace UnityEngine.Internal
 					}
 					break;
 				}
+				case "tap":
+				{
+					// A finger on the object's point of the main camera's view: the game's own touch code and ray take it.
+					var go = Target(rest, output);
+					if (go == null) break;
+					var at = Camera.main == null ? Vector3.zero : Camera.main.WorldToScreenPoint(go.transform.position);
+					if (at.z <= 0 || at.x < 0 || at.y < 0 || at.x > UnityEngine.Screen.width || at.y > UnityEngine.Screen.height)
+						output.WriteLine("not in the camera's view: " + Runtime.PathOf(go));
+					else Input.Tap(at);
+					break;
+				}
+				case "world": World(output); break;
 				case "type":
 				{
 					var go = TargetWithText(rest, out var text, output);
@@ -97,7 +113,7 @@ namespace UnityEngine.Internal
 					if (!any) output.WriteLine("nothing to type into at " + Runtime.PathOf(go));
 					break;
 				}
-				default: output.WriteLine("unknown command: " + cmd + " (screen, click PATH, type PATH TEXT, wait N, quit)"); break;
+				default: output.WriteLine("unknown command: " + cmd + " (screen, click PATH, type PATH TEXT, world, tap PATH, wait N, quit)"); break;
 			}
 			output.Flush();
 			return true;
@@ -115,6 +131,7 @@ namespace UnityEngine.Internal
 				lines.CompleteAdding();
 			}) { IsBackground = true };
 			reader.Start();
+			Time.WallClock();
 			// One command a frame at most, after that frame: typed input that arrives at once still
 			// sees the screen that the commands before it left.
 			while (!Runtime.quitRequested)
@@ -141,6 +158,17 @@ namespace UnityEngine.Internal
 				if (c is IScreenText st && st.ScreenText != null && !c.destroyed && (!(c is Behaviour b) || b.enabled))
 					output.WriteLine(Runtime.ShownPath(go) + " = " + st.ScreenText.Replace("\r", "").Replace("\n", "\\n"));
 			foreach (Transform t in go.transform) Print(t.gameObject, output);
+		}
+
+		// The objects drawn in the world (a renderer or an animator on them) with their position.
+		static void World(TextWriter output)
+		{
+			foreach (var go in Runtime.objects.ToArray())
+				if (go.activeInHierarchy && go.comps.Any(c => (c is Renderer || c is Animator) && !c.destroyed))
+				{
+					var p = go.transform.position;
+					output.WriteLine(Runtime.ShownPath(go) + " at " + p.x.ToString("0.0") + " " + p.y.ToString("0.0") + " " + p.z.ToString("0.0"));
+				}
 		}
 
 		static GameObject Target(string path, TextWriter output)
@@ -355,6 +383,7 @@ namespace UnityEngine
 		internal static void Frame()
 		{
 			Time.Advance();
+			Input.NextFrame();
 			if (pendingScene != null) { var s = pendingScene; pendingScene = null; LoadScene(s); }
 			for (int round = 0; round < 10; round++)
 			{
@@ -426,15 +455,25 @@ namespace UnityEngine
 		public static int frameCount { get; private set; }
 		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 		public static float timeSinceLevelLoad { get { return time - levelStart; } }
+		static double lastFrame = -1;
+		internal static void WallClock() { lastFrame = clock.Elapsed.TotalSeconds; }
 		internal static void Advance()
 		{
 			frameCount++;
-			deltaTime = Step * timeScale;
+			float step = Step;
+			if (lastFrame >= 0)
+			{
+				double now = clock.Elapsed.TotalSeconds;
+				step = Math.Min((float)(now - lastFrame), maximumDeltaTime);
+				lastFrame = now;
+			}
+			unscaledDeltaTime = step;
+			deltaTime = step * timeScale;
 			time += deltaTime;
-			unscaledTime += Step;
+			unscaledTime += step;
 		}
 		internal static void LevelLoaded() { levelStart = time; }
-		internal static void Reset() { time = 0; unscaledTime = 0; frameCount = 0; levelStart = 0; timeScale = 1f; deltaTime = Step; }
+		internal static void Reset() { lastFrame = -1; time = 0; unscaledTime = 0; frameCount = 0; levelStart = 0; timeScale = 1f; deltaTime = Step; unscaledDeltaTime = Step; }
 	}
 
 	public class AsyncOperation : YieldInstruction

@@ -7,8 +7,11 @@
 // Components are class names (simple or full, looked up in every loaded assembly). A field (or settable property)
 // holding a GameObject or Component takes the path of an object of the description, relative to its root ("." = the
 // root); an array/list takes a JSON array; numbers, bools, strings, enums (name or number), [x,y,z] vectors and
-// [r,g,b,a] colours are set as given. Serialized object fields of the game's scripts left empty get blank placeholders:
-// a child named after the field carrying the field's component type (empty arrays/lists for collections).
+// [r,g,b,a] colours are set as given; { "target": PATH, "method": NAME } makes a class built from a script and a method
+// name (NGUI's EventDelegate, as in a popup's "onChange": [ ... ]) call that method of the script at PATH that has it.
+// Serialized object fields of the game's scripts left empty get blank placeholders: a child named after the field
+// carrying the field's component type when that is an engine or NGUI one (empty arrays/lists for collections);
+// a field of a game script's type stays null, as Unity leaves it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,8 +35,10 @@ namespace UnityEngine
 			if (!cache.TryGetValue(path, out var obj))
 			{
 				var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
+				int art = Array.FindIndex(Art, path.StartsWith);
 				if (File.Exists(file)) obj = Prefabs.Load(file);
-				else if (type == null || type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+				else if (art >= 2 && (type == null || type == typeof(Object) || type == typeof(GameObject))) obj = Prefabs.Blank(Path.GetFileName(path), art == 4);
+				else if (art < 0 && (type == null || type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
 					Debug.LogWarning("Resources.Load: no description Resources/" + path + ".json");
 				cache[path] = obj;
 			}
@@ -48,6 +53,9 @@ namespace UnityEngine
 			if (type == null) cache[path] = asset;
 			return asset;
 		}
+		// Art folders: missing art is a blank placeholder, a texture for icons and textures, an empty object for effects
+		// and an object with its Animator for models.
+		static readonly string[] Art = { "Icons/", "Textures/", "fx/", "FX/", "Cards/" };
 		public static Object[] LoadAll(string path) { return new Object[0]; }
 		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
 		public static void UnloadAsset(Object assetToUnload) { }
@@ -69,8 +77,20 @@ namespace UnityEngine
 					foreach (var f in fields.EnumerateObject()) Assign(c, f.Name, f.Value, root, file);
 			}
 			finally { Runtime.buildingAsset--; }
-			FillPlaceholders(root, 0);
+			FillPlaceholders(root);
 			return root;
+		}
+
+		internal static GameObject Blank(string name, bool model)
+		{
+			Runtime.buildingAsset++;
+			try
+			{
+				var go = new GameObject(name);
+				if (model) go.AddComponent<Animator>();
+				return go;
+			}
+			finally { Runtime.buildingAsset--; }
 		}
 
 		static GameObject Build(JsonElement e, Transform parent, List<(Component, JsonElement)> assignments)
@@ -143,6 +163,14 @@ namespace UnityEngine
 				if (type == typeof(Vector3)) return new Vector3(At(0, 0), At(1, 0), At(2, 0));
 				return new Color(At(0, 1), At(1, 1), At(2, 1), At(3, 1));
 			}
+			if (v.ValueKind == JsonValueKind.Object && type.GetConstructor(new[] { typeof(MonoBehaviour), typeof(string) }) is ConstructorInfo call)
+			{
+				var method = v.GetProperty("method").GetString();
+				var target = (Convert(v.GetProperty("target"), typeof(GameObject), root, file) as GameObject)?.comps.OfType<MonoBehaviour>()
+					.FirstOrDefault(m => m.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null);
+				if (target == null) Debug.LogError(Path.GetFileName(file) + ": no script with a method " + method);
+				return call.Invoke(new object[] { target, method });
+			}
 			return JsonSerializer.Deserialize(v.GetRawText(), type, new JsonSerializerOptions { IncludeFields = true });
 		}
 
@@ -157,14 +185,14 @@ namespace UnityEngine
 
 		static bool IsObjectType(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
 
-		internal static void FillPlaceholders(GameObject go, int depth)
+		internal static void FillPlaceholders(GameObject go)
 		{
 			foreach (var c in go.comps.ToArray())
-				if (c is MonoBehaviour && !IsStandIn(c.GetType())) Fill(c, depth);
-			foreach (var t in go.transform.children.ToArray()) FillPlaceholders(t.gameObject, depth);
+				if (c is MonoBehaviour && !IsStandIn(c.GetType())) Fill(c);
+			foreach (var t in go.transform.children.ToArray()) FillPlaceholders(t.gameObject);
 		}
 
-		static void Fill(Component c, int depth)
+		static void Fill(Component c)
 		{
 			bool asset = c.go.asset;
 			if (asset) Runtime.buildingAsset++;
@@ -176,18 +204,13 @@ namespace UnityEngine
 					if (f.GetValue(c) is object v && !(v is Object o && o == null)) continue;
 					if (ft.IsArray && IsObjectType(ft.GetElementType())) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObjectType(ft.GetGenericArguments()[0])) f.SetValue(c, Activator.CreateInstance(ft));
-					else if (IsObjectType(ft) && (ft == typeof(GameObject) || ft == typeof(Transform) || !ft.IsAbstract))
+					else if (ft == typeof(GameObject) || ft == typeof(Transform) || (IsObjectType(ft) && !ft.IsAbstract && IsStandIn(ft)))
 					{
 						var child = new GameObject(f.Name);
 						child.transform.SetParent(c.transform, false);
 						if (ft == typeof(GameObject)) f.SetValue(c, child);
 						else if (ft == typeof(Transform)) f.SetValue(c, child.transform);
-						else
-						{
-							var pc = child.AddComponent(ft);
-							f.SetValue(c, pc);
-							if (depth < 2 && pc is MonoBehaviour && !IsStandIn(ft)) Fill(pc, depth + 1);
-						}
+						else f.SetValue(c, child.AddComponent(ft));
 					}
 				}
 			}

@@ -181,6 +181,28 @@ public class BattleModeTests
 		Assert.Equal(0, p.Item(DataSet.GetMirrorLevel(1).prob_item_1));
 	}
 
+	/// <summary>
+	/// The wish slider dragged halfway asks for grade 5 and pays its diamonds, not the top grade's.
+	/// </summary>
+	[Fact]
+	public void MirrorWishIsMadeAtTheGradeTheSliderIsSetTo()
+	{
+		Player p = Menu("mirror3");
+		lock (GameServer.Program.World)
+			Social.GiveCard(p.Account.Online, p, 3, 1);
+		Play.Until(() => GamePlayer.LocalPlayer.Package.cards.Count == 2, "super robot");
+		Give(p, GamePlayer.ITEM_DIAMOND_ID, 1000);
+		int diamonds = p.Item(GamePlayer.ITEM_DIAMOND_ID);
+		Play.Do("click MainTable/supermirrorbtn");
+		Play.UntilShown("UISuperMirrorPanel/icons/icon");
+		Play.Do("click UISuperMirrorPanel/icons/icon");
+		Play.Do("click UISuperMirrorPanel/blessbtn");
+		Play.Do("type UISuperMirrorPanel/popblesspanel/bar 50%");
+		Play.Do("click UISuperMirrorPanel/popblesspanel/confirmbtn");
+		Play.Until(() => p.MirrorBless == 5, "wish of grade 5");
+		Assert.Equal(diamonds - DataSet.GetMirrorBless(5).diamond, p.Item(GamePlayer.ITEM_DIAMOND_ID));
+	}
+
 	[Fact]
 	public void RelicFloorIsFoughtForAKeyAndClearedOnAWin()
 	{

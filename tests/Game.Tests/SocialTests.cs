@@ -169,6 +169,27 @@ public class SocialTests
 		}
 	}
 
+	/// <summary>
+	/// The language popup changes the texts and the server's record; switching the sound off is kept.
+	/// </summary>
+	[Fact]
+	public void LanguageAndSoundOffAreKeptFromTheSettings()
+	{
+		Play.ToMainMenu("setter2");
+		Play.Do("click MainTable/set");
+		Play.Do("click SystemSetPanel/syssetbtn");
+		Play.Do("click SystemSetPanel/sysset/closeeffect");
+		Play.Do("click SystemSetPanel/sysset/langulage");
+		Play.Do("click SystemSetPanel/backbtn");
+		Play.UntilShown("MainTable/btns/jjcBtn/Label = 竞技场");
+		Play.Until(() => ServerPlayer().Language == (int)UserSetting.Langulage.simplified_chinese, "language kept");
+		Play.Do("click MainTable/set");
+		Play.Do("click SystemSetPanel/syssetbtn");
+		Play.UntilShown("SystemSetPanel/sysset/closeeffect = [x]");
+		Assert.Contains("SystemSetPanel/sysset/openeffect = [ ]", Play.Screen());
+		Assert.False(Engine.Setting.sound);
+	}
+
 	[Fact]
 	public void PasswordChangesWithTheBoundQuestion()
 	{
