@@ -134,16 +134,25 @@ public class BattleModeTests
 		Play.UntilShown("Spend " + DataSet.world.world_boss_reset_cd_diamond + " diamonds to end the cooldown?");
 	}
 
-	[Fact]
-	public void MirrorLevelOfASuperRobotRewardsItsPrizes()
+	/// <summary>
+	/// The mirror screen with a super robot given to the new player and chosen.
+	/// </summary>
+	static Player MirrorScreen(string user)
 	{
-		Player p = Menu("mirror1");
+		Player p = Menu(user);
 		lock (GameServer.Program.World)
 			Social.GiveCard(p.Account.Online, p, 3, 1);
 		Play.Until(() => GamePlayer.LocalPlayer.Package.cards.Count == 2, "super robot");
 		Play.Do("click MainTable/supermirrorbtn");
 		Play.UntilShown("UISuperMirrorPanel/icons/icon");
 		Play.Do("click UISuperMirrorPanel/icons/icon");
+		return p;
+	}
+
+	[Fact]
+	public void MirrorLevelOfASuperRobotRewardsItsPrizes()
+	{
+		Player p = MirrorScreen("mirror1");
 		Play.Do("click UISuperMirrorPanel/fightbtn");
 		Play.Until(() => PopSetGroupPanel.Instance != null && PopSetGroupPanel.Instance.rtid != null, "team setup");
 		Play.Do("click PopSetGroupPanel/savegroupbtn");
@@ -165,13 +174,7 @@ public class BattleModeTests
 	[Fact]
 	public void MirrorLevelLeftEarlyReportsTheLoss()
 	{
-		Player p = Menu("mirror2");
-		lock (GameServer.Program.World)
-			Social.GiveCard(p.Account.Online, p, 3, 1);
-		Play.Until(() => GamePlayer.LocalPlayer.Package.cards.Count == 2, "super robot");
-		Play.Do("click MainTable/supermirrorbtn");
-		Play.UntilShown("UISuperMirrorPanel/icons/icon");
-		Play.Do("click UISuperMirrorPanel/icons/icon");
+		Player p = MirrorScreen("mirror2");
 		Play.Do("click UISuperMirrorPanel/fightbtn");
 		Play.Until(() => PopSetGroupPanel.Instance != null && PopSetGroupPanel.Instance.rtid != null, "team setup");
 		Play.Do("click PopSetGroupPanel/savegroupbtn");
@@ -187,15 +190,9 @@ public class BattleModeTests
 	[Fact]
 	public void MirrorWishIsMadeAtTheGradeTheSliderIsSetTo()
 	{
-		Player p = Menu("mirror3");
-		lock (GameServer.Program.World)
-			Social.GiveCard(p.Account.Online, p, 3, 1);
-		Play.Until(() => GamePlayer.LocalPlayer.Package.cards.Count == 2, "super robot");
+		Player p = MirrorScreen("mirror3");
 		Give(p, GamePlayer.ITEM_DIAMOND_ID, 1000);
 		int diamonds = p.Item(GamePlayer.ITEM_DIAMOND_ID);
-		Play.Do("click MainTable/supermirrorbtn");
-		Play.UntilShown("UISuperMirrorPanel/icons/icon");
-		Play.Do("click UISuperMirrorPanel/icons/icon");
 		Play.Do("click UISuperMirrorPanel/blessbtn");
 		Play.Do("type UISuperMirrorPanel/popblesspanel/bar 50%");
 		Play.Do("click UISuperMirrorPanel/popblesspanel/confirmbtn");

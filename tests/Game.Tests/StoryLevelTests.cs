@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +18,46 @@ public class StoryLevelTests
 		Play.UntilShown("PopFightPanel/fighting");
 		Play.Do("click PopFightPanel/fighting");
 		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/gold = ") || Play.Screen().Contains("UIPanelBattleFailed/spriteBG"), "battle result", 20000);
+	}
+
+	static string World()
+	{
+		System.IO.StringWriter w = new System.IO.StringWriter();
+		UnityEngine.Internal.Player.Command("world", w);
+		return w.ToString();
+	}
+
+	// A touch begins in one frame and ends in the next.
+	static void Tap(string path)
+	{
+		Play.Do("tap " + path);
+		UnityEngine.Internal.Player.Frame();
+	}
+
+	/// <summary>
+	/// Played by hand (auto-battle off), the robot moves to a tapped tile and attacks the tapped
+	/// enemies through the game's touch and ray code until the level is won.
+	/// </summary>
+	[Fact]
+	public void ManualBattleIsWonByTapsOnTheMap()
+	{
+		Play.ToMainMenu("story3");
+		GameMap.IsAIControl = false;
+		Play.Do("click MainTable/btns/fightingBtn");
+		Play.UntilShown("UIFighting/Gateslist/Gate#2");
+		Play.Do("click UIFighting/Gateslist/Gate#2");
+		Play.UntilShown("PopFightPanel/fighting");
+		Play.Do("click PopFightPanel/fighting");
+		Play.Until(() => World().Contains("GameMapFB/PathRoot/Grid#23 at 5.5 0.1 1.5"), "the robot's reachable tiles");
+		Tap("GameMapFB/PathRoot/Grid#23");
+		Play.Until(() => World().Contains("GameMapFB/GameCharactor/robot_striker at 5.5 0.0 1.5"), "moved to the tile");
+		Play.Until(() =>
+		{
+			string enemy = World().Split('\n').FirstOrDefault(l => l.Contains("/GameEnemy"));
+			if (enemy != null)
+				Tap(enemy.Substring(0, enemy.IndexOf(" at ")));
+			return Play.Shows("UIPanelBattleSuccess/gold = ");
+		}, "won by taps", 20000);
 	}
 
 	[Fact]
