@@ -455,6 +455,7 @@ namespace UnityEngine
 		public static int frameCount { get; private set; }
 		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 		public static float timeSinceLevelLoad { get { return time - levelStart; } }
+		// The wall-clock time of the last frame once Run has started; before that (and in tests) a frame is a fixed step.
 		static double lastFrame = -1;
 		internal static void WallClock() { lastFrame = clock.Elapsed.TotalSeconds; }
 		internal static void Advance()
