@@ -53,8 +53,8 @@ namespace UnityEngine
 			if (type == null) cache[path] = asset;
 			return asset;
 		}
-		// Art folders: missing art is a blank placeholder, a texture for icons and textures, an empty object for effects
-		// and an object with its Animator for models.
+		// Art folders: missing art is a blank placeholder, a texture for the first two (icons, textures), an empty object
+		// for effects and, for models (the last), an object with its Animator.
 		static readonly string[] Art = { "Icons/", "Textures/", "fx/", "FX/", "Cards/" };
 		public static Object[] LoadAll(string path) { return new Object[0]; }
 		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
