@@ -177,16 +177,25 @@ public class BattleModeTests
 			p.AutoBoss = false;
 	}
 
-	[Fact]
-	public void MirrorLevelOfASuperRobotRewardsItsPrizes()
+	/// <summary>
+	/// The mirror screen with a super robot given to the new player and chosen.
+	/// </summary>
+	static Player MirrorScreen(string user, int card)
 	{
-		Player p = Menu("mirror1");
+		Player p = Menu(user);
 		lock (GameServer.Program.World)
-			Social.GiveCard(p.Account.Online, p, 3, 1);
+			Social.GiveCard(p.Account.Online, p, card, 1);
 		Play.Until(() => GamePlayer.LocalPlayer.Package.cards.Count == 2, "super robot");
 		Play.Do("click MainTable/supermirrorbtn");
 		Play.UntilShown("UISuperMirrorPanel/icons/icon");
 		Play.Do("click UISuperMirrorPanel/icons/icon");
+		return p;
+	}
+
+	[Fact]
+	public void MirrorLevelOfASuperRobotRewardsItsPrizes()
+	{
+		Player p = MirrorScreen("mirror1", 3);
 		Play.Do("click UISuperMirrorPanel/fightbtn");
 		Play.Until(() => PopSetGroupPanel.Instance != null && PopSetGroupPanel.Instance.rtid != null, "team setup");
 		Play.Do("click PopSetGroupPanel/savegroupbtn");
@@ -208,13 +217,7 @@ public class BattleModeTests
 	[Fact]
 	public void MirrorLevelLeftEarlyReportsTheLoss()
 	{
-		Player p = Menu("mirror2");
-		lock (GameServer.Program.World)
-			Social.GiveCard(p.Account.Online, p, 12, 1);
-		Play.Until(() => GamePlayer.LocalPlayer.Package.cards.Count == 2, "super robot");
-		Play.Do("click MainTable/supermirrorbtn");
-		Play.UntilShown("UISuperMirrorPanel/icons/icon");
-		Play.Do("click UISuperMirrorPanel/icons/icon");
+		Player p = MirrorScreen("mirror2", 12);
 		Play.Do("click UISuperMirrorPanel/fightbtn");
 		Play.Until(() => PopSetGroupPanel.Instance != null && PopSetGroupPanel.Instance.rtid != null, "team setup");
 		Play.Do("click PopSetGroupPanel/savegroupbtn");
@@ -222,6 +225,22 @@ public class BattleModeTests
 		Play.Until(() => { Play.Click("UIPanelMenu/GameOver"); return p.MirrorLevel == 0; }, "loss reported");
 		Play.UntilShown("UISuperMirrorPanel/todaycount = 0 times");
 		Assert.Equal(0, p.Item(DataSet.GetMirrorLevel(DataSet.GetCard(12).mirror_level_id).prob_item_1));
+	}
+
+	/// <summary>
+	/// The wish slider dragged halfway asks for grade 5 and pays its diamonds, not the top grade's.
+	/// </summary>
+	[Fact]
+	public void MirrorWishIsMadeAtTheGradeTheSliderIsSetTo()
+	{
+		Player p = MirrorScreen("mirror3", 3);
+		Give(p, GamePlayer.ITEM_DIAMOND_ID, 1000);
+		int diamonds = p.Item(GamePlayer.ITEM_DIAMOND_ID);
+		Play.Do("click UISuperMirrorPanel/blessbtn");
+		Play.Do("type UISuperMirrorPanel/popblesspanel/bar 50%");
+		Play.Do("click UISuperMirrorPanel/popblesspanel/confirmbtn");
+		Play.Until(() => p.MirrorBless == 5, "wish of grade 5");
+		Assert.Equal(diamonds - DataSet.GetMirrorBless(5).diamond, p.Item(GamePlayer.ITEM_DIAMOND_ID));
 	}
 
 	[Fact]
