@@ -59,6 +59,7 @@ public class BattleModeTests
 		TeamGo();
 		Play.Until(() => Application.loadedLevelName == DataSet.GetActivityLevel(1).static_map, "event battle scene");
 		Assert.Equal(1, p.ActivityBattleCount[0]);
+		Play.AutoBattle();
 		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/gold = "), "event battle won", 20000);
 		Play.Until(() => p.Item(21) == 2, "reward kept");
 	}
@@ -98,6 +99,7 @@ public class BattleModeTests
 		Play.Do("click PopVFightingSetGroup6/confirm");
 		Play.Do("click UIVFightingPanel/fightbtn");
 		Play.Until(() => Application.loadedLevelName == DataSet.GetDefense(1).static_map, "defense battle scene");
+		Play.AutoBattle();
 		Play.Until(() =>
 		{
 			if (Play.Screen().Contains("Dialog/btnRoot/btnRed"))
@@ -149,6 +151,7 @@ public class BattleModeTests
 		Play.Do("click PopSetGroupPanel/savegroupbtn");
 		Play.Until(() => Application.loadedLevelName == DataSet.GetMirrorLevel(1).static_map, "mirror battle scene");
 		Assert.Equal(0, p.MirrorLeft);
+		Play.AutoBattle();
 		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/gold = "), "mirror battle won", 20000);
 		Play.Until(() => p.Item(DataSet.GetMirrorLevel(1).prob_item_1) == 1, "prize kept");
 		Return("UISuperMirrorPanel/todaycount = 0 times");
@@ -200,6 +203,38 @@ public class BattleModeTests
 		Play.Until(() => p.WkState[0] == 1, "floor 1 cleared", 20000);
 		Play.UntilShown("UIPanelBattleSuccess/gold = +" + DataSet.wk[0].gold);
 		Return("UIRelics/floortitle = Floor 2");
+	}
+
+	/// <summary>
+	/// From level 50 a cleared floor is swept for stamina (its item and crystals), then the floors
+	/// are reset for diamonds.
+	/// </summary>
+	[Fact]
+	public void Level50SweepsClearedRelicFloorsThenResetsThem()
+	{
+		Player p = Menu("relics2");
+		config_wk floor = DataSet.wk[0];
+		lock (GameServer.Program.World)
+		{
+			p.Level = GamePlayer.LocalPlayer.level = 50;
+			p.WkState[0] = GamePlayer.LocalPlayer.wk_state[0] = 1;
+		}
+		int power = p.Item(GamePlayer.ITEM_PWOER_ID);
+		Play.Do("click MainTable/relicsbtn");
+		Play.UntilShown("UIRelics/cagain/challengeagainbtn/Label = Sweep");
+		Play.Do("click UIRelics/cagain/challengeagainbtn");
+		Play.UntilShown("PopQuickBattleGainPanel");
+		Assert.Equal(1, p.WkCount[0]);
+		Assert.Equal(floor.item_num, p.Item(floor.item_id));
+		Assert.Equal(power - floor.power, p.Item(GamePlayer.ITEM_PWOER_ID));
+		Play.UntilShown("UIRelics/cagain/challengeagainbtn/Label = Reset");
+
+		Give(p, GamePlayer.ITEM_DIAMOND_ID, DataSet.world.wk_reset_diamond - p.Item(GamePlayer.ITEM_DIAMOND_ID));
+		Play.Do("click UIRelics/cagain/challengeagainbtn");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.Until(() => p.WkState[0] == 0 && p.WkCount[0] == 0, "floors reset");
+		Assert.Equal(0, p.Item(GamePlayer.ITEM_DIAMOND_ID));
+		Play.UntilShown("UIRelics/cagain/challengeagainbtn/Label = Sweep");
 	}
 
 	[Fact]

@@ -114,6 +114,17 @@ public static class Play
 	}
 
 	/// <summary>
+	/// In a battle the player plays by hand (auto-battle is off after the tutorial), turns auto-battle
+	/// on with the HUD's toggle once it shows.
+	/// </summary>
+	public static void AutoBattle()
+	{
+		UntilShown("UIPanelHUD/Control");
+		if (!GameMap.IsAIControl)
+			Do("click UIPanelHUD/Control");
+	}
+
+	/// <summary>
 	/// Clicks the object when it is on screen; false when it is not.
 	/// </summary>
 	public static bool Click(string path)

@@ -106,7 +106,8 @@ public class SocialTests
 	{
 		Play.ToMainMenu("tasker1");
 		int gold = GamePlayer.LocalPlayer.gold;
-		lock (GameServer.Program.World) { ServerPlayer().Exp = GamePlayer.LocalPlayer.exp = 0; }
+		// At level 20 the task's exp stays below the next level's.
+		lock (GameServer.Program.World) { ServerPlayer().Exp = GamePlayer.LocalPlayer.exp = 0; ServerPlayer().Level = GamePlayer.LocalPlayer.level = 20; }
 		Play.Do("click MainTable/btns/taskBtn");
 		Play.UntilShown("TaskPanel/list/task/GetAwardBtn/Label = Claim");
 		Play.Do("click TaskPanel/list/task/GetAwardBtn");

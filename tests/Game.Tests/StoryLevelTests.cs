@@ -16,6 +16,7 @@ public class StoryLevelTests
 		Play.Do("click UIFighting/Gateslist/Gate#" + gate);
 		Play.UntilShown("PopFightPanel/fighting");
 		Play.Do("click PopFightPanel/fighting");
+		Play.AutoBattle();
 		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/gold = ") || Play.Screen().Contains("UIPanelBattleFailed/spriteBG"), "battle result", 20000);
 	}
 
@@ -37,12 +38,15 @@ public class StoryLevelTests
 		Play.Do("click PopFightPanel/list/Robot");
 		Assert.Equal(p.Cards[0].Id, PopFightPanel.Instance.rtid[0]);
 		Play.Do("click PopFightPanel/fighting");
+		Play.AutoBattle();
 		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/gold = +" + level.gold), "second win", 20000);
 
 		Assert.Equal(2 * level.gold, p.Item(GamePlayer.ITEM_GOLD_ID));
 		Assert.Equal(2, p.Count[0]);
 		Assert.Equal(p.Cards[0].Id, p.Group[0]);
-		Assert.Equal(2 * level.playerExp, GamePlayer.LocalPlayer.exp);
+		// The tutorial's exp took the new role to level 5, where the HUD shows the auto toggle.
+		Assert.Equal(5, GamePlayer.LocalPlayer.level);
+		Assert.Equal(level.playerExp, GamePlayer.LocalPlayer.exp);
 	}
 
 	[Fact]
@@ -53,21 +57,23 @@ public class StoryLevelTests
 		Play.Do("click MainTable/btns/fightingBtn");
 		Play.UntilShown("UIFighting/Gateslist/Gate");
 
-		// Level 3 is locked until level 2 is cleared: the gate does nothing.
+		// Normal levels have odd ids: 1-3 (id 5) is locked until 1-2 (id 3) is cleared; the gate does nothing.
 		Play.Do("click UIFighting/Gateslist/Gate#3");
 		Assert.Null(PopFightPanel.Instance);
 		Fight(2);
-		Assert.True(p.Score[1] > 0);
+		Assert.True(p.Score[2] > 0);
 		Play.Until(() => { Play.Click("UIPanelBattleSuccess/btnReturn"); return Play.Screen().Contains("UIFighting/Gateslist/Gate"); }, "back to the levels");
 
-		// Level 3's boss beats a lone robot: the failure panel, no stars, stamina kept.
+		// Leaving 1-3 through the battle menu is a loss: no stars, stamina kept.
 		int power = p.Item(GamePlayer.ITEM_PWOER_ID);
-		Fight(3);
-		Assert.Contains("UIPanelBattleFailed/spriteBG", Play.Screen());
-		Play.Until(() => p.BattleLevel == 0, "loss reported");
-		Assert.Equal(0, p.Score[2]);
+		Play.Do("click UIFighting/Gateslist/Gate#3");
+		Play.UntilShown("PopFightPanel/fighting");
+		Play.Do("click PopFightPanel/fighting");
+		Play.Until(() => Play.Click("UIPanelHUD/btnMenu"), "battle menu");
+		Play.Until(() => { Play.Click("UIPanelMenu/GameOver"); return p.BattleLevel == 0; }, "loss reported");
+		Assert.Equal(0, p.Score[4]);
 		Assert.Equal(power, p.Item(GamePlayer.ITEM_PWOER_ID));
-		Play.Until(() => { Play.Click("UIPanelBattleFailed/spriteBG"); return Play.Screen().Contains("UIFighting/Gateslist/Gate"); }, "levels after the loss");
+		Play.UntilShown("UIFighting/Gateslist/Gate");
 
 		// The tutorial's three stars and a ticket allow a sweep; the server refuses one of a level without them.
 		Play.Do("click UIFighting/Gateslist/Gate#1");
@@ -77,7 +83,7 @@ public class StoryLevelTests
 		Play.UntilShown("PopQuickBattleGainPanel/onelistpanel/rewardsgold = X" + DataSet.GetLevel(1).gold);
 		Assert.Equal(gold + DataSet.GetLevel(1).gold, p.Item(GamePlayer.ITEM_GOLD_ID));
 		Assert.Equal(power - DataSet.GetLevel(1).power, p.Item(GamePlayer.ITEM_PWOER_ID));
-		Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_SweepLevel, new GameWorld.Msg_c2s_SweepLevel { levelId = 3 });
+		Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_SweepLevel, new GameWorld.Msg_c2s_SweepLevel { levelId = 5 });
 		Play.UntilShown(DataSet.GetErrorString("error_level_not_three_star"));
 	}
 }
