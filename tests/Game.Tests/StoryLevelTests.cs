@@ -86,4 +86,38 @@ public class StoryLevelTests
 		Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_SweepLevel, new GameWorld.Msg_c2s_SweepLevel { levelId = 5 });
 		Play.UntilShown(DataSet.GetErrorString("error_level_not_three_star"));
 	}
+
+	[Fact]
+	public void EliteLevelOpensAfterItsNormalLevelAndItsAttemptsAreBoughtBack()
+	{
+		Play.ToMainMenu("story3");
+		GameServer.Player p = Server("story3");
+		int max = DataSet.world.instance_elite_max_battle_count;
+		Play.Do("click MainTable/btns/fightingBtn");
+		Play.UntilShown("UIFighting/Gateslist/Gate");
+		Play.Do("click UIFighting/difbtn/elite");
+
+		// Elite 1-1 (id 2) opens once normal 1-1 (id 1) is cleared and shows its attempts left today.
+		Play.UntilShown("UIFighting/Gateslist/Gate#1/fighttimes = " + max + " left today");
+		Fight(1);
+		Assert.True(p.Score[1] > 0);
+		Assert.Equal(1, p.Count[1]);
+		Play.Until(() => { Play.Click("UIPanelBattleSuccess/btnReturn"); return Play.Screen().Contains("UIFighting/Gateslist/Gate"); }, "back to the levels");
+
+		// With the day's attempts used, they are bought back for diamonds.
+		int cost = DataSet.world.instance_elite_buy_cost[0];
+		lock (GameServer.Program.World)
+		{
+			p.Count[1] = GamePlayer.LocalPlayer.count[1] = max;
+			GameServer.Purse.Give(p.Account.Online, p, GamePlayer.ITEM_DIAMOND_ID, cost - p.Item(GamePlayer.ITEM_DIAMOND_ID));
+		}
+		Play.Until(() => GamePlayer.LocalPlayer.diamond == cost, "diamonds");
+		Play.Do("click UIFighting/Gateslist/Gate#1");
+		Play.UntilShown("PopFightPanel/resetbtn/btnBuyCount");
+		Play.Do("click PopFightPanel/resetbtn/btnBuyCount");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.Until(() => p.Count[1] == 0 && p.LevelResetCount[1] == 1, "attempts bought back");
+		Assert.Equal(0, p.Item(GamePlayer.ITEM_DIAMOND_ID));
+		Play.UntilShown("PopFightPanel/timesday = Attempts left " + max + "/" + max);
+	}
 }
