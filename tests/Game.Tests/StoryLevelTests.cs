@@ -90,8 +90,8 @@ public class StoryLevelTests
 	[Fact]
 	public void EliteLevelOpensAfterItsNormalLevelAndItsAttemptsAreBoughtBack()
 	{
-		Play.ToMainMenu("story3");
-		GameServer.Player p = Server("story3");
+		Play.ToMainMenu("story4");
+		GameServer.Player p = Server("story4");
 		int max = DataSet.world.instance_elite_max_battle_count;
 		Play.Do("click MainTable/btns/fightingBtn");
 		Play.UntilShown("UIFighting/Gateslist/Gate");
