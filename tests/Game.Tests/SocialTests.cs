@@ -111,7 +111,8 @@ public class SocialTests
 	{
 		Play.ToMainMenu("tasker1");
 		int gold = GamePlayer.LocalPlayer.gold;
-		lock (GameServer.Program.World) { ServerPlayer().Exp = GamePlayer.LocalPlayer.exp = 0; }
+		// At level 20 the task's exp stays below the next level's.
+		lock (GameServer.Program.World) { ServerPlayer().Exp = GamePlayer.LocalPlayer.exp = 0; ServerPlayer().Level = GamePlayer.LocalPlayer.level = 20; }
 		Play.Do("click MainTable/btns/taskBtn");
 		// Each of the five task-list replies rebuilds the rows, whose click is wired on their next
 		// frame: wait for all five lists and that frame before clicking.

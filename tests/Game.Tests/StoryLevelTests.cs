@@ -17,6 +17,7 @@ public class StoryLevelTests
 		Play.Do("click UIFighting/Gateslist/Gate#" + gate);
 		Play.UntilShown("PopFightPanel/fighting");
 		Play.Do("click PopFightPanel/fighting");
+		Play.AutoBattle();
 		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/gold = ") || Play.Screen().Contains("UIPanelBattleFailed/spriteBG"), "battle result", 20000);
 	}
 
@@ -78,12 +79,15 @@ public class StoryLevelTests
 		Play.Do("click PopFightPanel/list/Robot");
 		Assert.Equal(p.Cards[0].Id, PopFightPanel.Instance.rtid[0]);
 		Play.Do("click PopFightPanel/fighting");
+		Play.AutoBattle();
 		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/gold = +" + level.gold), "second win", 20000);
 
 		Assert.Equal(2 * level.gold, p.Item(GamePlayer.ITEM_GOLD_ID));
 		Assert.Equal(2, p.Count[0]);
 		Assert.Equal(p.Cards[0].Id, p.Group[0]);
-		Assert.Equal(2 * level.playerExp, GamePlayer.LocalPlayer.exp);
+		// The tutorial's exp took the new role to level 5, where the HUD shows the auto toggle.
+		Assert.Equal(5, GamePlayer.LocalPlayer.level);
+		Assert.Equal(level.playerExp, GamePlayer.LocalPlayer.exp);
 
 		// The day's counts start again the next day.
 		lock (GameServer.Program.World)
@@ -100,21 +104,23 @@ public class StoryLevelTests
 		Play.Do("click MainTable/btns/fightingBtn");
 		Play.UntilShown("UIFighting/Gateslist/Gate");
 
-		// Level 3 is locked until level 2 is cleared: the gate does nothing.
+		// Normal levels have odd ids: 1-3 (id 5) is locked until 1-2 (id 3) is cleared; the gate does nothing.
 		Play.Do("click UIFighting/Gateslist/Gate#3");
 		Assert.Null(PopFightPanel.Instance);
 		Fight(2);
-		Assert.True(p.Score[1] > 0);
+		Assert.True(p.Score[2] > 0);
 		Play.Until(() => { Play.Click("UIPanelBattleSuccess/btnReturn"); return Play.Screen().Contains("UIFighting/Gateslist/Gate"); }, "back to the levels");
 
-		// Level 3's boss beats a lone robot: the failure panel, no stars, stamina kept.
+		// Leaving 1-3 through the battle menu is a loss: no stars, stamina kept.
 		int power = p.Item(GamePlayer.ITEM_PWOER_ID);
-		Fight(3);
-		Assert.Contains("UIPanelBattleFailed/spriteBG", Play.Screen());
-		Play.Until(() => p.BattleLevel == 0, "loss reported");
-		Assert.Equal(0, p.Score[2]);
+		Play.Do("click UIFighting/Gateslist/Gate#3");
+		Play.UntilShown("PopFightPanel/fighting");
+		Play.Do("click PopFightPanel/fighting");
+		Play.Until(() => Play.Click("UIPanelHUD/btnMenu"), "battle menu");
+		Play.Until(() => { Play.Click("UIPanelMenu/GameOver"); return p.BattleLevel == 0; }, "loss reported");
+		Assert.Equal(0, p.Score[4]);
 		Assert.Equal(power, p.Item(GamePlayer.ITEM_PWOER_ID));
-		Play.Until(() => { Play.Click("UIPanelBattleFailed/spriteBG"); return Play.Screen().Contains("UIFighting/Gateslist/Gate"); }, "levels after the loss");
+		Play.UntilShown("UIFighting/Gateslist/Gate");
 
 		// The tutorial's three stars and a ticket allow a sweep; the server refuses one of a level without them.
 		Play.Do("click UIFighting/Gateslist/Gate#1");
@@ -124,7 +130,41 @@ public class StoryLevelTests
 		Play.UntilShown("PopQuickBattleGainPanel/onelistpanel/rewardsgold = X" + DataSet.GetLevel(1).gold);
 		Assert.Equal(gold + DataSet.GetLevel(1).gold, p.Item(GamePlayer.ITEM_GOLD_ID));
 		Assert.Equal(power - DataSet.GetLevel(1).power, p.Item(GamePlayer.ITEM_PWOER_ID));
-		Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_SweepLevel, new GameWorld.Msg_c2s_SweepLevel { levelId = 3 });
+		Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_SweepLevel, new GameWorld.Msg_c2s_SweepLevel { levelId = 5 });
 		Play.UntilShown(DataSet.GetErrorString("error_level_not_three_star"));
+	}
+
+	[Fact]
+	public void EliteLevelOpensAfterItsNormalLevelAndItsAttemptsAreBoughtBack()
+	{
+		Play.ToMainMenu("story4");
+		GameServer.Player p = Server("story4");
+		int max = DataSet.world.instance_elite_max_battle_count;
+		Play.Do("click MainTable/btns/fightingBtn");
+		Play.UntilShown("UIFighting/Gateslist/Gate");
+		Play.Do("click UIFighting/difbtn/elite");
+
+		// Elite 1-1 (id 2) opens once normal 1-1 (id 1) is cleared and shows its attempts left today.
+		Play.UntilShown("UIFighting/Gateslist/Gate#1/fighttimes = " + max + " left today");
+		Fight(1);
+		Assert.True(p.Score[1] > 0);
+		Assert.Equal(1, p.Count[1]);
+		Play.Until(() => { Play.Click("UIPanelBattleSuccess/btnReturn"); return Play.Screen().Contains("UIFighting/Gateslist/Gate"); }, "back to the levels");
+
+		// With the day's attempts used, they are bought back for diamonds.
+		int cost = DataSet.world.instance_elite_buy_cost[0];
+		lock (GameServer.Program.World)
+		{
+			p.Count[1] = GamePlayer.LocalPlayer.count[1] = max;
+			GameServer.Purse.Give(p.Account.Online, p, GamePlayer.ITEM_DIAMOND_ID, cost - p.Item(GamePlayer.ITEM_DIAMOND_ID));
+		}
+		Play.Until(() => GamePlayer.LocalPlayer.diamond == cost, "diamonds");
+		Play.Do("click UIFighting/Gateslist/Gate#1");
+		Play.UntilShown("PopFightPanel/resetbtn/btnBuyCount");
+		Play.Do("click PopFightPanel/resetbtn/btnBuyCount");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.Until(() => p.Count[1] == 0 && p.LevelResetCount[1] == 1, "attempts bought back");
+		Assert.Equal(0, p.Item(GamePlayer.ITEM_DIAMOND_ID));
+		Play.UntilShown("PopFightPanel/timesday = Attempts left " + max + "/" + max);
 	}
 }
