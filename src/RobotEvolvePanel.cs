@@ -16,8 +16,7 @@ public class RobotEvolvePanel : MonoBehaviour
 	public UIImageButton closebtn ;
 	public GameObject bkclick ;
 
-	int _oldhp ;
-	int _oldatk ;
+	CardValues _old ;
 
 	void Start ()
 	{
@@ -102,8 +101,8 @@ public class RobotEvolvePanel : MonoBehaviour
 	public void OnEvolove( GameObject go )
 	{
 		if( card == null ) return ;
-		_oldhp = card.maxhp() ;
-		_oldatk = card.atk() ;
+		_old = new CardValues { quarity = card.quality() , hp = card.maxhp() , en = card.maxen() , atk = card.atk() , dex = card.hit() , sp = card.critical() ,
+			step = card.movement() , def1 = card.pdef() , def2 = card.mdef() , eva = card.eva() , spirit = card.maxsp() } ;
 
 		if( card.CanAdvance() )
 		{
@@ -164,11 +163,13 @@ public class RobotEvolvePanel : MonoBehaviour
 
 	void Refresh()
 	{
-		UIFactory.Instance.AddAttributeChanged( string.Format( DataSet.text("ui_hp_add_1") , card.maxhp() - _oldhp ) ) ;
-		UIFactory.Instance.AddAttributeChanged( string.Format( DataSet.text("ui_atk_add_1") , card.atk() - _oldatk ) ) ;
+		UIFactory.Instance.AddAttributeChanged( string.Format( DataSet.text("ui_hp_add_1") , card.maxhp() - _old.hp ) ) ;
+		UIFactory.Instance.AddAttributeChanged( string.Format( DataSet.text("ui_atk_add_1") , card.atk() - _old.atk ) ) ;
 		UIFactory.Instance.CardInfo( card ) ;
 		UIFactory.Instance.FrushRobots() ;
 		Commom.updatamarks( card ) ;
 		CardInfo( card ) ;
+		// The robot before the evolution or star beside the robot it is now.
+		RobotComparison.Open().ValuesInfo( _old , card ) ;
 	}
 }

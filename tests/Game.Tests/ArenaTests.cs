@@ -87,6 +87,33 @@ public class ArenaTests
 	}
 
 	[Fact]
+	public void AReplaySharedToTheWorldChatIsAskedForFromItsLink()
+	{
+		Play.Start();
+		Rival("rivalD");
+		Menu("arena4");
+		int slot = OpenArena("rivalD");
+		Play.Do("click UIJJCPanel/fighters/opponent" + slot + "/fightbtn");
+		Play.Do("click UIJJCPanel/PopOpponentPanel/fightbtn");
+		Play.Until(BattleOver, "fight result", 6000);
+		Play.Do("wait 2");
+		Play.Do(Play.Screen().Contains("UIPanelBattleFailed") ? "click UIPanelBattleFailed/spriteBG" : "click UIPanelBattleSuccess/spriteBG");
+		Play.Do("click UIJJCPanel/tabs/fightrecordbtn");
+		Play.UntilShown("PopFightRecordPanel/list/recordRow/sharebtn");
+		Play.Do("click UIJJCPanel/PopFightRecordPanel/list/recordRow/sharebtn");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.Until(() => PopCommunicationPanel.worldcommunicatelist.Exists(l => l.isvideo), "the shared line");
+		Play.Do("click UIJJCPanel/PopFightRecordPanel/closebtn");
+		Play.Do("click UIJJCPanel/backbtn");
+		Play.UntilShown("MainTable/com/switchbtn");
+		Play.Do("click MainTable/com/switchbtn");
+		Play.UntilShown("lines/line/content2/videobtn/linkname = [arena4 vs rivalD]");
+		Play.Do("click MainTable/com/bigcommunity/lines/line/content2/videobtn");
+		// The server's answer to the link (114): the replay, or that the link is gone.
+		Play.Until(() => Play.Shows("UIPanelBattleVideo/btnExit") || Play.Shows("Dialog/labelText = " + DataSet.GetErrorString("error_link_not_exist")), "the link answered");
+	}
+
+	[Fact]
 	public void LiveMatchIsMadeLeftRemadeAndPlayedToItsEnd()
 	{
 		Play.Start();

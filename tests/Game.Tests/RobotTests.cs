@@ -114,6 +114,9 @@ public class RobotTests
 		ToFactory("evolveBtn", "evolvepanel/notice = Evolve into Striker Mk II");
 		Play.Do("click evolvepanel/btnevolve");
 		Play.UntilShown("evolvepanel/notice = Upgrade to 2 stars");
+		Play.UntilShown("UIRobotComparison/frame/after/hp = 1350");
+		Assert.Contains("UIRobotComparison/frame/before/hp = 1050", Play.Screen());
+		Play.Do("click UIRobotComparison/frame/backbtn");
 		Play.Do("click evolvepanel/btnevolve");
 		Play.UntilShown("evolvepanel/notice = Upgrade to 3 stars");
 		Assert.Contains("UIFactory/name = Striker Mk II", Play.Screen());
@@ -177,6 +180,20 @@ public class RobotTests
 			Assert.Equal(2, p.Item(48));
 			Assert.Equal(300, p.Item(GamePlayer.ITEM_GOLD_ID));
 		}
+	}
+
+	[Fact]
+	public void APartsDropGuideListsItsLevel()
+	{
+		ToMainMenu("robotguide");
+		Play.Do("click MainTable/btns/laboratoryBtn");
+		Play.Do("click UILaboratory/tabs/equipTab");
+		Play.Do("click UILaboratory/movepanel/list/Grid/Props");
+		Play.Do("click UILaboratory/poppanels/equipment/parts/eq0/piece");
+		Play.UntilShown("PopDropGuidePanel/lines/line0/position = Chapter 1-2 Normal");
+		// Level 1-2 is not cleared yet: no sweep from the guide.
+		Assert.Contains("PopDropGuidePanel/lines/line0/jump = [button off]", Play.Screen());
+		Assert.DoesNotContain("lines/line1", Play.Screen());
 	}
 
 	[Fact]

@@ -16,7 +16,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void GmMailWithAnAttachmentIsReadAndTaken()
+	public void GmMailWithAnAttachmentIsMarkedReadAndTaken()
 	{
 		Play.ToMainMenu("mailer1");
 		int diamonds = GamePlayer.LocalPlayer.diamond;
@@ -34,12 +34,15 @@ public class SocialTests
 		Play.Do("click UIPanelGM/gbSendMail/btnSend");
 		Play.UntilShown("UIPanelGM/labelMsg = \\n/AddMail mailer1: 1");
 		Play.Do("click UIPanelGM/btnClose");
+		Play.UntilShown("MainTable/btns/mailBtn/emailmark = new mail");
 		Play.Do("click MainTable/btns/mailBtn");
 		Play.UntilShown("UIPanelMailBox/list/mail/unread = unread");
 		Play.Do("click UIPanelMailBox/list/mail");
 		Play.UntilShown("UIPanelMail/content = Hello pilot");
 		Play.Do("click UIPanelMail/btnClose");
 		Play.UntilShown("UIPanelMailBox/list/mail/read = read");
+		Play.Do("click UIPanelMailBox/btnClose");
+		Assert.DoesNotContain("emailmark", Play.Screen());
 		Assert.Equal(diamonds + 5, GamePlayer.LocalPlayer.diamond);
 		lock (GameServer.Program.World)
 		{
@@ -143,7 +146,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void NameAndIconChangeForDiamondsAndAWrongGiftCodeIsRefused()
+	public void NameAndIconChangeForDiamondsAndTheGiftCodeAreaIsHidden()
 	{
 		Play.ToMainMenu("settler1");
 		lock (GameServer.Program.World) { ServerPlayer().Items[GamePlayer.ITEM_DIAMOND_ID - 1] = 100; }
@@ -158,9 +161,7 @@ public class SocialTests
 		Play.Do("click SystemSetPanel/popchangimagepanel/confirmbtn");
 		Play.Do("click Dialog/btnRoot/btnGreen");
 		Play.Until(() => GamePlayer.LocalPlayer.icon == DataSet.world.client_player_default_icons[0], "new icon");
-		Play.Do("type SystemSetPanel/stui/exchangecode WRONG");
-		Play.Do("click SystemSetPanel/stui/exchangebtn");
-		Play.UntilShown("Dialog/labelText = " + DataSet.text("error_code_wrong"));
+		Assert.DoesNotContain("exchange", Play.Screen());
 		lock (GameServer.Program.World)
 		{
 			Player p = GameServer.Program.World.FindPlayerByName("Settled");

@@ -80,4 +80,15 @@ public class StoryLevelTests
 		Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_SweepLevel, new GameWorld.Msg_c2s_SweepLevel { levelId = 3 });
 		Play.UntilShown(DataSet.GetErrorString("error_level_not_three_star"));
 	}
+
+	[Fact]
+	public void ALevelUpShowsItsPopupAndTheMenuKeepsRefreshing()
+	{
+		Play.ToMainMenu("story3");
+		GameServer.Player p = Server("story3");
+		lock (GameServer.Program.World)
+			GameServer.Social.GiveExp(p.Account.Online, p, DataSet.commander[0].exp - p.Exp);
+		Play.UntilShown("UILevelUp/panel/robotlvmax1 = " + DataSet.commander[1].maxCard);
+		Play.UntilShown("MainTable/exp = 0/" + DataSet.commander[1].exp);
+	}
 }
