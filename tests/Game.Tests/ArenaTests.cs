@@ -98,6 +98,7 @@ public class ArenaTests
 		Play.Until(BattleOver, "fight result", 6000);
 		Play.Do("wait 2");
 		Play.Do(Play.Screen().Contains("UIPanelBattleFailed") ? "click UIPanelBattleFailed/spriteBG" : "click UIPanelBattleSuccess/spriteBG");
+		Play.UntilShown("UIJJCPanel/lefttimes = Fights left today: 4/5");
 		Play.Do("click UIJJCPanel/tabs/fightrecordbtn");
 		Play.UntilShown("PopFightRecordPanel/list/recordRow/sharebtn");
 		Play.Do("click UIJJCPanel/PopFightRecordPanel/list/recordRow/sharebtn");

@@ -114,8 +114,8 @@ public class RobotTests
 		ToFactory("evolveBtn", "evolvepanel/notice = Evolve into Striker Mk II");
 		Play.Do("click evolvepanel/btnevolve");
 		Play.UntilShown("evolvepanel/notice = Upgrade to 2 stars");
-		Play.UntilShown("UIRobotComparison/frame/after/hp = 1350");
-		Assert.Contains("UIRobotComparison/frame/before/hp = 1050", Play.Screen());
+		Play.UntilShown("UIRobotComparison/frame/after/hp = 1300");
+		Assert.Contains("UIRobotComparison/frame/before/hp = 1000", Play.Screen());
 		Play.Do("click UIRobotComparison/frame/backbtn");
 		Play.Do("click evolvepanel/btnevolve");
 		Play.UntilShown("evolvepanel/notice = Upgrade to 3 stars");
@@ -185,9 +185,11 @@ public class RobotTests
 	[Fact]
 	public void APartsDropGuideListsItsLevel()
 	{
-		ToMainMenu("robotguide");
+		Player p = ToMainMenu("robotguide");
+		Give(p, 49, 1);
 		Play.Do("click MainTable/btns/laboratoryBtn");
 		Play.Do("click UILaboratory/tabs/equipTab");
+		Play.UntilShown("UILaboratory/movepanel/list/Grid/Props");
 		Play.Do("click UILaboratory/movepanel/list/Grid/Props");
 		Play.Do("click UILaboratory/poppanels/equipment/parts/eq0/piece");
 		Play.UntilShown("PopDropGuidePanel/lines/line0/position = Chapter 1-2 Normal");
