@@ -53,6 +53,22 @@ public class RobotTests
 	}
 
 	[Fact]
+	public void APartsDropGuideListsItsLevel()
+	{
+		Player p = ToMainMenu("robotguide");
+		Give(p, 49, 1);
+		Play.Do("click MainTable/btns/laboratoryBtn");
+		Play.Do("click UILaboratory/tabs/equipTab");
+		Play.UntilShown("UILaboratory/movepanel/list/Grid/Props");
+		Play.Do("click UILaboratory/movepanel/list/Grid/Props");
+		Play.Do("click UILaboratory/poppanels/equipment/parts/eq0/piece");
+		Play.UntilShown("PopDropGuidePanel/lines/line0/position = Chapter 1-2 Normal");
+		// Level 1-2 is not cleared yet: no sweep from the guide.
+		Assert.Contains("PopDropGuidePanel/lines/line0/jump = [button off]", Play.Screen());
+		Assert.DoesNotContain("lines/line1", Play.Screen());
+	}
+
+	[Fact]
 	public void SkillPointsAreRefilledAndASkillLearnt()
 	{
 		Player p = ToMainMenu("robot2");
@@ -180,22 +196,6 @@ public class RobotTests
 			Assert.Equal(2, p.Item(48));
 			Assert.Equal(300, p.Item(GamePlayer.ITEM_GOLD_ID));
 		}
-	}
-
-	[Fact]
-	public void APartsDropGuideListsItsLevel()
-	{
-		Player p = ToMainMenu("robotguide");
-		Give(p, 49, 1);
-		Play.Do("click MainTable/btns/laboratoryBtn");
-		Play.Do("click UILaboratory/tabs/equipTab");
-		Play.UntilShown("UILaboratory/movepanel/list/Grid/Props");
-		Play.Do("click UILaboratory/movepanel/list/Grid/Props");
-		Play.Do("click UILaboratory/poppanels/equipment/parts/eq0/piece");
-		Play.UntilShown("PopDropGuidePanel/lines/line0/position = Chapter 1-2 Normal");
-		// Level 1-2 is not cleared yet: no sweep from the guide.
-		Assert.Contains("PopDropGuidePanel/lines/line0/jump = [button off]", Play.Screen());
-		Assert.DoesNotContain("lines/line1", Play.Screen());
 	}
 
 	[Fact]
