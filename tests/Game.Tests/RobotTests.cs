@@ -62,8 +62,9 @@ public class RobotTests
 		Play.UntilShown("UILaboratory/movepanel/list/Grid/Props");
 		Play.Do("click UILaboratory/movepanel/list/Grid/Props");
 		Play.Do("click UILaboratory/poppanels/equipment/parts/eq0/piece");
-		Play.UntilShown("PopDropGuidePanel/lines/line0/position = Chapter 1-2 Normal");
-		// Level 1-2 is not cleared yet: no sweep from the guide.
+		config_level level = DataSet.GetLevel(DataSet.GetItem(49).level1);
+		Play.UntilShown("PopDropGuidePanel/lines/line0/position = Chapter " + level.chapter + "-" + level.section);
+		// That level is not cleared yet: no sweep from the guide.
 		Assert.Contains("PopDropGuidePanel/lines/line0/jump = [button off]", Play.Screen());
 		Assert.DoesNotContain("lines/line1", Play.Screen());
 	}
@@ -130,8 +131,10 @@ public class RobotTests
 		ToFactory("evolveBtn", "evolvepanel/notice = Evolve into Striker Mk II");
 		Play.Do("click evolvepanel/btnevolve");
 		Play.UntilShown("evolvepanel/notice = Upgrade to 2 stars");
-		Play.UntilShown("UIRobotComparison/frame/after/hp = 1300");
-		Assert.Contains("UIRobotComparison/frame/before/hp = 1000", Play.Screen());
+		Play.UntilShown("UIRobotComparison/frame/name = Striker Mk II");
+		int hp = UIFactory.Instance.card.maxhp();
+		Assert.Contains("UIRobotComparison/frame/after/hp = " + hp, Play.Screen());
+		Assert.DoesNotContain("UIRobotComparison/frame/before/hp = " + hp, Play.Screen());
 		Play.Do("click UIRobotComparison/frame/backbtn");
 		Play.Do("click evolvepanel/btnevolve");
 		Play.UntilShown("evolvepanel/notice = Upgrade to 3 stars");

@@ -86,9 +86,10 @@ public class StoryLevelTests
 	{
 		Play.ToMainMenu("story3");
 		GameServer.Player p = Server("story3");
+		int level = GamePlayer.LocalPlayer.level;
 		lock (GameServer.Program.World)
-			GameServer.Social.GiveExp(p.Account.Online, p, DataSet.commander[0].exp - p.Exp);
-		Play.UntilShown("UILevelUp/panel/robotlvmax1 = " + DataSet.commander[1].maxCard);
-		Play.UntilShown("MainTable/exp = 0/" + DataSet.commander[1].exp);
+			GameServer.Social.GiveExp(p.Account.Online, p, DataSet.commander[level - 1].exp - p.Exp);
+		Play.UntilShown("UILevelUp/panel/robotlvmax/new = " + DataSet.commander[level].maxCard);
+		Play.UntilShown("MainTable/exp = 0/" + DataSet.commander[level].exp);
 	}
 }
