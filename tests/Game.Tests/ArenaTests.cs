@@ -90,9 +90,9 @@ public class ArenaTests
 	public void AReplaySharedToTheWorldChatIsAskedForFromItsLink()
 	{
 		Play.Start();
-		Rival("rivalD");
-		Menu("arena4");
-		int slot = OpenArena("rivalD");
+		Rival("rivalS");
+		Menu("linker1");
+		int slot = OpenArena("rivalS");
 		Play.Do("click UIJJCPanel/fighters/opponent" + slot + "/fightbtn");
 		Play.Do("click UIJJCPanel/PopOpponentPanel/fightbtn");
 		Play.Until(BattleOver, "fight result", 6000);
@@ -108,7 +108,7 @@ public class ArenaTests
 		Play.Do("click UIJJCPanel/backbtn");
 		Play.UntilShown("MainTable/com/switchbtn");
 		Play.Do("click MainTable/com/switchbtn");
-		Play.UntilShown("lines/line/content2/videobtn/linkname = [arena4 vs rivalD]");
+		Play.UntilShown("lines/line/content2/videobtn/linkname = [linker1 vs rivalS]");
 		Play.Do("click MainTable/com/bigcommunity/lines/line/content2/videobtn");
 		// The server's answer to the link (114): the replay, or that the link is gone.
 		Play.Until(() => Play.Shows("UIPanelBattleVideo/btnExit") || Play.Shows("Dialog/labelText = " + DataSet.GetErrorString("error_link_not_exist")), "the link answered");

@@ -84,8 +84,8 @@ public class StoryLevelTests
 	[Fact]
 	public void ALevelUpShowsItsPopupAndTheMenuKeepsRefreshing()
 	{
-		Play.ToMainMenu("story3");
-		GameServer.Player p = Server("story3");
+		Play.ToMainMenu("leveler1");
+		GameServer.Player p = Server("leveler1");
 		int level = GamePlayer.LocalPlayer.level;
 		lock (GameServer.Program.World)
 			GameServer.Social.GiveExp(p.Account.Online, p, DataSet.commander[level - 1].exp - p.Exp);
