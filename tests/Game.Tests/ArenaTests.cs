@@ -93,6 +93,34 @@ public class ArenaTests
 	}
 
 	[Fact]
+	public void AReplaySharedToTheWorldChatIsAskedForFromItsLink()
+	{
+		Play.Start();
+		Rival("rivalS");
+		Menu("linker1");
+		int slot = OpenArena("rivalS");
+		Play.Do("click UIJJCPanel/fighters/opponent" + slot + "/fightbtn");
+		Play.Do("click UIJJCPanel/PopOpponentPanel/fightbtn");
+		Play.Until(BattleOver, "fight result", 6000);
+		Play.Do("wait 2");
+		Play.Do(Play.Screen().Contains("UIPanelBattleFailed") ? "click UIPanelBattleFailed/spriteBG" : "click UIPanelBattleSuccess/spriteBG");
+		Play.UntilShown("UIJJCPanel/lefttimes = Fights left today: 4/5");
+		Play.Do("click UIJJCPanel/tabs/fightrecordbtn");
+		Play.UntilShown("PopFightRecordPanel/list/recordRow/sharebtn");
+		Play.Do("click UIJJCPanel/PopFightRecordPanel/list/recordRow/sharebtn");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.Until(() => PopCommunicationPanel.worldcommunicatelist.Exists(l => l.isvideo), "the shared line");
+		Play.Do("click UIJJCPanel/PopFightRecordPanel/closebtn");
+		Play.Do("click UIJJCPanel/backbtn");
+		Play.UntilShown("MainTable/com/switchbtn");
+		Play.Do("click MainTable/com/switchbtn");
+		Play.UntilShown("lines/line/content2/videobtn/linkname = [linker1 vs rivalS]");
+		Play.Do("click MainTable/com/bigcommunity/lines/line/content2/videobtn");
+		// The server answers the link (114) with the replay.
+		Play.UntilShown("UIPanelBattleVideo/btnExit");
+	}
+
+	[Fact]
 	public void LiveMatchIsMadeLeftRemadeAndPlayedToItsEnd()
 	{
 		Play.Start();

@@ -53,6 +53,23 @@ public class RobotTests
 	}
 
 	[Fact]
+	public void APartsDropGuideListsItsLevel()
+	{
+		Player p = ToMainMenu("robotguide");
+		Give(p, 49, 1);
+		Play.Do("click MainTable/btns/laboratoryBtn");
+		Play.Do("click UILaboratory/tabs/equipTab");
+		Play.UntilShown("UILaboratory/movepanel/list/Grid/Props");
+		Play.Do("click UILaboratory/movepanel/list/Grid/Props");
+		Play.Do("click UILaboratory/poppanels/equipment/parts/eq0/piece");
+		config_level level = DataSet.GetLevel(DataSet.GetItem(49).level1);
+		Play.UntilShown("PopDropGuidePanel/lines/line0/position = Chapter " + level.chapter + "-" + level.section);
+		// That level is not cleared yet: no sweep from the guide.
+		Assert.Contains("PopDropGuidePanel/lines/line0/jump = [button off]", Play.Screen());
+		Assert.DoesNotContain("lines/line1", Play.Screen());
+	}
+
+	[Fact]
 	public void SkillPointsAreRefilledAndASkillLearnt()
 	{
 		Player p = ToMainMenu("robot2");
@@ -114,6 +131,11 @@ public class RobotTests
 		ToFactory("evolveBtn", "evolvepanel/notice = Evolve into Striker Mk II");
 		Play.Do("click evolvepanel/btnevolve");
 		Play.UntilShown("evolvepanel/notice = Upgrade to 2 stars");
+		Play.UntilShown("UIRobotComparison/frame/name = Striker Mk II");
+		int hp = UIFactory.Instance.card.maxhp();
+		Assert.Contains("UIRobotComparison/frame/after/hp = " + hp, Play.Screen());
+		Assert.DoesNotContain("UIRobotComparison/frame/before/hp = " + hp, Play.Screen());
+		Play.Do("click UIRobotComparison/frame/backbtn");
 		Play.Do("click evolvepanel/btnevolve");
 		Play.UntilShown("evolvepanel/notice = Upgrade to 3 stars");
 		Assert.Contains("UIFactory/name = Striker Mk II", Play.Screen());

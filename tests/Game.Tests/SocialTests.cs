@@ -16,7 +16,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void GmMailWithAnAttachmentIsReadAndTaken()
+	public void GmMailWithAnAttachmentIsMarkedReadAndTaken()
 	{
 		Play.ToMainMenu("mailer1");
 		int diamonds = GamePlayer.LocalPlayer.diamond;
@@ -34,6 +34,7 @@ public class SocialTests
 		Play.Do("click UIPanelGM/gbSendMail/btnSend");
 		Play.UntilShown("UIPanelGM/labelMsg = \\n/AddMail mailer1: 1");
 		Play.Do("click UIPanelGM/btnClose");
+		Play.UntilShown("MainTable/btns/mailBtn/emailmark = new mail");
 		Play.Do("click MainTable/btns/mailBtn");
 		Play.UntilShown("UIPanelMailBox/list/mail/unread = unread");
 		Play.Do("click UIPanelMailBox/list/mail");
@@ -45,6 +46,8 @@ public class SocialTests
 		Assert.Equal(7, ((GameMail)load.Objects[0]).keepTime);
 		Play.Do("click UIPanelMail/btnClose");
 		Play.UntilShown("UIPanelMailBox/list/mail/read = read");
+		Play.Do("click UIPanelMailBox/btnClose");
+		Assert.DoesNotContain("emailmark", Play.Screen());
 		Assert.Equal(diamonds + 5, GamePlayer.LocalPlayer.diamond);
 		lock (GameServer.Program.World)
 		{
@@ -152,7 +155,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void NameAndIconChangeForDiamondsAndAWrongGiftCodeIsRefused()
+	public void NameAndIconChangeForDiamondsAndTheGiftCodeAreaIsHidden()
 	{
 		Play.ToMainMenu("settler1");
 		lock (GameServer.Program.World) { ServerPlayer().Items[GamePlayer.ITEM_DIAMOND_ID - 1] = 100; }
@@ -167,9 +170,7 @@ public class SocialTests
 		Play.Do("click SystemSetPanel/popchangimagepanel/confirmbtn");
 		Play.Do("click Dialog/btnRoot/btnGreen");
 		Play.Until(() => GamePlayer.LocalPlayer.icon == DataSet.world.client_player_default_icons[0], "new icon");
-		Play.Do("type SystemSetPanel/stui/exchangecode WRONG");
-		Play.Do("click SystemSetPanel/stui/exchangebtn");
-		Play.UntilShown("Dialog/labelText = " + DataSet.text("error_code_wrong"));
+		Assert.DoesNotContain("exchange", Play.Screen());
 		lock (GameServer.Program.World)
 		{
 			Player p = GameServer.Program.World.FindPlayerByName("Settled");
@@ -187,47 +188,18 @@ public class SocialTests
 		Play.ToMainMenu("gifted1");
 		int gold = GamePlayer.LocalPlayer.gold;
 		Play.Do("click MainTable/set");
-		Play.Do("type SystemSetPanel/stui/exchangecode WELCOME");
-		Play.Do("click SystemSetPanel/stui/exchangebtn");
+		// The settings hide the code's input (SystemSet.cs: go_exchangecode_root): its handler is called as its button would.
+		Play.Until(() => SystemSetPanel.Instance != null, "settings");
+		SystemSetPanel.Instance.exchangecode.value = "WELCOME";
+		SystemSetPanel.Instance.OnExchange(null);
 		Play.Until(() => GamePlayer.LocalPlayer.gold == gold + 1000 && GamePlayer.LocalPlayer.diamond == 50, "reward given");
-		Play.Do("click SystemSetPanel/stui/exchangebtn");
+		SystemSetPanel.Instance.OnExchange(null);
 		Play.UntilShown("Dialog/labelText = " + DataSet.text("error_code_used"));
 		lock (GameServer.Program.World)
 		{
 			Assert.Equal(gold + 1000, ServerPlayer().Item(GamePlayer.ITEM_GOLD_ID));
 			Assert.Equal(50, ServerPlayer().Item(GamePlayer.ITEM_DIAMOND_ID));
 		}
-	}
-
-	/// <summary>
-	/// A shared replay's chat line, sent back as a click on its link sends it, plays that replay.
-	/// </summary>
-	[Fact]
-	public void AReplayLinkInChatPlaysTheReplay()
-	{
-		Play.Start();
-		Peer sharer = new Peer("sharer1"), viewer = new Peer("viewer1");
-		ArenaVideo video = new ArenaVideo { StaticMap = DataSet.world.arena_static_map, Scene = "{}", Video = "{}" };
-		GameWorld.Msg_c2s_ShareVideo share = new GameWorld.Msg_c2s_ShareVideo();
-		lock (GameServer.Program.World)
-		{
-			Arena.Result(GameServer.Program.World, sharer.Player, viewer.Player, true, video);
-			share.vedioId = sharer.Player.ArenaLogs[0].Id;
-		}
-		share.text = string.Empty;
-		sharer.Send(World.WORLD_ID, (int)GameWorld.MsgType.eMT_c2s_ShareVideo, share);
-		GameWorld.Msg_s2c_Chat line = viewer.Wait(World.WORLD_ID, (int)GameWorld.MsgType.eMT_s2c_ChatAck).BodyToObject<GameWorld.Msg_s2c_Chat>();
-		GameWorld.Msg_c2s_ClickLink click = new GameWorld.Msg_c2s_ClickLink();
-		click.link_type = line.link_type;
-		click.arg1 = line.arg1;
-		click.arg2 = line.arg2;
-		click.arg3 = line.arg3;
-		viewer.Send(World.WORLD_ID, (int)GameWorld.MsgType.eMT_c2s_ClickLink, click);
-		GameWorld.Msg_s2c_PlayVideoAck ack = viewer.Wait(World.WORLD_ID, (int)GameWorld.MsgType.eMT_s2c_PlayVideoAck).BodyToObject<GameWorld.Msg_s2c_PlayVideoAck>();
-		Assert.Equal("sharer1", ack.attackerName);
-		Assert.Equal(video.Scene, ack.scene);
-		sharer.Close();
-		viewer.Close();
 	}
 
 	/// <summary>

@@ -167,4 +167,16 @@ public class StoryLevelTests
 		Assert.Equal(0, p.Item(GamePlayer.ITEM_DIAMOND_ID));
 		Play.UntilShown("PopFightPanel/timesday = Attempts left " + max + "/" + max);
 	}
+
+	[Fact]
+	public void ALevelUpShowsItsPopupAndTheMenuKeepsRefreshing()
+	{
+		Play.ToMainMenu("leveler1");
+		GameServer.Player p = Server("leveler1");
+		int level = GamePlayer.LocalPlayer.level;
+		lock (GameServer.Program.World)
+			GameServer.Social.GiveExp(p.Account.Online, p, DataSet.commander[level - 1].exp - p.Exp);
+		Play.UntilShown("UILevelUp/panel/robotlvmax/new = " + DataSet.commander[level].maxCard);
+		Play.UntilShown("MainTable/exp = 0/" + DataSet.commander[level].exp);
+	}
 }
