@@ -175,27 +175,29 @@ public class RobotTests
 	}
 
 	/// <summary>
-	/// A pilot skill becomes its next skill for its pilot points, refused with too few. Focus (11)
-	/// leads to Zeal (13) for 20 points here, whatever the table holds.
+	/// A pilot skill becomes its next skill (the table's `to`) for its pilot points (`kills`),
+	/// refused with too few.
 	/// </summary>
 	[Fact]
 	public void APilotSkillBecomesItsNextSkillForPilotPoints()
 	{
 		Player p = ToMainMenu("robotpp");
-		DataSet.GetSkill(11).to = 13;
-		DataSet.GetSkill(11).kills = 20;
-		Give(p, GamePlayer.ITEM_ID_PP, 19);
+		int skill, cost;
+		lock (GameServer.Program.World)
+			skill = p.Cards[0].Driver.Skill1.BaseId;
+		cost = DataSet.GetSkill(skill).kills;
+		Give(p, GamePlayer.ITEM_ID_PP, cost - 1);
 		Play.Do("click MainTable/pilotsbtn");
-		Play.UntilShown("UIPilotPanel/skills/skill0/cost = PP20");
+		Play.UntilShown("UIPilotPanel/skills/skill0/cost = PP" + cost);
 		Play.Do("click UIPilotPanel/skills/skill0/uplvbtn");
 		CloseDialog("Not enough items.");
 		Give(p, GamePlayer.ITEM_ID_PP, 1);
 		Play.Do("click UIPilotPanel/skills/skill0/uplvbtn");
 		CloseDialog("Level up!");
-		Play.UntilShown("UIPilotPanel/skills/skill0/name = Zeal");
+		Play.UntilShown("UIPilotPanel/skills/skill0/name = " + DataSet.GetSkill(DataSet.GetSkill(skill).to).name);
 		lock (GameServer.Program.World)
 		{
-			Assert.Equal(13, p.Cards[0].Driver.Skill1.BaseId);
+			Assert.Equal(DataSet.GetSkill(skill).to, p.Cards[0].Driver.Skill1.BaseId);
 			Assert.Equal(0, p.Item(GamePlayer.ITEM_ID_PP));
 		}
 	}
