@@ -241,6 +241,7 @@ public class BattleModeTests
 		int diamonds = p.Item(GamePlayer.ITEM_DIAMOND_ID);
 		Play.Do("click UISuperMirrorPanel/blessbtn");
 		Play.Do("type UISuperMirrorPanel/popblesspanel/bar 50%");
+		Play.UntilShown("UISuperMirrorPanel/popblesspanel/costshow = " + DataSet.GetMirrorBless(5).diamond);
 		Play.Do("click UISuperMirrorPanel/popblesspanel/confirmbtn");
 		Play.Until(() => p.MirrorBless == 5, "wish of grade 5");
 		Assert.Equal(diamonds - DataSet.GetMirrorBless(5).diamond, p.Item(GamePlayer.ITEM_DIAMOND_ID));
