@@ -54,7 +54,7 @@ public class PopBlessPanel : MonoBehaviour {
     public void BlessInfo() {
         // The slider value from 0 to 1 maps to grades 1 to 10: the grade is (int)(value × 90) / 10
         // + 1, so 0.5 gives 45 / 10 + 1 = 5, and 1.0 gives 10.
-        costshow.text = string.Format("{0}", DataSet.GetMirrorBless((int)(bar.value * 90) / 10 + 1).diamond);
+        costshow.text = string.Format("{0}", 100 * ((int)(bar.value * 90) / 10 + 1));
         blesscount.text = string.Format(DataSet.text("ui_can_get_bless_count_1"), DataSet.GetMirrorBless((int)(bar.value * 90 / 10 + 1)).bless_player_count);
         // Bonuses and drop rate are stored as fractions and multiplied by 100 for display as
         // percentages.

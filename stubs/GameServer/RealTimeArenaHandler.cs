@@ -265,7 +265,7 @@ namespace GameServer
 		/// <summary>
 		/// Ends a side's turn when all its battlers have acted, plays the sides the server plays, and sends the
 		/// new steps to both clients; at the end the winner's win is counted and the match closed. A human side
-		/// that lets arena2_action_time pass without a battler ending its action loses the rest of its turn.
+		/// that lets arena2_action_time pass without a battler ending its action loses the rest of its turn: its idle battlers wait.
 		/// </summary>
 		static void Play(World w, RealTimeMatch m)
 		{
@@ -282,7 +282,9 @@ namespace GameServer
 						{
 							if (f.Winner >= 0 || f.Tuns != tuns || f.PlayCamp != camp || f.Fighters.Count(x => x.Group == camp && x.Hp > 0 && !x.Acted) != count)
 								return;
-							f.EndTurn();
+							// The idle battlers wait, as the client's Wait button would have them: its countdown restarts on a Wait.
+							foreach (Fighter b in f.Fighters.FindAll(x => x.Group == camp && x.Hp > 0 && !x.Acted))
+								f.Wait(b);
 							Play(w, m);
 						}
 					});
