@@ -46,10 +46,11 @@ public class BattleModeTests
 		UnityEngine.Internal.Player.Frame();
 	}
 
-	[Fact]
-	public void EventDungeonIsEnteredWithATeamAndItsAttemptsAreCounted()
+	/// <summary>
+	/// The first event dungeon's first difficulty, entered with the team.
+	/// </summary>
+	static void EnterEvent()
 	{
-		Player p = Menu("carbon1");
 		Play.Do("click btns/carbonBtn");
 		Play.UntilShown("UICarbonPanel/cards/carbon");
 		Play.Until(() => GamePlayer.LocalPlayer.activity_open_state[0], "event open");
@@ -57,6 +58,13 @@ public class BattleModeTests
 		Play.UntilShown("popdifpanel/dif0");
 		Play.Do("click popdifpanel/dif0");
 		TeamGo();
+	}
+
+	[Fact]
+	public void EventDungeonIsEnteredWithATeamAndItsAttemptsAreCounted()
+	{
+		Player p = Menu("carbon1");
+		EnterEvent();
 		Play.Until(() => Application.loadedLevelName == DataSet.GetActivityLevel(1).static_map, "event battle scene");
 		Assert.Equal(1, p.ActivityBattleCount[0]);
 		Play.AutoBattle();
@@ -70,13 +78,7 @@ public class BattleModeTests
 		Player p = Menu("carbon2");
 		lock (GameServer.Program.World)
 			p.ActivityBattleCount[0] = GamePlayer.ACTIVITY_MAX_BATTLE_COUNT;
-		Play.Do("click btns/carbonBtn");
-		Play.UntilShown("UICarbonPanel/cards/carbon");
-		Play.Until(() => GamePlayer.LocalPlayer.activity_open_state[0], "event open");
-		Play.Do("click UICarbonPanel/cards/carbon");
-		Play.UntilShown("popdifpanel/dif0");
-		Play.Do("click popdifpanel/dif0");
-		TeamGo();
+		EnterEvent();
 		Play.UntilShown("Dialog/labelText = No attempts left today.");
 		Assert.Equal(GamePlayer.ACTIVITY_MAX_BATTLE_COUNT, p.ActivityBattleCount[0]);
 		Assert.Equal(0, p.ModeLevel);
