@@ -119,7 +119,13 @@ public class Engine : MonoBehaviour, IClientCallback
 		Client.Instance.Update();
 		GameWorld.Instance.UpdatePing();
 		if (GamePlayer.LocalPlayer != null)
+		{
 			GamePlayer.LocalPlayer.UpdateChoukaTimer();
+			foreach (GamePlane plane in GamePlayer.LocalPlayer.Planes)
+				plane.UpdateFlyTimer();
+			if (GamePlayer.LocalPlayer.ArenaMember != null)
+				GamePlayer.LocalPlayer.ArenaMember.UpdateWaitTime();
+		}
 		// A guide asked for with UIPanelGuide.StaticShowGuide opens once its frames have passed.
 		if (UIPanelGuide.show_guide_id != 0 && --UIPanelGuide.wait_frame_count <= 0)
 		{

@@ -83,9 +83,8 @@ public class HandBookDetailPanel : MonoBehaviour {
         dex.text = string.Format(DataSet.text("ui_hand_mz_1"),card.hit);
         sp.text = string.Format(DataSet.text("ui_hand_bj_1"), card.critical);
         step.text = string.Format(DataSet.text("ui_hand_ydl_1"),card.movement);
-        // Both defence labels are formatted with 0 rather than a card field.
-        def1.text = string.Format(DataSet.text("ui_hand_wk_1"), 0);
-        def2.text = string.Format(DataSet.text("ui_hand_jk_1"), 0);
+        def1.text = string.Format(DataSet.text("ui_hand_wk_1"), card.pdef);
+        def2.text = string.Format(DataSet.text("ui_hand_jk_1"), card.mdef);
         eva.text = string.Format(DataSet.text("ui_hand_sb_1"),card.eva);
         spirit.text = string.Format(DataSet.text("ui_hand_js_1"),card.sp);
         politname.text = string.Format("{0}", DataSet.GetDriver(card.driver_id).name);

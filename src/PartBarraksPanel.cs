@@ -33,12 +33,13 @@ public class PartBarraksPanel : MonoBehaviour
 
     /// <summary>
     /// One entry in the shared list: a posted card paired with the name of the member who posted
-    /// it.
+    /// it and its hire price.
     /// </summary>
     public struct UnionRobot
     {
         public CardInfo ci;
         public string str;
+        public int gold;
     }
 
     [System.NonSerialized]
@@ -141,6 +142,7 @@ public class PartBarraksPanel : MonoBehaviour
                     UnionRobot unionrbt = new UnionRobot();
                     unionrbt.ci = unionrobot.mercenary[0].card;
                     unionrbt.str = unionrobot.pi.name;
+                    unionrbt.gold = unionrobot.mercenary[0].price;
                     ur.Add(unionrbt);
                 }
                 if (unionrobot.mercenary[1] != null)
@@ -148,6 +150,7 @@ public class PartBarraksPanel : MonoBehaviour
                     UnionRobot unionrbt = new UnionRobot();
                     unionrbt.ci = unionrobot.mercenary[1].card;
                     unionrbt.str = unionrobot.pi.name;
+                    unionrbt.gold = unionrobot.mercenary[1].price;
                     ur.Add(unionrbt);
                 }
             }
@@ -172,6 +175,7 @@ public class PartBarraksPanel : MonoBehaviour
             // Rows are spaced 120 units apart from y = 160 downward: index 0 sits at 160, index 1
             // at 40, index 2 at -80.
             bstinfo.transform.localPosition = new Vector3(0, 160 - 120 * index, 0);
+            bstinfo.guyonggold = ci.gold;
             bstinfo.UnionRobotInfo(ci.ci,ci.str);
             unionrobotObj.Add(bstinfo);
         }

@@ -339,4 +339,20 @@ public class BattleModeTests
 			Assert.False(Assert.Single(other.Planes[0].Logs).Victory);
 		}
 	}
+
+	[Fact]
+	public void AShipThatTookOffCountsItsTimeLeftDown()
+	{
+		Menu("trade3");
+		Play.Do("click btns/tradeBtn");
+		Play.UntilShown("UITradePanel/setgroupbtn");
+		Play.Do("click UITradePanel/setgroupbtn");
+		TeamGo();
+		GamePlane plane = GamePlayer.LocalPlayer.Planes[0];
+		Play.Until(() => plane.cards[0] != 0 && PopSetGroupPanel.Instance == null, "ship's team");
+		Play.Do("click UITradePanel/flybtn");
+		Play.Until(() => plane.flyTime > 0, "take-off");
+		int left = plane.flyTime;
+		Play.Until(() => plane.flyTime <= left - 2, "time left falls with game time");
+	}
 }
