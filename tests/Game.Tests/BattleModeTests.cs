@@ -302,6 +302,10 @@ public class BattleModeTests
 		Play.UntilShown("UIRelics/cagain/challengeagainbtn/Label = Sweep");
 	}
 
+	/// <summary>
+	/// Another player's flying ship is found and raided; then the player's own ship, crewed for the
+	/// search, takes off and counts its time left down with game time.
+	/// </summary>
 	[Fact]
 	public void StarTradeShipIsRaidedForPartOfItsCargo()
 	{
@@ -338,18 +342,8 @@ public class BattleModeTests
 			Assert.True(Assert.Single(p.Planes[0].Logs).Victory);
 			Assert.False(Assert.Single(other.Planes[0].Logs).Victory);
 		}
-	}
-
-	[Fact]
-	public void AShipThatTookOffCountsItsTimeLeftDown()
-	{
-		Menu("trade3");
-		Play.Do("click btns/tradeBtn");
-		Play.UntilShown("UITradePanel/setgroupbtn");
-		Play.Do("click UITradePanel/setgroupbtn");
-		TeamGo();
+		Play.Do("click UITradePanel/flyrecordpanel/btnback");
 		GamePlane plane = GamePlayer.LocalPlayer.Planes[0];
-		Play.Until(() => plane.cards[0] != 0 && PopSetGroupPanel.Instance == null, "ship's team");
 		Play.Do("click UITradePanel/flybtn");
 		Play.Until(() => plane.flyTime > 0, "take-off");
 		int left = plane.flyTime;
