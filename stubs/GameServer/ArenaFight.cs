@@ -164,10 +164,15 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The whole fight with both sides played by the server; the actions become the video.
+		/// The whole fight with both sides played by the server; the actions become the video. A side
+		/// without battlers loses at once, the first side when neither has one.
 		/// </summary>
 		public void PlayToEnd()
 		{
+			if (!Alive(2))
+				End(1);
+			else if (!Alive(1))
+				End(2);
 			while (Winner < 0)
 			{
 				foreach (Fighter f in Fighters.FindAll(x => x.Group == PlayCamp && x.Hp > 0))

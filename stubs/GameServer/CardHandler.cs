@@ -289,6 +289,7 @@ namespace GameServer
 				return error;
 			PayAll(s, p, cost);
 			c.BaseId = cfg.advanceTo;
+			World.LearnSkills(c);
 			SyncCard(s, p, c);
 			return string.Empty;
 		}
@@ -577,22 +578,46 @@ namespace GameServer
 			return c;
 		}
 
+		/// <summary>
+		/// The card leaves the package and every team and ship crew that holds it; the client's teams
+		/// and ships are synced before the card is destroyed there.
+		/// </summary>
 		static void RemoveCard(Session s, Player p, Card c)
 		{
 			p.Cards.Remove(c);
-			for (int i = 0; i < p.Group.Length; i++)
-				if (p.Group[i] == c.Id)
-					p.Group[i] = 0;
+			Drop(p.BossTeam, c.Id);
+			if (Drop(p.Group, c.Id) | Drop(p.ArenaCards, c.Id))
+			{
+				s.Send(p.Id, (int)P.eMT_s2c_SyncGroup, new GamePlayer.Msg_s2c_SyncGroup { groupMembers = p.Group });
+				Arena.SyncMember(s, p);
+			}
+			foreach (Plane pl in p.Planes)
+				if (Drop(pl.Cards, c.Id))
+					PlaneHandler.Sync(s, p, pl);
 			s.Send(p.PackageId, 2, new { card = c.Id });
 			s.Send(p.Id, (int)P.eMT_s2c_DestroyObject, new GamePlayer.Msg_s2c_DestroyObject { id = c.Id });
 		}
 
+		static bool Drop(long[] team, long id)
+		{
+			bool held = false;
+			for (int i = 0; i < team.Length; i++)
+				if (team[i] == id)
+				{
+					team[i] = 0;
+					held = true;
+				}
+			return held;
+		}
+
 		/// <summary>
-		/// The card and its pilot, as the player document writes them.
+		/// The card and its pilot with their skills, as the player document writes them.
 		/// </summary>
 		public static void SyncCard(Session s, Player p, Card c)
 		{
-			Sync(s, p, (c.Id, n => PlayerDocument.WriteCard(c, p.Id, n)), (c.Driver.Id, n => PlayerDocument.WriteDriver(c, n)));
+			Doc d = new Doc();
+			PlayerDocument.AddCard(d, c, p.Id);
+			d.Sync(s, p);
 		}
 
 		/// <summary>

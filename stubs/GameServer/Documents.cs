@@ -167,8 +167,12 @@ namespace GameServer
 				slots[i].put("diamonds", c.Slots[i]);
 		}
 
+		/// <summary>
+		/// The pilot's state, with its base stats from its driver row.
+		/// </summary>
 		public static void WriteDriver(Card c, Document.SNode n)
 		{
+			config_driver d = DataSet.GetDriver(c.Driver.DriverId);
 			n.put("card", c.Id);
 			n.put("id", c.Driver.DriverId);
 			n.put("level", c.Driver.Level);
@@ -179,6 +183,10 @@ namespace GameServer
 			n.put("eva_plus", c.Driver.EvaPlus);
 			n.put("skill1", c.Driver.Skill1.Id);
 			n.put("skill2", c.Driver.Skill2.Id);
+			n.put("original_skill", d != null ? d.skill : 0);
+			n.put("original_defense", d != null ? d.defense : 0);
+			n.put("original_hit", d != null ? d.hit : 0);
+			n.put("original_eva", d != null ? d.eva : 0);
 		}
 
 		public static void AddSkill(Doc d, SkillState s)

@@ -111,11 +111,11 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Seconds until the time, 0 once it has passed.
+		/// Whole seconds until the time (a part counts as one), 0 once it has passed.
 		/// </summary>
 		public static double Left(DateTime at)
 		{
-			return Math.Max(0, (at - DateTime.Now).TotalSeconds);
+			return Math.Max(0, Math.Ceiling((at - DateTime.Now).TotalSeconds));
 		}
 
 		/// <summary>

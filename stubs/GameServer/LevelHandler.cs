@@ -189,15 +189,17 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A level takes commander[level-1].exp; a new level may open functions.
+		/// A level takes commander[level-1].exp and gives its addPower stamina, as LevelupControl shows
+		/// it; a new level may open functions.
 		/// </summary>
-		static void AddPlayerExp(Session s, Player p, int exp)
+		public static void AddPlayerExp(Session s, Player p, int exp)
 		{
 			p.Exp += exp;
 			int old = p.Level;
 			while (p.Level < DataSet.commander.Count && p.Exp >= DataSet.commander[p.Level - 1].exp)
 			{
 				p.Exp -= DataSet.commander[p.Level - 1].exp;
+				Purse.Give(s, p, GamePlayer.ITEM_PWOER_ID, DataSet.commander[p.Level - 1].addPower);
 				p.Level++;
 			}
 			s.Send(p.Id, (int)P.eMT_s2c_SyncExpLevel, new GamePlayer.Msg_s2c_SyncExpLevel { exp = p.Exp, level = p.Level });

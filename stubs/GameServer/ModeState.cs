@@ -21,6 +21,14 @@ namespace GameServer
 		{
 			get { return LandAt > DateTime.Now; }
 		}
+
+		/// <summary>
+		/// Under way with no raids left (the ship's attack_count): search skips it, FlyPanel shows it protected.
+		/// </summary>
+		public bool Protected
+		{
+			get { return Flying && AttackCount >= DataSet.GetPlane(BaseId).attack_count; }
+		}
 	}
 
 	public partial class Player
@@ -106,7 +114,7 @@ namespace GameServer
 			n.put("gold", pl.Gold);
 			n.put("diamond", 0);
 			n.put("searchCount", 0);
-			n.put("state", pl.Flying ? 1 : 0);
+			n.put("state", (int)(pl.Protected ? GamePlane.State.Protected : pl.Flying ? GamePlane.State.Flying : GamePlane.State.Landed));
 			n.put("owner", pl.Owner.Id);
 			n.put("logs", pl.Logs.ConvertAll(l => l.Id).ToArray());
 			n.put("attack_count", pl.AttackCount);

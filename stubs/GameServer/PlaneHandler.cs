@@ -24,7 +24,7 @@ namespace GameServer
 				}
 		}
 
-		static void Sync(Session s, Player p, Plane pl)
+		public static void Sync(Session s, Player p, Plane pl)
 		{
 			CardHandler.Sync(s, p, (pl.Id, n => ModeState.WritePlane(pl, n)));
 		}
@@ -126,7 +126,7 @@ namespace GameServer
 			foreach (Player o in s.World.Players)
 				if (o != p)
 					foreach (Plane pl in o.Planes)
-						if (found == null && pl.Flying && pl.AttackCount < DataSet.GetPlane(pl.BaseId).attack_count)
+						if (found == null && pl.Flying && !pl.Protected)
 							found = pl;
 			if (found == null)
 				ack.error = "error_plane_none_found";
@@ -162,7 +162,7 @@ namespace GameServer
 			List<Card> cards = mine != null ? ModeMap.Cards(p, mine.Cards, 5) : new List<Card>();
 			if (target == null || target.Id != req.planeId || !target.Flying)
 				ack.error = "error_plane_not_found";
-			else if (target.AttackCount >= DataSet.GetPlane(target.BaseId).attack_count)
+			else if (target.Protected)
 				ack.error = "error_plane_no_attack";
 			else if (cards.Count == 0)
 				ack.error = "error_plane_empty";

@@ -71,26 +71,6 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Adds exp and levels up while the commander table's exp for the level is reached.
-		/// </summary>
-		public static void GiveExp(Session s, Player p, int exp)
-		{
-			if (exp <= 0)
-				return;
-			p.Exp += exp;
-			while (p.Level < DataSet.commander.Count && p.Exp >= DataSet.commander[p.Level - 1].exp)
-			{
-				p.Exp -= DataSet.commander[p.Level - 1].exp;
-				p.Level++;
-			}
-			World.UpdateOpenStates(p);
-			GamePlayer.Msg_s2c_SyncExpLevel m = new GamePlayer.Msg_s2c_SyncExpLevel();
-			m.exp = p.Exp;
-			m.level = p.Level;
-			s.Send(p.Id, (int)P.eMT_s2c_SyncExpLevel, m);
-		}
-
-		/// <summary>
 		/// A new card of baseId at the given star: created on the client, then added to its package.
 		/// </summary>
 		public static void GiveCard(Session s, Player p, int baseId, int star)

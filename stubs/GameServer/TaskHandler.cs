@@ -144,7 +144,7 @@ namespace GameServer
 			Purse.Give(s, p, t.item4, t.num4);
 			if (t.cardId != 0)
 				Social.GiveCard(s, p, t.cardId, t.cardStar);
-			Social.GiveExp(s, p, t.exp);
+			LevelHandler.AddPlayerExp(s, p, t.exp);
 			return true;
 		}
 	}

@@ -132,18 +132,17 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A level 1, one-star card with its two skills and its pilot; a skill is learned when the
-		/// card's quality reaches world.card_learn_skill_quality for its slot, as for monsters.
+		/// A level 1, one-star card with its two skills and its pilot, whose skills its driver row
+		/// may have learnt from the start (hd1, hd2 0); the others are learnt by the card's quality.
 		/// </summary>
 		public Card CreateCard(int baseId)
 		{
 			config_card cfg = DataSet.GetCard(baseId);
-			int[] learnQuality = DataSet.world.card_learn_skill_quality ?? new int[0];
 			Card c = new Card();
 			c.Id = NextId();
 			c.BaseId = baseId;
-			c.Skill1 = CreateSkill(cfg.skill1, learnQuality.Length > 0 && learnQuality[0] <= cfg.quality);
-			c.Skill2 = CreateSkill(cfg.skill2, learnQuality.Length > 1 && learnQuality[1] <= cfg.quality);
+			c.Skill1 = CreateSkill(cfg.skill1, false);
+			c.Skill2 = CreateSkill(cfg.skill2, false);
 
 			config_driver d = DataSet.GetDriver(cfg.driver_id);
 			c.Driver = new Driver();
@@ -151,7 +150,22 @@ namespace GameServer
 			c.Driver.DriverId = cfg.driver_id;
 			c.Driver.Skill1 = CreateSkill(d != null ? d.skill1 : 0, d != null && d.hd1 == 0);
 			c.Driver.Skill2 = CreateSkill(d != null ? d.skill2 : 0, d != null && d.hd2 == 0);
+			LearnSkills(c);
 			return c;
+		}
+
+		/// <summary>
+		/// A skill is learnt once the card's quality reaches world.card_learn_skill_quality for its
+		/// slot, as for monsters: the card's two at [0] and [1], its pilot's at [2] and [3], as
+		/// UIPilotPanel shows them.
+		/// </summary>
+		public static void LearnSkills(Card c)
+		{
+			int quality = DataSet.GetCard(c.BaseId).quality;
+			int[] learnQuality = DataSet.world.card_learn_skill_quality ?? new int[0];
+			SkillState[] skills = { c.Skill1, c.Skill2, c.Driver.Skill1, c.Driver.Skill2 };
+			for (int i = 0; i < skills.Length && i < learnQuality.Length; i++)
+				skills[i].Learn |= learnQuality[i] <= quality && skills[i].BaseId != 0;
 		}
 
 		public SkillState CreateSkill(int baseId, bool learn)

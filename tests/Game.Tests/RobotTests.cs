@@ -310,10 +310,11 @@ public class RobotTests
 		Assert.Contains("HandBookDetailPanel/pilot/name = Ray", Play.Screen());
 	}
 
-	[Fact]
-	public void TwoRobotsAreFusedBySuperEvolution()
+	/// <summary>
+	/// Striker and a Blade the server hands over are fused into Titan from the handbook.
+	/// </summary>
+	static void FuseIntoTitan(Player p)
 	{
-		Player p = ToMainMenu("robotfuse");
 		Give(p, GamePlayer.ITEM_GOLD_ID, 4800);
 		lock (GameServer.Program.World)
 			CardHandler.AddCard(p.Account.Online, p, 2);
@@ -323,11 +324,45 @@ public class RobotTests
 		Play.UntilShown("UIPanelSuperEvolution/materials/card1/count = 1/1");
 		Play.Do("click UIPanelSuperEvolution/btnSuperEvolution");
 		Play.UntilShown("PopGetRobotPanel2/robot/name = Titan");
+	}
+
+	[Fact]
+	public void TwoRobotsAreFusedBySuperEvolution()
+	{
+		Player p = ToMainMenu("robotfuse");
+		FuseIntoTitan(p);
 		lock (GameServer.Program.World)
 		{
 			Assert.Equal(12, Assert.Single(p.Cards).BaseId);
 			Assert.Equal(0, p.Item(GamePlayer.ITEM_GOLD_ID));
 		}
+	}
+
+	/// <summary>
+	/// Striker, the ship's crew, is fused away: the crew drops it and the trade screen opens with
+	/// working buttons.
+	/// </summary>
+	[Fact]
+	public void AFusedRobotLeavesTheShipCrewAndTheTradeScreenOpens()
+	{
+		Player p = ToMainMenu("robotcrew");
+		lock (GameServer.Program.World)
+		{
+			p.Planes[0].Cards[0] = p.Cards[0].Id;
+			PlaneHandler.Sync(p.Account.Online, p, p.Planes[0]);
+		}
+		Play.Until(() => GamePlayer.LocalPlayer.Planes[0].cards[0] != 0, "Striker on the ship");
+		FuseIntoTitan(p);
+		Play.Do("click PopGetRobotPanel2/state1");
+		Play.Do("click UIPanelSuperEvolution/btnClose");
+		Play.Do("click HandBookPanel/backbtn");
+		Play.Do("click MainTable/btns/tradeBtn");
+		Play.UntilShown("UITradePanel/setgroupbtn");
+		Play.Do("click UITradePanel/setgroupbtn");
+		Play.UntilShown("PopSetGroupPanel/list/robot/name = Titan");
+		Assert.Equal(0, GamePlayer.LocalPlayer.Planes[0].cards[0]);
+		lock (GameServer.Program.World)
+			Assert.Equal(0, p.Planes[0].Cards[0]);
 	}
 
 	[Fact]

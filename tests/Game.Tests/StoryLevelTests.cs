@@ -125,11 +125,13 @@ public class StoryLevelTests
 		// The tutorial's three stars and a ticket allow a sweep; the server refuses one of a level without them.
 		Play.Do("click UIFighting/Gateslist/Gate#1");
 		Play.UntilShown("PopFightPanel/btnquickattack");
-		int gold = p.Item(GamePlayer.ITEM_GOLD_ID);
+		int gold = p.Item(GamePlayer.ITEM_GOLD_ID), level = p.Level;
 		Play.Do("click PopFightPanel/btnquickattack");
 		Play.UntilShown("PopQuickBattleGainPanel/onelistpanel/rewardsgold = X" + DataSet.GetLevel(1).gold);
 		Assert.Equal(gold + DataSet.GetLevel(1).gold, p.Item(GamePlayer.ITEM_GOLD_ID));
-		Assert.Equal(power - DataSet.GetLevel(1).power, p.Item(GamePlayer.ITEM_PWOER_ID));
+		// The sweep's exp takes the role up a level, which gives that level's stamina.
+		Assert.Equal(level + 1, p.Level);
+		Assert.Equal(power - DataSet.GetLevel(1).power + DataSet.commander[level - 1].addPower, p.Item(GamePlayer.ITEM_PWOER_ID));
 		Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_SweepLevel, new GameWorld.Msg_c2s_SweepLevel { levelId = 5 });
 		Play.UntilShown(DataSet.GetErrorString("error_level_not_three_star"));
 	}
@@ -173,10 +175,11 @@ public class StoryLevelTests
 	{
 		Play.ToMainMenu("leveler1");
 		GameServer.Player p = Server("leveler1");
-		int level = GamePlayer.LocalPlayer.level;
+		int level = GamePlayer.LocalPlayer.level, power = GamePlayer.LocalPlayer.power;
 		lock (GameServer.Program.World)
-			GameServer.Social.GiveExp(p.Account.Online, p, DataSet.commander[level - 1].exp - p.Exp);
+			GameServer.LevelHandler.AddPlayerExp(p.Account.Online, p, DataSet.commander[level - 1].exp - p.Exp);
 		Play.UntilShown("UILevelUp/panel/robotlvmax/new = " + DataSet.commander[level].maxCard);
+		Assert.Contains("UILevelUp/panel/power/old = " + power, Play.Screen());
 		Play.UntilShown("MainTable/exp = 0/" + DataSet.commander[level].exp);
 	}
 }
