@@ -84,10 +84,16 @@ public class BattleModeTests
 		Assert.Equal(0, p.ModeLevel);
 	}
 
+	/// <summary>
+	/// A defense goes on past its third wave and ends after the 15 that its screen draws: Fight turns off.
+	/// The robot is raised to level 15 so that one robot lasts all the waves.
+	/// </summary>
 	[Fact]
 	public void DefenseWavesAreFoughtAndEachClearedWaveRewardedOnce()
 	{
 		Player p = Menu("defense1");
+		lock (GameServer.Program.World)
+			p.Cards[0].Level = GamePlayer.LocalPlayer.Package.cards[0]._level = 15;
 		Play.Do("click btns/defenseBtn");
 		Play.UntilShown("PopVFightChoiceDifficultyPanel/dif0");
 		Play.Do("click PopVFightChoiceDifficultyPanel/dif0");
@@ -106,13 +112,14 @@ public class BattleModeTests
 		{
 			if (Play.Screen().Contains("Dialog/btnRoot/btnRed"))
 				Play.Do("click Dialog/btnRoot/btnRed");
-			return p.DefPassed == DataSet.defLevelMap[1].Count;
+			return p.DefPassed == GamePlayer.MAX_DEF_LEVEL_COUNT;
 		}, "every wave cleared", 30000);
 		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/btnReturn"), "defense won");
 		Return("UIVFightingPanel/gates/gate2");
+		Play.UntilShown("UIVFightingPanel/fightbtn = [button off]");
 		int gold = p.Item(GamePlayer.ITEM_GOLD_ID);
 		Play.Do("click UIVFightingPanel/gates/gate2");
-		Play.Until(() => p.DefBattleReward[2], "last wave's reward kept");
+		Play.Until(() => p.DefBattleReward[2], "third wave's reward kept");
 		Play.UntilShown("popvfightrewardpanel/goldnum = X" + DataSet.defLevelMap[1][2].gold);
 		Play.Do("click UIVFightingPanel/getall");
 		Play.UntilShown("Dialog/labelText = All rewards went to your storage.");
