@@ -354,6 +354,9 @@ public class GameMapDefense : GameMapHand
                     }
                 }
                 enemys.Clear();
+                // A map resumed from its save goes on as the saved one would have: the next battler
+                // acts or the turn passes.
+                _notify_action_once = true;
             }
 
 

@@ -235,7 +235,7 @@ public abstract class GameMapHand : GameMap
 
     private Vector2 touchStartPosition;
 
-    bool _notify_action_once = false;
+    protected bool _notify_action_once = false;
 
     private Vector3 touchStartPos;
 

@@ -85,8 +85,8 @@ public class BattleModeTests
 	}
 
 	/// <summary>
-	/// A defense goes on past its third wave and ends after the 15 that its screen draws: Fight turns off.
-	/// The robot is raised to level 15 so that one robot lasts all the waves.
+	/// A defense goes on past its third wave, also when it was left at a wave's prompt and resumed, and
+	/// ends after the 15 that its screen draws: Fight turns off. The robot is raised to level 15 so that one robot lasts all the waves.
 	/// </summary>
 	[Fact]
 	public void DefenseWavesAreFoughtAndEachClearedWaveRewardedOnce()
@@ -108,6 +108,12 @@ public class BattleModeTests
 		Play.Do("click UIVFightingPanel/fightbtn");
 		Play.Until(() => Application.loadedLevelName == DataSet.GetDefense(1).static_map, "defense battle scene");
 		Play.AutoBattle();
+		// Left at the second wave's prompt, the defense is resumed from its screen and goes on.
+		Play.UntilShown("Dialog/labelText = Wave 2 is coming. Go on?");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.UntilShown("UIVFightingPanel/fightbtn = [button]");
+		Play.Do("click UIVFightingPanel/fightbtn");
+		Play.Until(() => GameMap.Instance is GameMapDefense, "defense resumed");
 		Play.Until(() =>
 		{
 			if (Play.Screen().Contains("Dialog/btnRoot/btnRed"))
