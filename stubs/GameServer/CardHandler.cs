@@ -586,11 +586,10 @@ namespace GameServer
 		{
 			p.Cards.Remove(c);
 			Drop(p.BossTeam, c.Id);
-			if (Drop(p.Group, c.Id) | Drop(p.ArenaCards, c.Id))
-			{
+			if (Drop(p.Group, c.Id))
 				s.Send(p.Id, (int)P.eMT_s2c_SyncGroup, new GamePlayer.Msg_s2c_SyncGroup { groupMembers = p.Group });
+			if (Drop(p.ArenaCards, c.Id))
 				Arena.SyncMember(s, p);
-			}
 			foreach (Plane pl in p.Planes)
 				if (Drop(pl.Cards, c.Id))
 					PlaneHandler.Sync(s, p, pl);
