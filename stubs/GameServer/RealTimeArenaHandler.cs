@@ -232,7 +232,12 @@ namespace GameServer
 					int i = b != null ? Array.IndexOf(b.SkillIds, req.skillId) : -1;
 					if (i >= 0 && b.Skills[i].learn() && b.Skills[i].costSp() + b.Sp >= 0 && b.Skills[i].costRage() + b.Rage >= 0
 						&& b.Skills[i].is_in_distance(battle.BattleAStar.Distance(b.X, b.Y, req.targetx, req.targety)))
+					{
 						f.Attack(b, req.targetx, req.targety, b.Skills[i]);
+						// An attack that ends the action is followed by the battler's Wait, as the Wait button: the client's countdown restarts on it.
+						if (b.Acted && f.Winner < 0)
+							f.Wait(b);
+					}
 					break;
 				}
 				case M2.eMT_c2s_ActionEnd:

@@ -5,8 +5,8 @@
 //   Player.Frame()                     one frame: scene load, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate,
 //                                      end-of-frame coroutines, due Destroy calls; Time advances a fixed 1/30 s (x timeScale),
 //                                      in Run by the wall time since the last frame (at most maximumDeltaTime)
-//   Player.Command(line, output)       one typed command: screen | click PATH | type PATH TEXT | world | tap PATH | wait N | quit;
-//                                      false on quit
+//   Player.Command(line, output)       one typed command: screen | click PATH | press PATH | release PATH | type PATH TEXT |
+//                                      world | tap PATH | wait N | quit; false on quit
 //   Player.Run(input, output)          the frame loop: a frame every ~10 ms, commands as lines arrive, ends on quit,
 //                                      end of input or Application.Quit
 //   Player.Build(resourceName)         instantiates a description of src/Resources into the scene under its own name
@@ -14,8 +14,9 @@
 //   Player.Reset()                     drops all objects, scenes, timers and state (between tests)
 // PATH is the object's hierarchy path as `screen` prints it ("UI Root/Login/loginBtn"); a trailing part of it
 // ("Login/loginBtn") finds the object too. `screen` prints "PATH = text" for each active object whose enabled
-// component implements IScreenText; `click` sends OnClick; `type` calls ITypeTarget.TypeText; `world` prints the objects
-// drawn in the world with their position; `tap` touches the screen where the main camera shows the object (Input).
+// component implements IScreenText; `click` sends OnClick; `press`/`release` send OnPress(true)/OnPress(false); `type` calls
+// ITypeTarget.TypeText; `world` prints the objects drawn in the world with their position; `tap` touches the screen where
+// the main camera shows the object (Input).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -91,6 +92,14 @@ namespace UnityEngine.Internal
 					}
 					break;
 				}
+				case "press":
+				case "release":
+				{
+					// A finger held on the object, and lifted from it.
+					var go = Target(rest, output);
+					if (go != null) go.SendMessage("OnPress", cmd == "press", SendMessageOptions.DontRequireReceiver);
+					break;
+				}
 				case "tap":
 				{
 					// A finger on the object's point of the main camera's view: the game's own touch code and ray take it.
@@ -113,7 +122,7 @@ namespace UnityEngine.Internal
 					if (!any) output.WriteLine("nothing to type into at " + Runtime.PathOf(go));
 					break;
 				}
-				default: output.WriteLine("unknown command: " + cmd + " (screen, click PATH, type PATH TEXT, world, tap PATH, wait N, quit)"); break;
+				default: output.WriteLine("unknown command: " + cmd + " (screen, click PATH, press PATH, release PATH, type PATH TEXT, world, tap PATH, wait N, quit)"); break;
 			}
 			output.Flush();
 			return true;

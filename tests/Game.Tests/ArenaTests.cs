@@ -1,3 +1,4 @@
+using System.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -167,6 +168,49 @@ public class ArenaTests
 			Assert.DoesNotContain(W.ArenaMatches, m => m.Side(me) >= 0);
 			Assert.Equal(wins + 1, me.ArenaWinCount + other.ArenaWinCount);
 		}
+	}
+
+	/// <summary>
+	/// Played by hand: the first turn passes idle and the server-played side closes in; the robot walks up
+	/// to it and attacks, which ends its action and the turn and restarts the countdown as a Wait does.
+	/// </summary>
+	[Fact]
+	public void ALiveTurnEndedByAnAttackStartsAFullCountdown()
+	{
+		Play.Start();
+		Rival("rivalT");
+		Menu("liveturn");
+		Player me = ServerPlayer("liveturn");
+		GameMap.IsAIControl = false;
+		Play.Do("click MainTable/btns/groupBtn");
+		Play.UntilShown("UIPanelGroup/panel/start/btnSearch");
+		Play.Do("click UIPanelGroup/panel/start/btnSearch");
+		Play.UntilShown("Dialog/labelText = An opponent was found.");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		// Only the first, idle turn is short.
+		float actionTime = DataSet.world.arena2_action_time;
+		DataSet.world.arena2_action_time = 1;
+		try
+		{
+			Play.Do("click UIPanelGroup/panel/searchOk/btnReadyStart");
+			Play.Until(() => { lock (W) return W.ArenaMatches.Exists(m => m.Side(me) >= 0 && m.Fight != null); }, "fight begun");
+		}
+		finally
+		{
+			DataSet.world.arena2_action_time = actionTime;
+		}
+		Play.Until(() => GameMap.Instance is GameMapArena2 && GameMap.Instance.GetID() == OnServerFight(me).MapId, "live map");
+		GameMapArena2 map = (GameMapArena2)GameMap.Instance;
+		int firstTurn = map.Tuns;
+		string tile = null;
+		Play.Until(() => (tile = Play.World().Split('\n').FirstOrDefault(l => l.Contains("PathRoot/Grid") && l.EndsWith(" at 6.5 0.1 3.5"))) != null
+			&& map.Tuns == firstTurn + 1 && map.PlayCamp == map.LocalPlayerGroup.id && map.actions.Count == 0, "the robot's second turn");
+		Play.Do("tap " + tile.Substring(0, tile.IndexOf(" at ")));
+		Play.Until(() => Play.World().Contains("GameCharactor#1/robot_striker at 6.5") && map.actions.Count == 0, "next to the other robot");
+		float left = map.operator_time;
+		Play.Do("tap GameMapArena2/GameCharactor#2");
+		Play.Until(() => OnServerFight(me).Tuns == 3, "the turn ended by the attack");
+		Play.Until(() => map.operator_time > left, "countdown restarted", 300);
 	}
 
 	/// <summary>

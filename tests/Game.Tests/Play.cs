@@ -39,6 +39,16 @@ public static class Play
 	}
 
 	/// <summary>
+	/// The objects drawn in the world, with their position.
+	/// </summary>
+	public static string World()
+	{
+		StringWriter w = new StringWriter();
+		UnityEngine.Internal.Player.Command("world", w);
+		return w.ToString();
+	}
+
+	/// <summary>
 	/// The text is on screen; a path in it without #N stands for any of the rows of that name.
 	/// </summary>
 	public static bool Shows(string text)

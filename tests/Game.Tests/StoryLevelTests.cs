@@ -21,13 +21,6 @@ public class StoryLevelTests
 		Play.Until(() => Play.Screen().Contains("UIPanelBattleSuccess/gold = ") || Play.Screen().Contains("UIPanelBattleFailed/spriteBG"), "battle result", 20000);
 	}
 
-	static string World()
-	{
-		System.IO.StringWriter w = new System.IO.StringWriter();
-		UnityEngine.Internal.Player.Command("world", w);
-		return w.ToString();
-	}
-
 	// A touch begins in one frame and ends in the next.
 	static void Tap(string path)
 	{
@@ -49,12 +42,12 @@ public class StoryLevelTests
 		Play.Do("click UIFighting/Gateslist/Gate#2");
 		Play.UntilShown("PopFightPanel/fighting");
 		Play.Do("click PopFightPanel/fighting");
-		Play.Until(() => World().Contains("GameMapFB/PathRoot/Grid#23 at 5.5 0.1 1.5"), "the robot's reachable tiles");
+		Play.Until(() => Play.World().Contains("GameMapFB/PathRoot/Grid#23 at 5.5 0.1 1.5"), "the robot's reachable tiles");
 		Tap("GameMapFB/PathRoot/Grid#23");
-		Play.Until(() => World().Contains("GameMapFB/GameCharactor/robot_striker at 5.5 0.0 1.5"), "moved to the tile");
+		Play.Until(() => Play.World().Contains("GameMapFB/GameCharactor/robot_striker at 5.5 0.0 1.5"), "moved to the tile");
 		Play.Until(() =>
 		{
-			string enemy = World().Split('\n').FirstOrDefault(l => l.Contains("/GameEnemy"));
+			string enemy = Play.World().Split('\n').FirstOrDefault(l => l.Contains("/GameEnemy"));
 			if (enemy != null)
 				Tap(enemy.Substring(0, enemy.IndexOf(" at ")));
 			return Play.Shows("UIPanelBattleSuccess/gold = ");
