@@ -193,7 +193,7 @@ public class ArenaTests
 		try
 		{
 			Play.Do("click UIPanelGroup/panel/searchOk/btnReadyStart");
-			Play.Until(() => { lock (W) return W.ArenaMatches.Exists(m => m.Side(me) >= 0 && m.Fight != null); }, "fight begun");
+			Play.Until(() => OnServerFight(me) != null, "fight begun");
 		}
 		finally
 		{
