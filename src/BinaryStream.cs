@@ -220,7 +220,7 @@ public class BinaryStream
 
 	public BinaryStream Write(string d)
 	{
-		byte[] data = Encoding.Unicode.GetBytes(d);
+		byte[] data = Encoding.UTF8.GetBytes(d);
 		Write(data.Length);
 		Write(data, 0, data.Length);
 		return this;
