@@ -28,6 +28,8 @@ public class CallCompound : MonoBehaviour
     if (id == 0)
     {
       this.SetAllStarHide();
+      this.image.mainTexture = null;
+      this.kuang.gameObject.SetActive(false);
       this.name.text = string.Empty;
       this.num.text = string.Format("{0}/1", (object) 0);
     }
