@@ -268,9 +268,8 @@ public class CallRobot : MonoBehaviour
 				//出击界面破食机体列表
 				if (PopFightPanel.Instance != null && !same) {
 						
-						// Only the first five slots are checked, so a card in slot 6 is treated as
-						// not placed.
-						for (int p=0; p<5; p++) {
+						// All six slots are checked, so a card in slot 6 is treated as placed.
+						for (int p=0; p<6; p++) {
 								var c = ObjectManager.Find<GameCard> (PopFightPanel.Instance.rtid [p]);
 								if (c == card)
 										isset = true;
