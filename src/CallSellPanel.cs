@@ -91,8 +91,8 @@ public class CallSellPanel : MonoBehaviour
   }
 
   /// <summary>
-  /// The counts are stored before the Instance check. When the panel already exists, it is not
-  /// redrawn, and the old display no longer matches what OnConfirm will send.
+  /// The counts are stored before the Instance check. When the panel already exists, it is
+  /// redrawn so the display matches what OnConfirm will send.
   /// </summary>
   public static CallSellPanel Open(int n1, int n2, int n3)
   {
@@ -100,7 +100,10 @@ public class CallSellPanel : MonoBehaviour
     CallSellPanel.s2 = n2;
     CallSellPanel.s3 = n3;
     if ((Object) CallSellPanel.Instance != (Object) null)
+    {
+      CallSellPanel.Instance.SellpanelInfo();
       return CallSellPanel.Instance;
+    }
     CallSellPanel.Instance = NGUITools.AddChild(UIManager.Instance.Root.gameObject, UIManager.Instance.UIList[14]).GetComponent<CallSellPanel>();
     return CallSellPanel.Instance;
   }
