@@ -508,7 +508,8 @@ public class GameCharactor:GameBattler
 			}
 			// NotifyMoveEnd fires once, on the frame the path empties; a path of one node ends at
 			// once without moving.
-			if (Path.Count == 0) {
+			if (Path.Count <= 1) {
+				Path.Clear();
 				NotifyMoveEnd();
 			}
 		}else{
