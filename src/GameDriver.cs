@@ -76,9 +76,8 @@ public class GameDriver : NetObject
     /// 高级防守技能升一级的加成,
     /// </summary>
 	public int mdef(){
-        // Computed from the same fields and factor as pdef, so both return the same value for the
-        // same driver.
-        return (int)((defense_plus + original_defense) * DataSet.world.driver_gold_learn_min_value);
+        // Computed from the advanced defence training with the same factor as pdef.
+        return (int)((tp_defense_plus + original_defense) * DataSet.world.driver_gold_learn_min_value);
 	}
     /// <summary>
     /// 初级命中技能升一级的加成
