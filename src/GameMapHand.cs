@@ -585,8 +585,8 @@ public abstract class GameMapHand : GameMap
     private List<Position> _skillTargets;
 
     /// <summary>
-    /// The callback fires only if a skill was selected; it receives the field already cleared to
-    /// null.
+    /// The callback fires only if a skill was selected; it receives the skill that was
+    /// unselected.
     /// </summary>
     public void UnSelectSkill()
     {
@@ -599,7 +599,7 @@ public abstract class GameMapHand : GameMap
 
         if (skill != null && onUnSelectSkill != null)
         {
-            onUnSelectSkill(_selectedSkill);
+            onUnSelectSkill(skill);
         }
     }
 
