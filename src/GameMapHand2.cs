@@ -40,9 +40,7 @@ public abstract class GameMapHand2 : GameMapHand
         get { return _action_battler; }
         set
         {
-            // Assigned before the deselect call, so OnDeselect runs on the new battler, not the
-            // previous one.
-            _action_battler = value;
+            // The previous battler is deselected before the new one is stored.
             _actionStep = ActionStep.eAS_None;
             ClearPath();
             ClearRange();
@@ -72,9 +70,16 @@ public abstract class GameMapHand2 : GameMapHand
                 {
                     GameBattler bt1 = (GameBattler)o1;
                     GameBattler bt2 = (GameBattler)o2;
-                    // Never returns 0 for two battlers, so equal speeds sort in no fixed order;
-                    // lower speed comes first.
-                    return (bt1.speed() < bt2.speed()) ? -1 : 1;
+                    // Equal speeds compare as equal; lower speed comes first.
+                    return (bt1.speed() < bt2.speed()) ? -1 : ((bt1.speed() > bt2.speed()) ? 1 : 0);
+                }
+                if (o1 is GameBattler)
+                {
+                    return -1;
+                }
+                if (o2 is GameBattler)
+                {
+                    return 1;
                 }
                 return 0;
             }
@@ -88,7 +93,7 @@ public abstract class GameMapHand2 : GameMapHand
         {
             SortBattlers();
             // After a turn change the slowest battler acts first.
-            _action_battler = (GameBattler)aStar._actors[0];
+            action_target = (GameBattler)aStar._actors[0];
         }
     }
 
