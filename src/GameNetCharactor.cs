@@ -42,8 +42,12 @@ public class GameNetCharactor : GameNetBattler
         var m = msg.BodyToObject<Msg_Move>();
         Vector3 srv_pos = new Vector3(m.tx, m.ty, m.tz);
         // Speed between the last two server updates. With a 0.5 s gap and a 2-unit move this gives
-        // 4 units/s. A gap of zero gives infinity.
-        lastMovement = (srv_pos - latestCorrectPos) / (Time.time - lastTime);
+        // 4 units/s. A gap of zero keeps the previous speed.
+        float dt = Time.time - lastTime;
+        if (dt > 0f)
+        {
+            lastMovement = (srv_pos - latestCorrectPos) / dt;
+        }
         lastTime = Time.time;
         latestCorrectPos = srv_pos;
         this.x = latestCorrectPos.x;
