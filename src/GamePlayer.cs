@@ -1512,6 +1512,9 @@ public class GamePlayer : NetObject
 			n.put( "free_gold_chouka_count_today" , free_gold_chouka_count_today );
 			n.put( "free_gold_chouka_timer" , free_gold_chouka_timer );
 			n.put( "free_diamond_chouka_timer" , free_diamond_chouka_timer );
+			n.put( "vip8_chouka_count" , _vip8_chouka_count );
+			n.put( "gold_chouka_count" , _gold_chouka_count );
+			n.put( "diamond_chouka_count" , _diamond_chouka_count );
 
 			n.put("free_worldtalk_count", free_worldtalk_count);
 			n.put( "free_skill_point_timer" , free_skill_point_timer );
@@ -1526,6 +1529,7 @@ public class GamePlayer : NetObject
 			n.put( "MailBox" , owner.SaveLinkID( MailBox ) );
 			n.put( "ArenaMember" , owner.SaveLinkID( ArenaMember ) );
 			n.put( "MirrorSystem" , owner.SaveLinkID( mirrorSystem ) );
+			n.put( "AntiAddiction" , owner.SaveLinkID( antiAddiction ) );
 			
 			n.put( "pay_item_count" , pay_item_count );
 
@@ -1563,6 +1567,7 @@ public class GamePlayer : NetObject
 			
 			node.put( "activity_buy_count" , activity_buy_count );
 			node.put( "activity_battle_count" , activity_battle_count );
+			node.put( "activity_open_state" , activity_open_state );
 			node.put( "open_states" , open_states );
 
 			node.put( "wk_state" , wk_state );
