@@ -158,6 +158,9 @@ public class InOutPanel : MonoBehaviour {
                     mMomentum = Vector3.zero;
                 }
             }
+            else {
+                mMomentum = Vector3.zero;
+            }
         }
     }
     /// <summary>
