@@ -156,9 +156,9 @@ public class Login : MonoBehaviour
 
         if (DataSet.UpdateFileResult)
         {
-            // Assigning the index to itself runs the setter again so the label reflects the
-            // refreshed server list.
-            this.selectedIndex = this.selectedIndex;
+            // Assigning the index again runs the setter so the label reflects the refreshed
+            // server list; with no valid index yet the first server is chosen.
+            this.selectedIndex = this.selectedIndex < 0 ? 0 : this.selectedIndex;
 
         }
         // Cleared when done so Check can start the next run.
@@ -311,7 +311,8 @@ public class Login : MonoBehaviour
         for(int i=0;i<serverVersion.Length;i++)
         {
             serv[i]=int.Parse(serverVersion[i]);
-            client[i]=int.Parse(clientVersion[i]);
+            if (i < clientVersion.Length)
+                client[i]=int.Parse(clientVersion[i]);
         }
         if (client[0] < serv[0])
         {
