@@ -27,8 +27,8 @@ public class LoginQQ : MonoBehaviour {
 		}
 	}
 	void Update(){
-		// GetKey fires every frame the key is held, so holding Escape can call Open repeatedly.
-		if (Input.GetKey (KeyCode.Escape)) {
+		// GetKeyDown fires once per press, so holding Escape calls Open only once.
+		if (Input.GetKeyDown (KeyCode.Escape)) {
 			UIDialog.Open (DataSet.text("ui_quit_q"), new string[]{ DataSet.text("ui_ok"), DataSet.text("ui_cancel") }, OnQuit);
 		}
 	}
