@@ -26,7 +26,7 @@ public class MessageCenter
 		ClearEmpty();
 		if (delegateList.ContainsKey(msg))
 		{
-			foreach (System.Delegate del in delegateList[msg])
+			foreach (System.Delegate del in delegateList[msg].ToArray())
 			{
 				if (del != null)
 				{
