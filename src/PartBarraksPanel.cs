@@ -86,8 +86,8 @@ public class PartBarraksPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Rebuilds both slots from the local member's data. The second slot is only shown once the
-    /// first one holds a robot.
+    /// Rebuilds both slots from the local member's data. The second slot is hidden only while
+    /// both slots are empty.
     /// </summary>
     public void BarracksInit()
     {
@@ -100,7 +100,7 @@ public class PartBarraksPanel : MonoBehaviour
         Piece2(playerselfbarracksrobots);
         // If the local player is not in the member list, playerselfbarracksrobots keeps its last
         // value or stays null, and this line throws.
-        if (playerselfbarracksrobots.mercenary[0] == null)
+        if (playerselfbarracksrobots.mercenary[0] == null && playerselfbarracksrobots.mercenary[1] == null)
             piece[1].SetActive(false);
         else
             piece[1].SetActive(true);
