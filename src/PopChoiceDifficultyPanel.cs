@@ -17,6 +17,7 @@ public class PopChoiceDifficultyPanel : MonoBehaviour
     public int actid;
 
     private List<int> inbattlelv = new List<int>();
+    private Color[] btnColors;
     public static int nxfbcost = 0;
     void Start()
     {
@@ -33,9 +34,19 @@ public class PopChoiceDifficultyPanel : MonoBehaviour
     /// </summary>
     public void ThInfo()
     {
+        if (btnColors == null)
+        {
+            btnColors = new Color[4];
+            for (int i = 0; i < 4; i++)
+            {
+                btnColors[i] = difficultybtn[i].transform.Find("Background").GetComponent<UISprite>().color;
+            }
+        }
         for (int i = 0; i < 4; i++)
         {
             UIEventListener.Get(difficultybtn[i].gameObject).onClick = this.OnChoiceDifficulty;
+            difficultybtn[i].isEnabled = true;
+            difficultybtn[i].transform.Find("Background").GetComponent<UISprite>().color = btnColors[i];
         }
         int n = DataSet.activity_levels.Count;
         int j = 0;
