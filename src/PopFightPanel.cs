@@ -745,7 +745,7 @@ public class PopFightPanel : MonoBehaviour
 					// skipping ids already placed as scripted mechs. y1 walks Group and x1 walks
 					// rtid; when Group[y1] is a scripted mech, "y1++; x1--" consumes that Group
 					// entry without using up a squad slot.
-					for(int x1=plotrobot;x1<5;x1++)
+					for(int x1=plotrobot;x1<5 && y1<GamePlayer.LocalPlayer.Group.Length;x1++)
 					{
 						if(plotrobot==1 && plot1!=null)
 						{
@@ -754,7 +754,7 @@ public class PopFightPanel : MonoBehaviour
 								rtid[x1]=GamePlayer.LocalPlayer.Group[y1];
 								y1++;
 							}
-							if(GamePlayer.LocalPlayer.Group[y1]!=0 &&GamePlayer.LocalPlayer.Group[y1]==plot1.GetID())
+							if(y1<GamePlayer.LocalPlayer.Group.Length && GamePlayer.LocalPlayer.Group[y1]!=0 &&GamePlayer.LocalPlayer.Group[y1]==plot1.GetID())
 							{
 								// Undoes the coming x1++ so the same squad slot is tried again
 								// with the next Group entry. Example: Group = {plot1, A, B},
@@ -772,7 +772,7 @@ public class PopFightPanel : MonoBehaviour
 								rtid[x1]=GamePlayer.LocalPlayer.Group[y1];
 								y1++;
 							}
-							if(GamePlayer.LocalPlayer.Group[y1]!=0)
+							if(y1<GamePlayer.LocalPlayer.Group.Length && GamePlayer.LocalPlayer.Group[y1]!=0)
 							{
 								if(GamePlayer.LocalPlayer.Group[y1]==plot1.GetID()
 							   	|| GamePlayer.LocalPlayer.Group[y1]==plot2.GetID())
@@ -791,7 +791,7 @@ public class PopFightPanel : MonoBehaviour
 								rtid[x1]=GamePlayer.LocalPlayer.Group[y1];
 								y1++;
 							}
-							if(GamePlayer.LocalPlayer.Group[y1]!=0)
+							if(y1<GamePlayer.LocalPlayer.Group.Length && GamePlayer.LocalPlayer.Group[y1]!=0)
 							{
 								if(GamePlayer.LocalPlayer.Group[y1]==plot1.GetID()
 							   	|| GamePlayer.LocalPlayer.Group[y1]==plot2.GetID() || GamePlayer.LocalPlayer.Group[y1]==plot3.GetID())
@@ -941,6 +941,7 @@ public class PopFightPanel : MonoBehaviour
 		for (int i = 0; i < 5; i ++)
 		{
 			GameCard Newcard = ObjectManager.Find<GameCard>(rtid[i]);
+			SetAllStarHide(i);
 			if(Newcard!=null)
 			{
 				Starset(i,Newcard);	
