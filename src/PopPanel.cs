@@ -46,7 +46,8 @@ public  class PopPanel : MonoBehaviour {
         if (eqedID != 0)
         {
             id = 0;
-            btnequip.gameObject.SetActive(false);
+            have = 0;
+            btnequip.gameObject.SetActive(true);
             btnequip.transform.Find("Label").GetComponent<UILabel>().text =DataSet.text("ui_eq_out") ;
             eqname.text = string.Format(DataSet.text("ui_name_eq_have_in_1"), DataSet.GetItem(eqedID).name);
             eqnum.text = string.Empty;
@@ -493,7 +494,10 @@ public  class PopPanel : MonoBehaviour {
     }
     void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this)
+        {
+            Instance = null;
+        }
     }
     /// <summary>
     /// Only one panel exists at a time; any open one is destroyed before creating a new one.
