@@ -392,6 +392,7 @@ public class PopSetGroupPanel : MonoBehaviour
             GameCard card = ObjectManager.Find<GameCard>(rtid[i]);
             if (card != null)
             {
+                SetAllStarHide(i);
                 Starset(i, card);
             }
             else
