@@ -68,8 +68,8 @@ public class PopUnionFightPanel : MonoBehaviour
         GameWorld.Msg_s2c_GetLevelDetailInfoAck detail = msg.BodyToObject<GameWorld.Msg_s2c_GetLevelDetailInfoAck>();
         PopUnionFightPanel.info = detail;
 
-        // Each call to LandInfo adds another attacker row under father, so every refresh appends
-        // rather than replaces.
+        // Each call to LandInfo rebuilds the attacker row under father, so every refresh replaces
+        // the previous one.
         LandInfo();
     }
 
@@ -291,6 +291,10 @@ public class PopUnionFightPanel : MonoBehaviour
         }
 
         //动态生成 进攻方的界面
+        foreach (Transform child in father.transform)
+        {
+            Destroy(child.gameObject);
+        }
         if (info.SimpleInfo.declared_war_union_id != 0)
         {
             CallLandFightPrice exin = NGUITools.AddChild(father, son).GetComponent<CallLandFightPrice>();
