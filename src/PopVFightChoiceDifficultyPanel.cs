@@ -74,7 +74,10 @@ public class PopVFightChoiceDifficultyPanel : MonoBehaviour
         {
             UIMainPanelMove.Instance.PopPosition();
         }
-        Instance = null;
+        if (Instance == this)
+        {
+            Instance = null;
+        }
     }
 
     public static PopVFightChoiceDifficultyPanel Open()
