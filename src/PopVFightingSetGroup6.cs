@@ -257,7 +257,7 @@ public class PopVFightingSetGroup6 : MonoBehaviour {
     {
         List<UnionRobot> BarracksRobotList = new List<UnionRobot>();
 
-        if (GameUnion.Instance != null)
+        if (GameUnion.Instance != null && members != null)
         {
 
          
@@ -540,6 +540,7 @@ public class PopVFightingSetGroup6 : MonoBehaviour {
             
             if (card != null)
             {
+                SetAllStarHide(i);
                 Starset(i, card);
             }
             else
