@@ -80,6 +80,7 @@ public class PopVRankPanel : MonoBehaviour
                 CallVRank rank = vrankObj[j] as CallVRank;
                 GameObject.Destroy(rank.gameObject);
             }
+            vrankObj.Clear();
         
     }
 
