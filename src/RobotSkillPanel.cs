@@ -584,11 +584,11 @@ public class RobotSkillPanel : MonoBehaviour
         Switchskilllevelimage(wskill2, card.skill1().level());
         Switchskilllevelimage(wskill3, card.skill2().level());
 
-        // The number of lit dots is the level modulo 10, for example level 23 lights 3 dots in the
-        // 21-30 style. A whole multiple of 10 lights none, so level 20 shows no dots.
+        // The number of lit dots is the level's place within its band of 10, for example level 23
+        // lights 3 dots in the 21-30 style. A whole multiple of 10 lights all ten, so level 20 shows a full band.
         for (int i = 0; i < 10; i++)//技能等级点
         {
-            if (i < card.skill1().level() % 10)
+            if (i < (card.skill1().level() - 1) % 10 + 1)
             {
                 wskill2[i].gameObject.SetActive(true);
             }
@@ -596,7 +596,7 @@ public class RobotSkillPanel : MonoBehaviour
             {
                 wskill2[i].gameObject.SetActive(false);
             }
-            if (i < card.skill2().level() % 10)
+            if (i < (card.skill2().level() - 1) % 10 + 1)
             {
                 wskill3[i].gameObject.SetActive(true);
             }
