@@ -500,9 +500,9 @@ public class Script
                 return true;
             }
 
-            // The first tap reveals the whole text; a second tap closes the dialog. Touches held
-            // down count on each frame.
-            if (Input.touchCount > 0 || Input.GetMouseButtonUp(0))
+            // The first tap reveals the whole text; a second tap closes the dialog. A touch counts
+            // once, on the frame it is lifted.
+            if ((Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Ended) || Input.GetMouseButtonUp(0))
             {
                 if (UIPanelDialogScript.Instance.showAll == false)
                 {
