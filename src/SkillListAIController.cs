@@ -223,8 +223,9 @@ public class SkillListAIController : AIController
         // Attack slots are tried in list order, and the first one that finds a target is used.
         skillList.AddRange(sl.attackskill);
         //只让第二个技能支持强制策略。
-        if (DataSet.world.client_battle_new_auto_system && appointment && !skillList.Contains(MAP_SKILL_INDEX))
+        if (DataSet.world.client_battle_new_auto_system && appointment)
         {
+            skillList.Remove(MAP_SKILL_INDEX);
             skillList.Insert(0, MAP_SKILL_INDEX);
         }
         
