@@ -426,7 +426,10 @@ public class SystemSetPanel : MonoBehaviour
 	/// </summary>
 	void OnDestroy( )
 	{
-		Instance = null;
+		if (Instance == this)
+		{
+			Instance = null;
+		}
 		
 	}
 	
