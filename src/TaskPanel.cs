@@ -75,7 +75,8 @@ public class TaskPanel : MonoBehaviour {
         // every frame.
         if (regettask == true) {
             regettask = false;
-            CreatList(tasklist[ty]);
+            if (tasklist[ty] != null)
+                CreatList(tasklist[ty]);
 
             // A pending level-up is shown only once, and only after a task list arrives; clearing
             // last_level stops it from showing again.
