@@ -42,27 +42,32 @@ public class TeamGroup : MonoBehaviour
 			if(lo[0]!=0)
 			{
 				GameCard eff = ObjectManager.Find<GameCard>(lo[0]);
-				stars1[eff.star()-1].SetActive(true);
+				if(eff!=null)
+					stars1[eff.star()-1].SetActive(true);
 			}
 			if(lo[1]!=0)
 			{
 				GameCard eff = ObjectManager.Find<GameCard>(lo[1]);
-				stars2[eff.star()-1].SetActive(true);
+				if(eff!=null)
+					stars2[eff.star()-1].SetActive(true);
 			}
 			if(lo[2]!=0)
 			{
 				GameCard eff = ObjectManager.Find<GameCard>(lo[2]);
-				stars3[eff.star()-1].SetActive(true);
+				if(eff!=null)
+					stars3[eff.star()-1].SetActive(true);
 			}
 			if(lo[3]!=0)
 			{
 				GameCard eff = ObjectManager.Find<GameCard>(lo[3]);
-				stars4[eff.star()-1].SetActive(true);
+				if(eff!=null)
+					stars4[eff.star()-1].SetActive(true);
 			}
 			if(lo[4]!=0)
 			{
 				GameCard eff = ObjectManager.Find<GameCard>(lo[4]);
-				stars5[eff.star()-1].SetActive(true);
+				if(eff!=null)
+					stars5[eff.star()-1].SetActive(true);
 			}
 
 			
@@ -123,10 +128,10 @@ public class TeamGroup : MonoBehaviour
 	//机器人各头像信息显示
 	public void RobotSetShow(int position,long lon,CardInfo g)
 	{
-		if(lon!=0)
+		GameCard eff = lon!=0 ? ObjectManager.Find<GameCard>(lon) : null;
+		if(eff!=null)
 		{
 			kuang[position].gameObject.SetActive(true);
-			GameCard eff = ObjectManager.Find<GameCard>(lon);
 			image[position].mainTexture=ResourceManager.LoadIcon(eff.icon1());
 			QualityColor(position,eff,null);
             showlevel[position].number = eff.level();
