@@ -144,6 +144,11 @@ public class TestGameBattler : GameBattler
 
 		if (Path.Count > 0)
 		{
+			// A path holding only the starting cell has nothing to walk, so the move ends here.
+			if (Path.Count == 1)
+			{
+				Path.Clear();
+			}
 			if (Path.Count > 1)
 			{
 				// moveTime goes from 0 to 1 per segment; with speed 5 one cell takes 0.2 s.
