@@ -21,6 +21,8 @@ public class TouchCamera : CameraControl {
 		// Undo the current zoom offset along the view axis first, so the new tilt and the new zoom
 		// distance start from the unzoomed pivot.
 		transform.position -= camera.transform.TransformDirection (Vector3.forward) * scaleDistance;
+		if (cameraAngle == Angle.angle45)
+			lastScaleDistance45 = scaleDistance;
 		cameraAngle = angle;
 		transform.localRotation = Quaternion.Euler (((int)angle), transform.eulerAngles.y, transform.eulerAngles.z);
 		// Changing angle resumes following the last target, even if a touch had cleared it.
