@@ -80,6 +80,7 @@ public class UIDialog : MonoBehaviour
 
     void CreateButtons(string[] btnText)
     {
+        UIEventListener.Get(gameObject).onClick = null;
         if (btnText == null || btnText.Length == 0)
         {
             // With no buttons the whole dialog is the click target; the callback is not called.
