@@ -206,8 +206,8 @@ public class UIPanelAction : MonoBehaviour {
             }
 			skillRoot.gameObject.SetActive(true);
 			spiritRoot.gameObject.SetActive(false);
-            skillPrefab[1].Init(_battler, _battler.skill1());
-            skillPrefab[2].Init(_battler, _battler.skill2());
+            skillPrefab[0].Init(_battler, _battler.skill1());
+            skillPrefab[1].Init(_battler, _battler.skill2());
         }
 	}
 	
