@@ -86,6 +86,7 @@ public class UIPanelDialogScript : MonoBehaviour
         LabelText.text = string.Empty;
         _count = 0;
         _timer = 0;
+        _show_all = false;
     }
 
     public virtual void Hide()
