@@ -367,6 +367,7 @@ public class UIRelics : MonoBehaviour
             if (j == GetTheNewOpen() - 1)
             {
                 go.transform.GetComponent<UIToggle>().startsActive = true;
+                go.GetComponent<UIButton>().enabled = true;
                 go.obj1.SetActive(true);
                 go.obj2.SetActive(false);
             }
