@@ -20,8 +20,8 @@ public class CallSuperIcon : MonoBehaviour {
     }
 
     /// <summary>
-    /// Clicking selects this card as the mirror target. The fight button is only turned on here and
-    /// only while battles are left; it is never turned off in this method.
+    /// Clicking selects this card as the mirror target. The fight button is turned on only while
+    /// battles are left; it is never turned off in this method.
     /// </summary>
     void OnClick() {
         UISuperMirrorPanel.Instance.mirrorid = supercardid;

@@ -107,9 +107,9 @@ public class UISuperMirrorPanel : MonoBehaviour {
                     bubble.transform.Find("Label").GetComponent<UILabel>().text = string.Format("{0}\n\n{1}", DataSet.GetItem(ssid).name, DataSet.GetItem(ssid).description);
                 }
             }
-            // Slot i shows piece i-1. The loop limit follows the piece count, so more than three
-            // pieces would index past drops[3].
-            for (int i = 1; i < pieceid.Count + 1; ++i) {
+            // Slot i shows piece i-1. The loop also stops at the last slot, so pieces beyond
+            // drops[3] have no slot.
+            for (int i = 1; i < pieceid.Count + 1 && i < drops.Length; ++i) {
                 if (go == drops[i].gameObject) {
                     Debug.Log(i);
                     if (GamePlayer.LocalPlayer.mirrorSystem != null) {
@@ -238,7 +238,8 @@ public class UISuperMirrorPanel : MonoBehaviour {
         if (supercardnum == 0 || GamePlayer.LocalPlayer.mirrorSystem == null || GamePlayer.LocalPlayer.mirrorSystem.battle_left_count == 0 || GamePlayer.LocalPlayer.mirrorSystem.bless_level != 0) {
             blessbtn.isEnabled = false;
         }
-        // This only ever disables the button; nothing in this method enables it again.
+        fightbtn.isEnabled = true;
+        // Disabled again when no card is picked or no battles remain.
         if (supercardnum == 0 || GamePlayer.LocalPlayer.mirrorSystem == null || GamePlayer.LocalPlayer.mirrorSystem.battle_left_count == 0 || mirrorid == 0) {
             fightbtn.isEnabled = false;
         }
@@ -259,7 +260,7 @@ public class UISuperMirrorPanel : MonoBehaviour {
             GameCard gc = ObjectManager.Find<GameCard>(mirrorid);
             int ssid = DataSet.GetCard(gc.baseId).ssId;
             string gcname = DataSet.GetCard(gc.baseId).name;
-            List<string> pieceicon = PieceStr(gcname);
+            List<int> pieceicon = PieceID(gcname);
             drops[0].gameObject.SetActive(true);
             dropsicon[0].gameObject.SetActive(true);
             dropsicon[0].mainTexture = ResourceManager.LoadIcon(DataSet.GetItem(ssid).icon);
@@ -268,7 +269,7 @@ public class UISuperMirrorPanel : MonoBehaviour {
                 if (i < 3) {
                     drops[i + 1].gameObject.SetActive(true);
                     dropsicon[i + 1].gameObject.SetActive(true);
-                    dropsicon[i + 1].mainTexture = ResourceManager.LoadIcon(pieceicon[i]);
+                    dropsicon[i + 1].mainTexture = ResourceManager.LoadIcon(DataSet.GetItem(pieceicon[i]).icon);
                 }
             }
         }
