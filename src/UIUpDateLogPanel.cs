@@ -12,8 +12,8 @@ public class UIUpDateLogPanel : MonoBehaviour {
 	// Use this for initialization
 
     void Awake() {
-        // The toggle is cleared on every open, so the stored flag only stays true if the player
-        // ticks it again.
+        // The toggle is cleared on every open, so when the notice is shown the stored flag only
+        // stays true if the player ticks it again.
         toggleBtn.value = false;
     }
 	void Start () {
@@ -25,6 +25,7 @@ public class UIUpDateLogPanel : MonoBehaviour {
         // Only the day of the month is compared, so the same date in another month also hides the
         // notice.
         if ((Engine.Setting.hide_update_log_today) && (time.Day == Engine.Setting.last_show_day)) {
+            toggleBtn.value = true;
             gameObject.SetActive(false);
         }
 	}
@@ -39,7 +40,7 @@ public class UIUpDateLogPanel : MonoBehaviour {
 
     void OnDisable()
     {
-        // Runs on every disable, including the self-hide in Start, so that path writes back false.
+        // Runs on every disable, including the self-hide in Start, which sets the toggle so the flag is kept.
         Engine.Setting.hide_update_log_today = toggleBtn.value;
     }
 }
