@@ -49,14 +49,16 @@ namespace battle
         {
             //找距离目标步数最近的位置
             List<GameActor> wantPassActors = FindActor(tx, ty);
+            List<bool> oldPassable = new List<bool>();
             for (int i = 0; i < wantPassActors.Count; i++)
             {
+                oldPassable.Add(wantPassActors[i].passable);
                 wantPassActors[i].passable = true;
             }
             List<Node> nodes = AStar(x, y, tx, ty);
             for (int i = 0; i < wantPassActors.Count; i++)
             {
-                wantPassActors[i].passable = false;
+                wantPassActors[i].passable = oldPassable[i];
             }
 
             if (nodes != null)
