@@ -57,8 +57,8 @@ namespace battle
         {
             get
             {
-                // Red gets an extra 0.05, so 0xFF0000 gives r = 1.05 and 0x000000 gives r = 0.05.
-                float r = ((this.color & 0xFF0000) >> 16)/255.0f + 0.05f;
+                // Each channel maps 0..255 to 0..1, so 0xFF0000 gives r = 1 and 0x000000 gives r = 0.
+                float r = ((this.color & 0xFF0000) >> 16)/255.0f;
                 float g = ((this.color & 0x00FF00) >> 8)/255.0f;
                 float b = ((this.color & 0x0000FF))/255.0f;
                 Color c = new Color(r, g, b, 1.0f);
