@@ -68,9 +68,17 @@ namespace battle
                 }
                 // Requires user to be set, so this property is only valid after Start has found
                 // the battler.
+                if (user == null)
+                {
+                    return null;
+                }
                 int distance = BattleAStar.Distance(_skillResult.x, _skillResult.y, user.x, user.y);
 
                 config_skill skill = DataSet.GetSkill(_skillResult.skillId);
+                if (skill == null)
+                {
+                    return null;
+                }
                 int effectId = distance <= skill.fx1_dist ? skill.fx1 : skill.fx2;
                 config_effect eff =  DataSet.GetEffect(effectId);
                 return eff;
@@ -584,6 +592,7 @@ namespace battle
             config_effect effect = this.effect;
             if (effect == null)
             {
+                OnEndSkill();
                 return true;
             }
 
