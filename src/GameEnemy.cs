@@ -227,7 +227,8 @@ public class GameEnemy:GameBattler
 				if (anim != null)
 					anim.SetFloat("speed", 1);
 			}
-			if (Path.Count == 0) {
+			if (Path.Count <= 1) {
+				Path.Clear();
 				NotifyMoveEnd();
 			}
 		}else{
