@@ -226,6 +226,12 @@ public class BattleModeTests
 		Play.Do("click UISuperMirrorPanel/buybtn");
 		Play.Do("click Dialog/btnRoot/btnGreen");
 		Play.UntilShown(DataSet.text(Purse.NOT_ENOUGH));
+		// A bought attempt turns the fight button on again for the robot still picked.
+		Play.Do("click Dialog");
+		Give(p, GamePlayer.ITEM_DIAMOND_ID, DataSet.world.mirror_system_buy_ticket_cost[0]);
+		Play.Do("click UISuperMirrorPanel/buybtn");
+		Play.Do("click Dialog/btnRoot/btnGreen");
+		Play.UntilShown("UISuperMirrorPanel/fightbtn = [button]");
 	}
 
 	/// <summary>

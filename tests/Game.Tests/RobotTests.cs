@@ -119,6 +119,11 @@ public class RobotTests
 			Assert.Equal(1, p.Item(22));
 			Assert.Equal(0, p.Item(48));
 		}
+		// The worn piece, picked at the panel's top, is taken off.
+		Play.Do("click equippanel/slots/slot0");
+		Play.Do("click PopPanel/equipedbtn");
+		Play.Do("click PopPanel/btnequip");
+		Play.Until(() => { lock (GameServer.Program.World) return p.Cards[0].Equips[0] == 0 && p.Item(48) == 1; }, "piece taken off");
 	}
 
 	[Fact]
