@@ -114,7 +114,7 @@ public class AddCapatityPanel : MonoBehaviour {
             if (buyflag == 1)
             {
                 #region 购买体力
-                Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), 35, null);
+                Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_BuyPower, null);
                 // Money is refreshed right after sending, before the server acknowledges; the
                 // acknowledgement handlers refresh it again.
                 UISpaceStation.Instance.UpdateMoney();
@@ -126,7 +126,7 @@ public class AddCapatityPanel : MonoBehaviour {
             if (buyflag == 3)
             {
                 #region 购买金币
-                Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), 37, null);
+                Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_BuyGold, null);
                 UISpaceStation.Instance.UpdateMoney();
                 #endregion
             }

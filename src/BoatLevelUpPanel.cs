@@ -45,7 +45,7 @@ public class BoatLevelUpPanel : MonoBehaviour {
 	public void OnUpLevel(GameObject go)
 	{
 		// Message 4 on the plane's own ID carries no body; the reply goes to BoatLevelUpAck.
-		Client.Instance.SendMessage(plane.GetID(),4,null);
+		Client.Instance.SendMessage(plane.GetID(),(int)GamePlane.MsgType.eMT_c2s_LevelUp,null);
 	}
 	
 	/// <summary>

@@ -78,7 +78,7 @@ public class BuyAttentionPanel : MonoBehaviour
   {
     Msg_c2s_BuyGold msgC2SBuyGold = new Msg_c2s_BuyGold();
     msgC2SBuyGold.count = 10;
-    Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (byte) 37, (object) msgC2SBuyGold);
+    Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_BuyGold, (object) msgC2SBuyGold);
   }
 
   public void OnCancl(GameObject go)
@@ -159,12 +159,12 @@ public class BuyAttentionPanel : MonoBehaviour
       {
         Msg_c2s_BuyGold msgC2SBuyGold = new Msg_c2s_BuyGold();
         msgC2SBuyGold.count = 1;
-        Client.Instance.SendMessage(LocalPlayer.GetID(), (byte) 37, (object) msgC2SBuyGold);
+        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_BuyGold, (object) msgC2SBuyGold);
       }
     }
     if (BuyAttentionPanel.type != 1)
       return;
-    Client.Instance.SendMessage(LocalPlayer.GetID(), (byte) 35, (object) null);
+    Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_BuyPower, (object) null);
   }
 
   /// <summary>

@@ -56,6 +56,6 @@ public class CallCommunity : MonoBehaviour
         req.arg3 = msg.arg3;
 
         // Message type 114 sends the clicked link arguments back to the game world.
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), 114, req);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_ClickLink, req);
     }
 }

@@ -32,14 +32,14 @@ public class CallMemberControl : MonoBehaviour {
 		// only the label changes, not the message.
 		GameUnion.Msg_c2s_LevelDown msg = new GameUnion.Msg_c2s_LevelDown();
 		msg.targetId = playerid;
-		Client.Instance.SendMessage(GameUnion.Instance.GetID(),4,msg);
+		Client.Instance.SendMessage(GameUnion.Instance.GetID(),(int)GameUnion.MsgType.eMT_c2s_LevelDown,msg);
 	}
 	public void OnUpPosition(GameObject go)
 	{
 		GameUnion.Msg_c2s_LevelUp msg = new GameUnion.Msg_c2s_LevelUp();
 		msg.targetId = playerid;
 		// Message 2 promotes the target member.
-		Client.Instance.SendMessage(GameUnion.Instance.GetID(),2,msg);
+		Client.Instance.SendMessage(GameUnion.Instance.GetID(),(int)GameUnion.MsgType.eMT_c2s_LevelUp,msg);
 	}
 	public void MemberControlInfo(GameUnion.MemberInfo gm)
 	{

@@ -42,15 +42,15 @@ public class CallSellPanel : MonoBehaviour
     Msg_c2s_SellItem msgC2SSellItem1 = new Msg_c2s_SellItem();
     msgC2SSellItem1.itemId = 45;
     msgC2SSellItem1.count = CallSellPanel.s1;
-    Client.Instance.SendMessage(LocalPlayer.GetID(), (byte) 15, (object) msgC2SSellItem1);
+    Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_SellItem, (object) msgC2SSellItem1);
     Msg_c2s_SellItem msgC2SSellItem2 = new Msg_c2s_SellItem();
     msgC2SSellItem2.itemId = 46;
     msgC2SSellItem2.count = CallSellPanel.s2;
-    Client.Instance.SendMessage(LocalPlayer.GetID(), (byte) 15, (object) msgC2SSellItem2);
+    Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_SellItem, (object) msgC2SSellItem2);
     Msg_c2s_SellItem msgC2SSellItem3 = new Msg_c2s_SellItem();
     msgC2SSellItem3.itemId = 47;
     msgC2SSellItem3.count = CallSellPanel.s3;
-    Client.Instance.SendMessage(LocalPlayer.GetID(), (byte) 15, (object) msgC2SSellItem3);
+    Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_SellItem, (object) msgC2SSellItem3);
   }
 
   public void SellpanelInfo()

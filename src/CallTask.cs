@@ -219,7 +219,7 @@ public class CallTask : MonoBehaviour {
             Engine.ShowWaitingUI();
             GamePlayer.Msg_c2s_GetTaskReward msg = new GamePlayer.Msg_c2s_GetTaskReward();
             msg.taskId = taskData.id;
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), 30, msg);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskReward, msg);
         }
     }
 

@@ -29,7 +29,7 @@ public class CallUnion : MonoBehaviour {
 		//发送申请加入联盟
 		GameWorld.Msg_c2s_JoinUnion msg = new GameWorld.Msg_c2s_JoinUnion();
 		msg.unionId = askInfo.id;
-		Client.Instance.SendMessage(GameWorld.Instance.GetID(),32,msg);
+		Client.Instance.SendMessage(GameWorld.Instance.GetID(),(int)GameWorld.MsgType.eMT_c2s_JoinUnion,msg);
 		// The button is disabled right after sending, without waiting for the reply, so the
 		// request can't be sent twice.
 		joinbtn.transform.Find("Label").GetComponent<UILabel>().text = DataSet.text("ui_already_applicate");

@@ -53,7 +53,7 @@ public class DevelopValuePanel : MonoBehaviour {
         GameDriver.Msg_c2s_Training ds = new GameDriver.Msg_c2s_Training();
         // type 0 is a single training; the one-key path sends type 2 with the same message id 2.
         ds.type = 0;
-        Client.Instance.SendMessage(this.pilot.GetID(), 2, ds);
+        Client.Instance.SendMessage(this.pilot.GetID(), (int)GameDriver.MsgType.eMT_c2s_Training, ds);
     }
     /// <summary>
     /// 晋神
@@ -65,7 +65,7 @@ public class DevelopValuePanel : MonoBehaviour {
         Debug.Log("晋级发送");
         Engine.ShowWaitingUI();
         // Message id 6 with no body asks the server to promote; the reply arrives in OnGradeAck.
-        Client.Instance.SendMessage(this.pilot.GetID(), 6, null);
+        Client.Instance.SendMessage(this.pilot.GetID(), (int)GameDriver.MsgType.eMT_c2s_JinSheng, null);
 
     }
 
@@ -100,7 +100,7 @@ public class DevelopValuePanel : MonoBehaviour {
             Engine.ShowWaitingUI();
             GameDriver.Msg_c2s_Training ds = new GameDriver.Msg_c2s_Training();
             ds.type = 2;
-            Client.Instance.SendMessage(this.pilot.GetID(), 2, ds);
+            Client.Instance.SendMessage(this.pilot.GetID(), (int)GameDriver.MsgType.eMT_c2s_Training, ds);
         }
         else { return; }
     }

@@ -55,7 +55,7 @@ public class FlyPanel : MonoBehaviour {
 		msg.plane_id = plane.GetID();
 		// Message 22 is the same search request RobBoatPanel.OnSearch sends, made for this flying
 		// ship.
-		Client.Instance.SendMessage(GameWorld.Instance.GetID(),22,msg);
+		Client.Instance.SendMessage(GameWorld.Instance.GetID(),(int)GameWorld.MsgType.eMT_c2s_SearchPlane,msg);
 		
 	}
 	

@@ -236,7 +236,7 @@ public class GainCardPanel : MonoBehaviour {
         TDGAItem.OnPurchase("钻石VIP8抽卡", 1, 400);
         GamePlayer.Msg_c2s_Chouka msg = new GamePlayer.Msg_c2s_Chouka();
         msg.type = 4;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), 32, msg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_Chouka, msg);
         Engine.ShowWaitingUI();
     }
 

@@ -97,7 +97,7 @@ public class ItemSweepSingle : MonoBehaviour
 			Engine.ShowWaitingUI();
 			GamePlayer.Msg_c2s_BuyLevelTicket  m=new GamePlayer.Msg_c2s_BuyLevelTicket ();
 			m.level_id=gateid;
-			Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), 53,m);
+			Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_BuyLevelTicket,m);
 		}
 	}
 	
@@ -120,7 +120,7 @@ public class ItemSweepSingle : MonoBehaviour
 	void sendsweepmsg(){
 		GameWorld.Msg_c2s_SweepLevel msg=new GameWorld.Msg_c2s_SweepLevel();
 		msg.levelId=gateid;
-		Client.Instance.SendMessage(GameWorld.Instance.GetID(),20,msg);	
+		Client.Instance.SendMessage(GameWorld.Instance.GetID(),(int)GameWorld.MsgType.eMT_c2s_SweepLevel,msg);	
 	}
 	
 	/// <summary>
@@ -142,7 +142,7 @@ public class ItemSweepSingle : MonoBehaviour
 			Engine.ShowWaitingUI();
 			GameWorld.Msg_c2s_SweepLevel msg=new GameWorld.Msg_c2s_SweepLevel();
 			msg.levelId=gateid;
-			Client.Instance.SendMessage(GameWorld.Instance.GetID(),20,msg);
+			Client.Instance.SendMessage(GameWorld.Instance.GetID(),(int)GameWorld.MsgType.eMT_c2s_SweepLevel,msg);
 			return;
 		}
 		if(name==DataSet.text("ui_ten_sweep")&&IdentifyStarOrPowerOrTicket(10)){

@@ -285,7 +285,7 @@ public class Login : MonoBehaviour
         content.device = Engine.Instance.ClientVersion + "|" + UnityEngine.SystemInfo.operatingSystem + "|" + UnityEngine.SystemInfo.deviceUniqueIdentifier;
         content.visitor = Login.visitor;
         content.visitor_name = Login.visitor_name;
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), 12, content);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_Login, content);
         Engine.ShowWaitingUI();
     }
 

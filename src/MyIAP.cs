@@ -134,7 +134,7 @@ public class MyIAP : PureSingleton<MyIAP>
     void SendIOSDeliverOrder(GameWorld.Msg_c2s_iosDeliverOrder body)
     {
         TopUpPanel.overTimeCount = 0;
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), 99, body);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_iosDeliverOrder, body);
     }
     /// <summary>
     /// 获取本地存储的收据数据

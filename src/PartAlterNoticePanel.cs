@@ -31,6 +31,6 @@ public class PartAlterNoticePanel : MonoBehaviour {
 		GameUnion.Msg_c2s_SetNotice msg = new GameUnion.Msg_c2s_SetNotice();
 		msg.notice = input.value;
 		// Message 0 sets the notice; the input goes as typed.
-		Client.Instance.SendMessage(GameUnion.Instance.GetID(),0,msg);
+		Client.Instance.SendMessage(GameUnion.Instance.GetID(),(int)GameUnion.MsgType.eMT_c2s_SetNotice,msg);
 	}
 }

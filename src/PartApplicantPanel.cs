@@ -25,7 +25,7 @@ public class PartApplicantPanel : MonoBehaviour {
 	{
 		DestroyApplicant();
 		// Message 16 is sent on closing, after the rows are destroyed.
-		Client.Instance.SendMessage(GameUnion.Instance.GetID(),16,null);
+		Client.Instance.SendMessage(GameUnion.Instance.GetID(),(int)GameUnion.MsgType.eMT_c2s_GetMemberList,null);
 		gameObject.SetActive(false);
 	}
 	//创建申请名单列表
@@ -71,7 +71,7 @@ public class PartApplicantPanel : MonoBehaviour {
 			// After an accept, message 14 asks for fresh guild data, and ispartask flags it as
 			// coming from this panel.
 			UIUnion.Instance.ispartask = true;
-			Client.Instance.SendMessage(GameUnion.Instance.GetID(),14,null);
+			Client.Instance.SendMessage(GameUnion.Instance.GetID(),(int)GameUnion.MsgType.eMT_c2s_GetAskList,null);
 		}
 		else
 		{

@@ -208,7 +208,7 @@ public class PartBarraksPanel : MonoBehaviour
         unionsetrobot.cardId = card.GetID();
         // Message 8 posts the selected card to the barracks, and the ack arrives in
         // OnSendRobotAck.
-        Client.Instance.SendMessage(GameUnion.Instance.GetID(), 8, unionsetrobot);
+        Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.MsgType.eMT_c2s_SendMercenary, unionsetrobot);
     }
 
     public void OnSet2(GameObject go)
@@ -219,7 +219,7 @@ public class PartBarraksPanel : MonoBehaviour
         GameUnion.Msg_c2s_SendMercenary unionsetrobot = new GameUnion.Msg_c2s_SendMercenary();
         Debug.Log(card.GetID());
         unionsetrobot.cardId = card.GetID();
-        Client.Instance.SendMessage(GameUnion.Instance.GetID(), 8, unionsetrobot);
+        Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.MsgType.eMT_c2s_SendMercenary, unionsetrobot);
     }
 
     public void OnOwn(GameObject go)
@@ -241,7 +241,7 @@ public class PartBarraksPanel : MonoBehaviour
         robotpos = 1;
         GameUnion.Msg_c2s_RecvMercenary msg = new GameUnion.Msg_c2s_RecvMercenary();
         msg.cardId = playerselfbarracksrobots.mercenary[0].card.id;
-        Client.Instance.SendMessage(GameUnion.Instance.GetID(), 10, msg);
+        Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.MsgType.eMT_c2s_RecvMercenary, msg);
         Engine.ShowWaitingUI();
     }
 
@@ -250,7 +250,7 @@ public class PartBarraksPanel : MonoBehaviour
         robotpos = 2;
         GameUnion.Msg_c2s_RecvMercenary msg = new GameUnion.Msg_c2s_RecvMercenary();
         msg.cardId = playerselfbarracksrobots.mercenary[1].card.id;
-        Client.Instance.SendMessage(GameUnion.Instance.GetID(), 10, msg);
+        Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.MsgType.eMT_c2s_RecvMercenary, msg);
         Engine.ShowWaitingUI();
     }
 

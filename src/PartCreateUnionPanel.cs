@@ -63,7 +63,7 @@ public class PartCreateUnionPanel : MonoBehaviour
             msg.icon = unionimage.mainTexture.name;
             msg.name = unionname.value;
             msg.declaration = unionmanifesto.value;
-            Client.Instance.SendMessage((int)GameWorld.Instance.GetID(), 28, msg);
+            Client.Instance.SendMessage((int)GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_CreateUnion, msg);
             Engine.ShowWaitingUI();
         }
     }

@@ -44,7 +44,7 @@ public class PartDissolvePanel : MonoBehaviour
             Engine.ShowWaitingUI();
             GameWorld.Msg_c2s_DestroyUnion msg = new GameWorld.Msg_c2s_DestroyUnion();
             msg.unionid = GameUnion.Instance.GetID();
-            Client.Instance.SendMessage((int)GameWorld.Instance.GetID(), 34, msg);
+            Client.Instance.SendMessage((int)GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_DestroyUnion, msg);
         }
         if (name == DataSet.text("ui_cancel"))
         {

@@ -58,7 +58,7 @@ public class PartUnionBank : MonoBehaviour
         // set to false to withdraw.
         msg.save = true;
         msg.gold = int.Parse(labelNumber.text);
-        Client.Instance.SendMessage(GameUnion.Instance.GetID(), 24, msg);
+        Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.MsgType.eMT_c2s_ChangeGold, msg);
     }
     /// <summary>
     /// 加载事件
@@ -81,7 +81,7 @@ public class PartUnionBank : MonoBehaviour
         GameUnion.Msg_c2s_ChangeGold msg = new GameUnion.Msg_c2s_ChangeGold();
         msg.save = false;
         msg.gold = int.Parse(labelNumber.text);
-        Client.Instance.SendMessage(GameUnion.Instance.GetID(), 24, msg);
+        Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.MsgType.eMT_c2s_ChangeGold, msg);
     }
     /// <summary>
     /// 关闭事件

@@ -81,7 +81,7 @@ public class PopChangeImagePanel : MonoBehaviour {
         {
             GameWorld.Msg_c2s_ChangeIcon msg = new GameWorld.Msg_c2s_ChangeIcon();
             msg.icon = imagestr;
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), 76, msg);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_ChangeIcon, msg);
             Engine.ShowWaitingUI();
         }
     }

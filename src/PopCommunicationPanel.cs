@@ -173,7 +173,7 @@ public class PopCommunicationPanel : MonoBehaviour
 		msg.channel=s_channel;
 		msg.content=input.value.ToString();
 		//发送聊天信息
-		Client.Instance.SendMessage(GameWorld.Instance.GetID(),16,msg);
+		Client.Instance.SendMessage(GameWorld.Instance.GetID(),(int)GameWorld.MsgType.eMT_c2s_Chat,msg);
 
         if (s_channel == 3)
             input.value = string.Format("{0}:", PopCommunicationPanel.playername);

@@ -67,7 +67,7 @@ public class PopEquipmentPanel : MonoBehaviour {
 	{
 		GamePlayer.Msg_c2s_CompoundEquip msg = new GamePlayer.Msg_c2s_CompoundEquip();
         msg.id = equipid;
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), 19, msg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_CompoundEquip, msg);
 		Engine.ShowWaitingUI();
 	}
 

@@ -232,7 +232,7 @@ public class PopFightPanel : MonoBehaviour
 		Debug.Log ("扫荡关卡ID");
 		Debug.Log (UIFighting.Instance.Selectgateid);
 		msg1.levelId = UIFighting.Instance.Selectgateid;
-		Client.Instance.SendMessage(GameWorld.Instance.GetID(),20,msg1);
+		Client.Instance.SendMessage(GameWorld.Instance.GetID(),(int)GameWorld.MsgType.eMT_c2s_SweepLevel,msg1);
 	}
 	//重置副本
 	void OnBuyLevelCount(GameObject go)
@@ -247,7 +247,7 @@ public class PopFightPanel : MonoBehaviour
 			Engine.ShowWaitingUI();
 			GamePlayer.Msg_c2s_BuyLevelTicket send_msg = new GamePlayer.Msg_c2s_BuyLevelTicket();
 			send_msg.level_id = UIFighting.Instance.Selectgateid;
-			Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), 53, send_msg);
+			Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_BuyLevelTicket, send_msg);
 		}
 	}
 	public void OnBuyLevelTicketAck(GamePlayer.Msg_s2c_BuyLevelTicketAck msg)
@@ -314,7 +314,7 @@ public class PopFightPanel : MonoBehaviour
 	{
 		if (GameUnion.Instance != null)
 		{
-			Client.Instance.SendMessage(GameUnion.Instance.GetID(), 27, null);
+			Client.Instance.SendMessage(GameUnion.Instance.GetID(), (int)GameUnion.MsgType.eMT_c2s_GetAvliableMCList, null);
 			Engine.ShowWaitingUI();
 		}
 	}
@@ -337,7 +337,7 @@ public class PopFightPanel : MonoBehaviour
 		Engine.ShowWaitingUI();
 		GameWorld.Msg_c2s_SweepLevel msg = new GameWorld.Msg_c2s_SweepLevel();
 		msg.levelId = UIFighting.Instance.Selectgateid;
-		Client.Instance.SendMessage(GameWorld.Instance.GetID(),20, msg);
+		Client.Instance.SendMessage(GameWorld.Instance.GetID(),(int)GameWorld.MsgType.eMT_c2s_SweepLevel, msg);
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         // Level bucket for analytics. Level 37, for example, gives "30~40".
         string strlv = string.Format("{0}~{1}",GamePlayer.LocalPlayer.level/10*10,(GamePlayer.LocalPlayer.level/10+1)*10);
@@ -392,7 +392,7 @@ public class PopFightPanel : MonoBehaviour
 			// The whole rtid array is sent as the group. Slot 5 holds the mercenary's id, and 0
 			// means empty.
 			msg.group = rtid;
-			Client.Instance.SendMessage(GameWorld.Instance.GetID(),18,msg);
+			Client.Instance.SendMessage(GameWorld.Instance.GetID(),(int)GameWorld.MsgType.eMT_c2s_EnterLevel,msg);
 			Engine.ShowWaitingUI();			
 		}
 
@@ -407,7 +407,7 @@ public class PopFightPanel : MonoBehaviour
 			Debug.Log (UIFighting.Instance.Selectgateid);
 			msg.levelId = UIFighting.Instance.Selectgateid;
 			msg.group = rtid;
-			Client.Instance.SendMessage(GameWorld.Instance.GetID(),18,msg);
+			Client.Instance.SendMessage(GameWorld.Instance.GetID(),(int)GameWorld.MsgType.eMT_c2s_EnterLevel,msg);
 			Engine.ShowWaitingUI();	
 		}
 	}

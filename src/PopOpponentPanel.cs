@@ -57,7 +57,7 @@ public class PopOpponentPanel : MonoBehaviour {
         b.op = opponent.id;
         // The waiting UI stays up until OnJJCFightAck hides it, so that reply is expected for
         // every request sent here.
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), 42, b);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_ArenaBattle, b);
         Engine.ShowWaitingUI();
     }
 

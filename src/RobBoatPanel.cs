@@ -62,7 +62,7 @@ public class RobBoatPanel : MonoBehaviour {
 		// Pairs the player's own current trade ship with the target; message 24 is the attack.
 		msg.my_planeId = TradePanel.Instance.plane.GetID();
 		msg.planeId = boatid;
-		Client.Instance.SendMessage(GameWorld.Instance.GetID(), 24,msg);
+		Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_AttackPlane,msg);
 		Engine.ShowWaitingUI();
 	}
 	/// <summary>
@@ -95,7 +95,7 @@ public class RobBoatPanel : MonoBehaviour {
 		Engine.ShowWaitingUI();
 		GameWorld.Msg_c2s_SearchPlane msg = new GameWorld.Msg_c2s_SearchPlane();
 		msg.plane_id = TradePanel.Instance.plane.GetID();
-		Client.Instance.SendMessage(GameWorld.Instance.GetID(),22,msg);
+		Client.Instance.SendMessage(GameWorld.Instance.GetID(),(int)GameWorld.MsgType.eMT_c2s_SearchPlane,msg);
 		
 	}
 	

@@ -343,7 +343,7 @@ public class TradePanel : MonoBehaviour
         flyrecordpanel.CreateRecordList(plane.logs);
 
         // Message 7 is sent to the ship after opening the record list.
-        Client.Instance.SendMessage(plane.GetID(), 7, null);
+        Client.Instance.SendMessage(plane.GetID(), (int)GamePlane.MsgType.eMT_c2s_ClearPlaneVideoCheckState, null);
     }
 
     public void OnBoatUpLevel(GameObject go)
@@ -365,7 +365,7 @@ public class TradePanel : MonoBehaviour
 
         GameWorld.Msg_c2s_SearchPlane msg = new GameWorld.Msg_c2s_SearchPlane();
         msg.plane_id = plane.GetID();
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), 22, msg);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_SearchPlane, msg);
     }
 
 
@@ -377,7 +377,7 @@ public class TradePanel : MonoBehaviour
         {
             if (plane.cards[i] != 0)
             {
-                Client.Instance.SendMessage(plane.GetID(), 2, null);
+                Client.Instance.SendMessage(plane.GetID(), (int)GamePlane.MsgType.eMT_c2s_TakeOff, null);
 
                 return;
             }

@@ -40,7 +40,7 @@ public class UIBindAccount : MonoBehaviour {
         req.question = inputQuestion.value;
         req.answer = inputAnswer.value;
 
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), 108, req);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_BindAccount, req);
         Engine.ShowWaitingUI();
     }
 

@@ -43,7 +43,7 @@ public class UICarbon : MonoBehaviour {
         // Cards are built before the state request, so the reply can be matched against actids.
         CarbonInfo();
         Engine.ShowWaitingUI();
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), 91, null);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_CheckActivityLevel, null);
 
     }
 

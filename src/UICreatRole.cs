@@ -123,7 +123,7 @@ public class UICreatRole : MonoBehaviour {
         req.icon = str;
         req.name = rolename.value;
 
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), 14, req);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_CreatePlayer, req);
         Engine.ShowWaitingUI();
 
        
@@ -311,7 +311,7 @@ public class UICreatRole : MonoBehaviour {
             females.group = GamePlayer.LocalPlayer.Group;
             // Writes into the player's own Group array, so the local player's group changes too.
             females.group[0] = GamePlayer.LocalPlayer.Package.cards[0].GetID();
-            Client.Instance.SendMessage(GameWorld.Instance.GetID(), 18, females);
+            Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_EnterLevel, females);
             Engine.ShowWaitingUI();
             SystemSetRequest.SendSettingLanguage();
 

@@ -96,7 +96,7 @@ public class UIFighting : MonoBehaviour {
 						Engine.ShowWaitingUI();
                         GamePlayer.Msg_c2s_GetTaskReward msg = new GamePlayer.Msg_c2s_GetTaskReward();
         				msg.taskId = 44;
-        				Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), 30, msg);
+        				Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskReward, msg);
 				}
 	}
 

@@ -56,7 +56,7 @@ public class UIFriendsPanel : MonoBehaviour {
         UpdateMark();
 
         Engine.ShowWaitingUI();
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), 82, null);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_GetRecommendedFriends, null);
         // Shows bless-all only while some friend is still not blessed.
         blessallbtn.gameObject.SetActive(HaveBlessFriInfo());
 	}
@@ -68,7 +68,7 @@ public class UIFriendsPanel : MonoBehaviour {
     public void OnBlessAll(GameObject go)
     {
         Engine.ShowWaitingUI();
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.Friend.GetID(), 28, null);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.Friend.GetID(), (int)GameFriendMgr.MsgType.eMT_c2s_BlessAllFriends, null);
     }
 
     public void UpdateMark()
@@ -238,7 +238,7 @@ public class UIFriendsPanel : MonoBehaviour {
         Engine.ShowWaitingUI();
         GameWorld.Msg_c2s_SearchFriend msg = new GameWorld.Msg_c2s_SearchFriend();
         msg.name = input.value;
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), 84, msg);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_SearchFriend, msg);
     }
 
     #region 回复

@@ -33,7 +33,7 @@ public class UIPanelMail : MonoBehaviour {
     {
         GameMailBox.Msg_c2s_ReadMail msg = new GameMailBox.Msg_c2s_ReadMail();
         msg.id = _mail.GetID();
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.MailBox.GetID(), 2, msg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.MailBox.GetID(), (int)GameMailBox.MsgType.eMT_c2s_ReadMail, msg);
         Close();
     }
 
@@ -41,7 +41,7 @@ public class UIPanelMail : MonoBehaviour {
     {
         GameMailBox.Msg_c2s_ReadMail msg = new GameMailBox.Msg_c2s_ReadMail();
         msg.id = _mail.GetID();
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.MailBox.GetID(), 2, msg);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.MailBox.GetID(), (int)GameMailBox.MsgType.eMT_c2s_ReadMail, msg);
         Close();
     }
 

@@ -50,7 +50,7 @@ public class UIPanelMailBox : MonoBehaviour {
         {
             GameMailBox.Msg_c2s_ReadMail msg = new GameMailBox.Msg_c2s_ReadMail();
             msg.id = GamePlayer.LocalPlayer.MailBox.mails[i].GetID();
-            Client.Instance.SendMessage(GamePlayer.LocalPlayer.MailBox.GetID(), 2, msg);
+            Client.Instance.SendMessage(GamePlayer.LocalPlayer.MailBox.GetID(), (int)GameMailBox.MsgType.eMT_c2s_ReadMail, msg);
         }
         getall.gameObject.SetActive(false);
     }

@@ -57,7 +57,7 @@ public class UIPanelSendMsg : MonoBehaviour {
         msg.name = GamePlayer.LocalPlayer.name;
         msg.channel = 3;
         msg.content = targets;
-        Client.Instance.SendMessage(GameWorld.Instance.GetID(), 16, msg);
+        Client.Instance.SendMessage(GameWorld.Instance.GetID(), (int)GameWorld.MsgType.eMT_c2s_Chat, msg);
         OnClose(null);
     }
 

@@ -113,7 +113,7 @@ public class UIPanelSuperEvolution : MonoBehaviour {
 
         // 63 is the message id for this request. The waiting UI stays up until OnSuperEvolutionAck
         // hides it.
-        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), 63, req);
+        Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_SuperEvolution, req);
         Engine.ShowWaitingUI();
     }
 

@@ -122,7 +122,7 @@ public class UIPilotPanel : MonoBehaviour
         var req = new GameDriver.Msg_c2s_SkillLevelUp();
         req.skill_id = pilot.skill1().GetID();
         // The request goes to the pilot's id. The waiting UI stays up until OnSkillUpAck hides it.
-        Client.Instance.SendMessage(pilot.GetID(), 0, req);
+        Client.Instance.SendMessage(pilot.GetID(), (int)GameDriver.MsgType.eMT_c2s_SkillLevelUp, req);
         
     }
     public void OnUplv2(GameObject go)
@@ -130,7 +130,7 @@ public class UIPilotPanel : MonoBehaviour
         Engine.ShowWaitingUI();
         var req = new GameDriver.Msg_c2s_SkillLevelUp();
         req.skill_id = pilot.skill2().GetID();
-        Client.Instance.SendMessage(pilot.GetID(), 0, req);
+        Client.Instance.SendMessage(pilot.GetID(), (int)GameDriver.MsgType.eMT_c2s_SkillLevelUp, req);
     }
     public void OnUplv3(GameObject go)
     {
