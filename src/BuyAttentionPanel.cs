@@ -43,7 +43,7 @@ public class BuyAttentionPanel : MonoBehaviour
     UIEventListener.Get(this.buytenbtn.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnTenBuy);
     UIEventListener.Get(this.okbtn.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnOk);
     UIEventListener.Get(this.cancelbtn.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnCancl);
-    if ((UnityEngine.Object) UIMainPanelMove.Instance != (UnityEngine.Object) null)
+    if (UIMainPanelMove.Instance != null)
       UIMainPanelMove.Instance.PushPosition();
   }
 
@@ -78,7 +78,7 @@ public class BuyAttentionPanel : MonoBehaviour
   {
     Msg_c2s_BuyGold msgC2SBuyGold = new Msg_c2s_BuyGold();
     msgC2SBuyGold.count = 10;
-    Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_BuyGold, (object) msgC2SBuyGold);
+    Client.Instance.SendMessage(GamePlayer.LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_BuyGold, msgC2SBuyGold);
   }
 
   public void OnCancl(GameObject go)
@@ -96,8 +96,8 @@ public class BuyAttentionPanel : MonoBehaviour
   {
     CallBuyGoldLog component = NGUITools.AddChild(this.father, this.son).GetComponent<CallBuyGoldLog>();
     component.transform.localPosition = new Vector3(-230f, (float) (80 - 40 * index), 0.0f);
-    component.dia_cost.text = string.Format("[ffcc66]{0}", (object) dia);
-    component.gold_gain.text = string.Format("[00ff00]{0}", (object) gold);
+    component.dia_cost.text = string.Format("[ffcc66]{0}", dia);
+    component.gold_gain.text = string.Format("[00ff00]{0}", gold);
     component.times.text = this.colorshow(times);
     // Rows 0 to 4 fit in view. From row 5 on, the list springs up 40 per extra row, so row 5 sets
     // the target y to -140.
@@ -120,19 +120,19 @@ public class BuyAttentionPanel : MonoBehaviour
         str = string.Empty;
         break;
       case 2:
-        str = string.Format(DataSet.text("ui_bjX2"), (object) t);
+        str = string.Format(DataSet.text("ui_bjX2"), t);
         break;
       case 4:
-        str = string.Format(DataSet.text("ui_bjX4"), (object) t);
+        str = string.Format(DataSet.text("ui_bjX4"), t);
         break;
       case 6:
-        str = string.Format(DataSet.text("ui_bjX6"), (object) t);
+        str = string.Format(DataSet.text("ui_bjX6"), t);
         break;
       case 8:
-        str = string.Format(DataSet.text("ui_bjX8"), (object) t);
+        str = string.Format(DataSet.text("ui_bjX8"), t);
         break;
       case 10:
-        str = string.Format(DataSet.text("ui_bjX10"), (object) t);
+        str = string.Format(DataSet.text("ui_bjX10"), t);
         break;
     }
     return str;
@@ -159,12 +159,12 @@ public class BuyAttentionPanel : MonoBehaviour
       {
         Msg_c2s_BuyGold msgC2SBuyGold = new Msg_c2s_BuyGold();
         msgC2SBuyGold.count = 1;
-        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_BuyGold, (object) msgC2SBuyGold);
+        Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_BuyGold, msgC2SBuyGold);
       }
     }
     if (BuyAttentionPanel.type != 1)
       return;
-    Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_BuyPower, (object) null);
+    Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_BuyPower, null);
   }
 
   /// <summary>
@@ -195,9 +195,9 @@ public class BuyAttentionPanel : MonoBehaviour
           if (DataSet.GetBuyGold(buyGoldCountToday).cost == num2 && buyGoldCountToday < DataSet.GetVip(LocalPlayer.vipLevel).buy_gold_count_everyday)
             ++num1;
         }
-        this.buycount.text = string.Format(DataSet.text("ui_buy_count_1"), (object) num1);
+        this.buycount.text = string.Format(DataSet.text("ui_buy_count_1"), num1);
         int num3 = DataSet.GetBuyGold(LocalPlayer.buy_gold_count_today).cost * num1;
-        this.tips.text = string.Format("{0}", (object) num3);
+        this.tips.text = string.Format("{0}", num3);
       }
     }
   }
@@ -209,24 +209,24 @@ public class BuyAttentionPanel : MonoBehaviour
     {
       int buyGoldEveryday = DataSet.GetVip(LocalPlayer.vipLevel).buy_gold_count_everyday;
       if (LocalPlayer.buy_gold_count_today < DataSet.buygold.Count)
-        this.buycost.text = string.Format("{0}", (object) DataSet.GetBuyGold(LocalPlayer.buy_gold_count_today).cost);
+        this.buycost.text = string.Format("{0}", DataSet.GetBuyGold(LocalPlayer.buy_gold_count_today).cost);
       else
         this.buycost.text = string.Format("Max");
       // The remaining count is limit minus used, so it goes negative when today's count is above
       // the VIP limit.
-      this.buymaxtimes.text = string.Format(DataSet.text("ui_bct_2"), (object) (buyGoldEveryday - LocalPlayer.buy_gold_count_today), (object) buyGoldEveryday);
+      this.buymaxtimes.text = string.Format(DataSet.text("ui_bct_2"), buyGoldEveryday - LocalPlayer.buy_gold_count_today, buyGoldEveryday);
       path = "15活动空间站_购买金币";
     }
     if (BuyAttentionPanel.type == 1)
     {
       this.buytenbtn.gameObject.SetActive(false);
-      iTween.MoveTo(this.buybtn.gameObject, iTween.Hash((object) "position", (object) new Vector3(0.0f, -33f, 0.0f), (object) "islocal", (object) true, (object) "time", (object) 0.1f, (object) "delay", (object) 0.0f));
+      iTween.MoveTo(this.buybtn.gameObject, iTween.Hash("position", new Vector3(0.0f, -33f, 0.0f), "islocal", true, "time", 0.1f, "delay", 0.0f));
       // Past the end of the stamina cost table the cost shows as "Max" instead of going out of
       // range.
       string str = LocalPlayer.buy_power_count_today >= DataSet.world.player_buy_power_cost.Length ? "Max" : DataSet.world.player_buy_power_cost[LocalPlayer.buy_power_count_today].ToString();
-      this.buycost.text = string.Format("{0}", (object) str);
+      this.buycost.text = string.Format("{0}", str);
       int powerEveryday = DataSet.GetVip(LocalPlayer.vipLevel).buy_power_count_everyday;
-      this.buymaxtimes.text = string.Format(DataSet.text("ui_bct_2"), (object) (powerEveryday - LocalPlayer.buy_power_count_today), (object) powerEveryday);
+      this.buymaxtimes.text = string.Format(DataSet.text("ui_bct_2"), powerEveryday - LocalPlayer.buy_power_count_today, powerEveryday);
       path = "15活动空间站_购买体力";
     }
     Texture texture = (Resources.Load("Textures/" + path) as Texture);
@@ -244,7 +244,7 @@ public class BuyAttentionPanel : MonoBehaviour
     {
       TDGAItem.OnPurchase("购买金币", 1, bodyToObject.dia_cost);
       int buyGoldEveryday = DataSet.GetVip(LocalPlayer.vipLevel).buy_gold_count_everyday;
-      this.buymaxtimes.text = string.Format(DataSet.text("ui_bct_2"), (object) (buyGoldEveryday - LocalPlayer.buy_gold_count_today), (object) buyGoldEveryday);
+      this.buymaxtimes.text = string.Format(DataSet.text("ui_bct_2"), buyGoldEveryday - LocalPlayer.buy_gold_count_today, buyGoldEveryday);
       this.buygold_is = true;
       this.logsbackset.SetActive(true);
       int length = bodyToObject.goldnum.Length;
@@ -259,11 +259,11 @@ public class BuyAttentionPanel : MonoBehaviour
       // InfoInit runs again so the cost and remaining count match the new purchase count.
       this.InfoInit();
       this.OnCancl((GameObject) null);
-      if ((Object) MainTable.Instance != (Object) null)
+      if (MainTable.Instance != null)
         MainTable.Instance.UpdateMoney();
-      if ((Object) GainCardPanel.Instance != (Object) null)
+      if (GainCardPanel.Instance != null)
         GainCardPanel.Instance.UpdateMoney();
-      if (!((Object) ShopPanel.Instance != (Object) null))
+      if (!(ShopPanel.Instance != null))
         return;
       ShopPanel.Instance.Refreshgd();
     }
@@ -280,17 +280,17 @@ public class BuyAttentionPanel : MonoBehaviour
       // still inside the table.
       TDGAItem.OnPurchase("购买体力", 1, DataSet.world.player_buy_power_cost[LocalPlayer.buy_power_count_today]);
       int powerEveryday = DataSet.GetVip(LocalPlayer.vipLevel).buy_power_count_everyday;
-      this.buymaxtimes.text = string.Format(DataSet.text("ui_bct_2"), (object) (powerEveryday - LocalPlayer.buy_power_count_today), (object) powerEveryday);
+      this.buymaxtimes.text = string.Format(DataSet.text("ui_bct_2"), powerEveryday - LocalPlayer.buy_power_count_today, powerEveryday);
       UIDialog.Open(DataSet.text("ui_bss"), (string[]) null, (UIDialog.BtnClick) null);
       BuyAttentionPanel.Close();
-      if ((Object) MainTable.Instance != (Object) null)
+      if (MainTable.Instance != null)
       {
-        MainTable.Instance.power.text = string.Format("{0}/{1}", (object) LocalPlayer.power, (object) LocalPlayer.GetMaxPower());
-        iTween.ShakeScale(MainTable.Instance.power.gameObject, iTween.Hash((object) "amount", (object) new Vector3(1.2f, 1.2f, 0.0f), (object) "islocal", (object) true, (object) "time", (object) 0.3f, (object) "delay", (object) 0.1f));
+        MainTable.Instance.power.text = string.Format("{0}/{1}", LocalPlayer.power, LocalPlayer.GetMaxPower());
+        iTween.ShakeScale(MainTable.Instance.power.gameObject, iTween.Hash("amount", new Vector3(1.2f, 1.2f, 0.0f), "islocal", true, "time", 0.3f, "delay", 0.1f));
       }
-      if ((Object) UIFactory.Instance != (Object) null)
+      if (UIFactory.Instance != null)
         UIFactory.Instance.UpdateMoney();
-      if (!((Object) UILaboratory.Instance != (Object) null))
+      if (!(UILaboratory.Instance != null))
         return;
       UILaboratory.Instance.UpdateMoney();
     }
@@ -304,7 +304,7 @@ public class BuyAttentionPanel : MonoBehaviour
   /// </summary>
   private void OnDestroy()
   {
-    if (!((Object) UIMainPanelMove.Instance != (Object) null))
+    if (!(UIMainPanelMove.Instance != null))
       return;
     UIMainPanelMove.Instance.PopPosition();
   }
@@ -315,9 +315,9 @@ public class BuyAttentionPanel : MonoBehaviour
   /// </summary>
   public static BuyAttentionPanel Open()
   {
-    if ((Object) BuyAttentionPanel.Instance != (Object) null)
+    if (BuyAttentionPanel.Instance != null)
       return BuyAttentionPanel.Instance;
-    if ((Object) RootFind.Instance != (Object) null)
+    if (RootFind.Instance != null)
     {
       BuyAttentionPanel.Instance = NGUITools.AddChild(RootFind.Instance.root.gameObject, (GameObject) Resources.Load("BuyAttentionPanel")).GetComponent<BuyAttentionPanel>();
       return BuyAttentionPanel.Instance;
@@ -331,9 +331,9 @@ public class BuyAttentionPanel : MonoBehaviour
   /// </summary>
   public static void Close()
   {
-    if ((Object) BuyAttentionPanel.Instance == (Object) null)
+    if (BuyAttentionPanel.Instance == null)
       return;
-    UnityEngine.Object.Destroy((Object) BuyAttentionPanel.Instance.gameObject);
+    UnityEngine.Object.Destroy(BuyAttentionPanel.Instance.gameObject);
     BuyAttentionPanel.Instance = (BuyAttentionPanel) null;
   }
 }

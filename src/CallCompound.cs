@@ -31,7 +31,7 @@ public class CallCompound : MonoBehaviour
       this.image.mainTexture = null;
       this.kuang.gameObject.SetActive(false);
       this.name.text = string.Empty;
-      this.num.text = string.Format("{0}/1", (object) 0);
+      this.num.text = string.Format("{0}/1", 0);
     }
     else
     {
@@ -44,7 +44,7 @@ public class CallCompound : MonoBehaviour
       // from 1 to 5.
       this.stars1[DataSet.world.card_s_advance_min_star - 1].SetActive(true);
       this.name.text = DataSet.GetCard(id).name;
-      this.num.text = string.Format("({0}/1)", (object) 0);
+      this.num.text = string.Format("({0}/1)", 0);
       int count = GamePlayer.LocalPlayer.Package.cards.Count;
       for (int index = 0; index < count; ++index)
       {
@@ -52,7 +52,7 @@ public class CallCompound : MonoBehaviour
         int quality = GamePlayer.LocalPlayer.Package.cards[index].quality();
         int num = GamePlayer.LocalPlayer.Package.cards[index].star();
         if (name == DataSet.GetCard(id).name && quality == DataSet.GetCard(id).quality && num == DataSet.world.card_s_advance_min_star)
-          this.num.text = string.Format("({0}/1)", (object) 1);
+          this.num.text = string.Format("({0}/1)", 1);
       }
     }
   }

@@ -42,28 +42,28 @@ public class CallSellPanel : MonoBehaviour
     Msg_c2s_SellItem msgC2SSellItem1 = new Msg_c2s_SellItem();
     msgC2SSellItem1.itemId = 45;
     msgC2SSellItem1.count = CallSellPanel.s1;
-    Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_SellItem, (object) msgC2SSellItem1);
+    Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_SellItem, msgC2SSellItem1);
     Msg_c2s_SellItem msgC2SSellItem2 = new Msg_c2s_SellItem();
     msgC2SSellItem2.itemId = 46;
     msgC2SSellItem2.count = CallSellPanel.s2;
-    Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_SellItem, (object) msgC2SSellItem2);
+    Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_SellItem, msgC2SSellItem2);
     Msg_c2s_SellItem msgC2SSellItem3 = new Msg_c2s_SellItem();
     msgC2SSellItem3.itemId = 47;
     msgC2SSellItem3.count = CallSellPanel.s3;
-    Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_SellItem, (object) msgC2SSellItem3);
+    Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_SellItem, msgC2SSellItem3);
   }
 
   public void SellpanelInfo()
   {
-    Debug.Log((object) CallSellPanel.s1);
-    Debug.Log((object) CallSellPanel.s2);
-    Debug.Log((object) CallSellPanel.s3);
+    Debug.Log(CallSellPanel.s1);
+    Debug.Log(CallSellPanel.s2);
+    Debug.Log(CallSellPanel.s3);
     this.image[0].gameObject.SetActive(false);
     this.image[1].gameObject.SetActive(false);
     this.image[2].gameObject.SetActive(false);
     // Total = sum of count × unit price. For example, 2 × 10 + 3 × 5 + 0 = 35.
     int num1 = 0 + CallSellPanel.s1 * DataSet.GetItem(45).price + CallSellPanel.s2 * DataSet.GetItem(46).price + CallSellPanel.s3 * DataSet.GetItem(47).price;
-    this.sellprice.text = string.Format(DataSet.text("ui_sale_q1"), (object) num1);
+    this.sellprice.text = string.Format(DataSet.text("ui_sale_q1"), num1);
     // Non-zero items fill the slots from the front, so the shown slots stay together with no gaps.
     int index = 0;
     if (CallSellPanel.s1 != 0)
@@ -71,7 +71,7 @@ public class CallSellPanel : MonoBehaviour
       this.image[index].gameObject.SetActive(true);
       this.image[index].mainTexture = ResourceManager.LoadIcon(DataSet.GetItem(45).icon);
       this.name[index].text = DataSet.GetItem(45).name;
-      this.num[index].text = string.Format("{0}", (object) CallSellPanel.s1);
+      this.num[index].text = string.Format("{0}", CallSellPanel.s1);
       ++index;
     }
     if (CallSellPanel.s2 != 0)
@@ -79,7 +79,7 @@ public class CallSellPanel : MonoBehaviour
       this.image[index].gameObject.SetActive(true);
       this.image[index].mainTexture = ResourceManager.LoadIcon(DataSet.GetItem(46).icon);
       this.name[index].text = DataSet.GetItem(46).name;
-      this.num[index].text = string.Format("{0}", (object) CallSellPanel.s2);
+      this.num[index].text = string.Format("{0}", CallSellPanel.s2);
       ++index;
     }
     if (CallSellPanel.s3 == 0)
@@ -87,7 +87,7 @@ public class CallSellPanel : MonoBehaviour
     this.image[index].gameObject.SetActive(true);
     this.image[index].mainTexture = ResourceManager.LoadIcon(DataSet.GetItem(47).icon);
     this.name[index].text = DataSet.GetItem(47).name;
-    this.num[index].text = string.Format("{0}", (object) CallSellPanel.s3);
+    this.num[index].text = string.Format("{0}", CallSellPanel.s3);
   }
 
   /// <summary>
@@ -99,7 +99,7 @@ public class CallSellPanel : MonoBehaviour
     CallSellPanel.s1 = n1;
     CallSellPanel.s2 = n2;
     CallSellPanel.s3 = n3;
-    if ((Object) CallSellPanel.Instance != (Object) null)
+    if (CallSellPanel.Instance != null)
     {
       CallSellPanel.Instance.SellpanelInfo();
       return CallSellPanel.Instance;
@@ -110,9 +110,9 @@ public class CallSellPanel : MonoBehaviour
 
   public static void Close()
   {
-    if ((Object) CallSellPanel.Instance == (Object) null)
+    if (CallSellPanel.Instance == null)
       return;
-    UnityEngine.Object.Destroy((Object) CallSellPanel.Instance.gameObject);
+    UnityEngine.Object.Destroy(CallSellPanel.Instance.gameObject);
     CallSellPanel.Instance = (CallSellPanel) null;
   }
 }

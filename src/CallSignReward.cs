@@ -42,7 +42,7 @@ public class CallSignReward : MonoBehaviour
       Engine.ShowWaitingUI();
       Msg_c2s_GetTaskReward msgC2SGetTaskReward = new Msg_c2s_GetTaskReward();
       msgC2SGetTaskReward.taskId = this.taskid;
-      Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskReward, (object) msgC2SGetTaskReward);
+      Client.Instance.SendMessage(LocalPlayer.GetID(), (int)GamePlayer.MsgType.eMT_c2s_GetTaskReward, msgC2SGetTaskReward);
     }
   }
 }

@@ -166,8 +166,8 @@ public abstract class GameMap : ObjectBase
 		{
 			gameObject.AddComponent<TouchCamera>();
 		}
-		UnityEngine.Object.Instantiate((UnityEngine.Object)BattleResourceCache.LoadResource<GameObject>("LevelManager"));
-		UnityEngine.Object.Instantiate((UnityEngine.Object)BattleResourceCache.LoadResource<GameObject>("UILevel"));
+		UnityEngine.Object.Instantiate(BattleResourceCache.LoadResource<GameObject>("LevelManager"));
+		UnityEngine.Object.Instantiate(BattleResourceCache.LoadResource<GameObject>("UILevel"));
 
 	}
 
@@ -278,7 +278,7 @@ public abstract class GameMap : ObjectBase
 		GameObject gameObject = BattleResourceCache.LoadResource<GameObject>("fx/" + fx);
 		if (null != gameObject)
 		{
-			GameObject gameObject2 = (GameObject)(object)UnityEngine.Object.Instantiate(gameObject);
+			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject);
 			return gameObject2.transform;
 		}
 		return null;
@@ -668,7 +668,7 @@ public abstract class GameMap : ObjectBase
 			// the saved one.
 			for (int j = 0; j < array.Length; j++)
 			{
-				GameActor gameActor = (GameActor)(object)owner.ResolveLinkID(array[j]);
+				GameActor gameActor = (GameActor)owner.ResolveLinkID(array[j]);
 				if (gameActor != null)
 				{
 					aStar._actors.Add(gameActor);

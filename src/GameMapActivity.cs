@@ -31,7 +31,7 @@ public class GameMapActivity : GameMapHand
 			enemys = new List<GameEnemy>();
 			for (int i = 0; i < ids.Length; ++i)
 			{
-				enemys.Add((GameEnemy)(object)owner.ResolveLinkID(ids[i]));
+				enemys.Add((GameEnemy)owner.ResolveLinkID(ids[i]));
 			}
 		}
 		else

@@ -67,19 +67,19 @@ public class PopDropGuidePanel : MonoBehaviour
   /// </summary>
   private void OnSweep1(string name)
   {
-    string context = this.chapter[0].ToString() + "|" + (object) this.gateid[0] + "|" + (object) this.dify[0];
+    string context = this.chapter[0].ToString() + "|" + this.gateid[0] + "|" + this.dify[0];
     ItemSweepSingle.Instance.OnSweep(name, context);
   }
 
   private void OnSweep2(string name)
   {
-    string context = this.chapter[1].ToString() + "|" + (object) this.gateid[1] + "|" + (object) this.dify[1];
+    string context = this.chapter[1].ToString() + "|" + this.gateid[1] + "|" + this.dify[1];
     ItemSweepSingle.Instance.OnSweep(name, context);
   }
 
   private void OnSweep3(string name)
   {
-    string context = this.chapter[2].ToString() + "|" + (object) this.gateid[2] + "|" + (object) this.dify[2];
+    string context = this.chapter[2].ToString() + "|" + this.gateid[2] + "|" + this.dify[2];
     ItemSweepSingle.Instance.OnSweep(name, context);
   }
 
@@ -157,7 +157,7 @@ public class PopDropGuidePanel : MonoBehaviour
   {
     this.propsimage.mainTexture = ResourceManager.LoadIcon(DataSet.GetItem(this.id).icon);
     this.propsname.text = DataSet.GetItem(this.id).name;
-    this.propsnum.text = string.Format(DataSet.text("ui_c1"), (object) LocalPlayer.Package.ItemNumber(this.id));
+    this.propsnum.text = string.Format(DataSet.text("ui_c1"), LocalPlayer.Package.ItemNumber(this.id));
     this.propsdescription.text = GamePlayer.GetItemDetailInfo(this.id, (GameCard) null);
     ((Component) this.propsdescription).GetComponent<UIWidget>().ResizeCollider();
     this.jumpline[0].SetActive(false);
@@ -168,7 +168,7 @@ public class PopDropGuidePanel : MonoBehaviour
     {
       this.jumpline[0].SetActive(true);
       config_level level = DataSet.GetLevel(DataSet.GetItem(this.id).level1);
-      this.dropposition[0].text = string.Format(DataSet.text("ui_z_h_3"), (object) level.chapter, (object) level.section, (object) (level.difficulty != 0 ? DataSet.text("ui_jy") : DataSet.text("ui_pt")));
+      this.dropposition[0].text = string.Format(DataSet.text("ui_z_h_3"), level.chapter, level.section, (level.difficulty != 0 ? DataSet.text("ui_jy") : DataSet.text("ui_pt")));
       this.chapter[0] = DataSet.GetLevel(DataSet.GetItem(this.id).level1).chapter;
       this.dify[0] = DataSet.GetLevel(DataSet.GetItem(this.id).level1).difficulty;
       this.gateid[0] = DataSet.GetItem(this.id).level1;
@@ -177,7 +177,7 @@ public class PopDropGuidePanel : MonoBehaviour
     {
       this.jumpline[1].SetActive(true);
       config_level level = DataSet.GetLevel(DataSet.GetItem(this.id).level2);
-      this.dropposition[1].text = string.Format(DataSet.text("ui_z_h_3"), (object) level.chapter, (object) level.section, (object) (level.difficulty != 0 ? DataSet.text("ui_jy") : DataSet.text("ui_pt")));
+      this.dropposition[1].text = string.Format(DataSet.text("ui_z_h_3"), level.chapter, level.section, (level.difficulty != 0 ? DataSet.text("ui_jy") : DataSet.text("ui_pt")));
       this.chapter[1] = DataSet.GetLevel(DataSet.GetItem(this.id).level2).chapter;
       this.dify[1] = DataSet.GetLevel(DataSet.GetItem(this.id).level2).difficulty;
       this.gateid[1] = DataSet.GetItem(this.id).level2;
@@ -186,7 +186,7 @@ public class PopDropGuidePanel : MonoBehaviour
     {
       this.jumpline[2].SetActive(true);
       config_level level = DataSet.GetLevel(DataSet.GetItem(this.id).level3);
-      this.dropposition[2].text = string.Format(DataSet.text("ui_z_h_3"), (object) level.chapter, (object) level.section, (object) (level.difficulty != 0 ? DataSet.text("ui_jy") : DataSet.text("ui_pt")));
+      this.dropposition[2].text = string.Format(DataSet.text("ui_z_h_3"), level.chapter, level.section, (level.difficulty != 0 ? DataSet.text("ui_jy") : DataSet.text("ui_pt")));
       this.chapter[2] = DataSet.GetLevel(DataSet.GetItem(this.id).level3).chapter;
       this.dify[2] = DataSet.GetLevel(DataSet.GetItem(this.id).level3).difficulty;
       this.gateid[2] = DataSet.GetItem(this.id).level3;
@@ -205,9 +205,9 @@ public class PopDropGuidePanel : MonoBehaviour
   /// </summary>
   public static PopDropGuidePanel Open(int pid)
   {
-    if ((Object) PopDropGuidePanel.Instance != (Object) null)
+    if (PopDropGuidePanel.Instance != null)
       return PopDropGuidePanel.Instance;
-    if ((Object) UIFactory.Instance != (Object) null)
+    if (UIFactory.Instance != null)
       PopDropGuidePanel.Instance = NGUITools.AddChild(GameObject.Find("UIFactory"), (GameObject) Resources.Load("PopDropGuidePanel")).GetComponent<PopDropGuidePanel>();
     else
       PopDropGuidePanel.Instance = NGUITools.AddChild(UIManager.Instance.Root.gameObject, (GameObject) Resources.Load("PopDropGuidePanel")).GetComponent<PopDropGuidePanel>();
@@ -217,9 +217,9 @@ public class PopDropGuidePanel : MonoBehaviour
 
   public static void Close()
   {
-    if ((Object) PopDropGuidePanel.Instance == (Object) null)
+    if (PopDropGuidePanel.Instance == null)
       return;
-    Object.Destroy((Object) PopDropGuidePanel.Instance.gameObject);
+    Object.Destroy(PopDropGuidePanel.Instance.gameObject);
     PopDropGuidePanel.Instance = (PopDropGuidePanel) null;
   }
 }
