@@ -70,7 +70,7 @@ public class RobotSkillPanel : MonoBehaviour
         string skillpointsTime = string.Format("{0}:{1}", (int)GamePlayer.LocalPlayer.free_skill_point_timer / 60, (int)GamePlayer.LocalPlayer.free_skill_point_timer % 60);
         // The "full" text shows only when skill_point equals the max_count of item 9 exactly. Any
         // other value, including one above the cap, shows the count and the countdown.
-        string skillpointsShow = GamePlayer.LocalPlayer.skill_point == DataInfo.GetItem(9).max_count ? DataInfo.text("ui_skill_point_full") : string.Format(DataInfo.text("ui_skill_point_current_2"), GamePlayer.LocalPlayer.skill_point, skillpointsTime);
+        string skillpointsShow = GamePlayer.LocalPlayer.skill_point == DataInfo.GetItem(GamePlayer.ITEM_ID_SKILL_POINT).max_count ? DataInfo.text("ui_skill_point_full") : string.Format(DataInfo.text("ui_skill_point_current_2"), GamePlayer.LocalPlayer.skill_point, skillpointsTime);
         skillpoints.text = skillpointsShow;
     }
     /// <summary>
@@ -141,7 +141,7 @@ public class RobotSkillPanel : MonoBehaviour
     {
         // Unlike Update, this passes the raw timer to the format string instead of the "m:s" text.
         // Update rewrites the label on the next frame anyway.
-        string skillpointsShow = GamePlayer.LocalPlayer.skill_point == DataInfo.GetItem(9).max_count ? DataInfo.text("ui_skill_point_full") : string.Format(DataInfo.text("ui_skill_point_current_2"), GamePlayer.LocalPlayer.skill_point, GamePlayer.LocalPlayer.free_skill_point_timer);
+        string skillpointsShow = GamePlayer.LocalPlayer.skill_point == DataInfo.GetItem(GamePlayer.ITEM_ID_SKILL_POINT).max_count ? DataInfo.text("ui_skill_point_full") : string.Format(DataInfo.text("ui_skill_point_current_2"), GamePlayer.LocalPlayer.skill_point, GamePlayer.LocalPlayer.free_skill_point_timer);
         skillpoints.text = skillpointsShow;
         // The buy button shows only at exactly zero points, while the level-up handlers open the
         // buy prompt whenever the count is zero or below.
