@@ -188,16 +188,16 @@ public class BuyAttentionPanel : MonoBehaviour
         this.tips_show.SetActive(true);
         // Counts the next purchases that cost the same as the current one and stay under the VIP
         // limit. With costs 10,10,20 at count 0 and a limit of 5, this gives 2 at a total of 20.
-        int num1 = 0;
-        int num2 = DataSet.GetBuyGold(LocalPlayer.buy_gold_count_today).cost;
+        int samePriceCount = 0;
+        int currentCost = DataSet.GetBuyGold(LocalPlayer.buy_gold_count_today).cost;
         for (int buyGoldCountToday = LocalPlayer.buy_gold_count_today; buyGoldCountToday < DataSet.buygold.Count; ++buyGoldCountToday)
         {
-          if (DataSet.GetBuyGold(buyGoldCountToday).cost == num2 && buyGoldCountToday < DataSet.GetVip(LocalPlayer.vipLevel).buy_gold_count_everyday)
-            ++num1;
+          if (DataSet.GetBuyGold(buyGoldCountToday).cost == currentCost && buyGoldCountToday < DataSet.GetVip(LocalPlayer.vipLevel).buy_gold_count_everyday)
+            ++samePriceCount;
         }
-        this.buycount.text = string.Format(DataSet.text("ui_buy_count_1"), num1);
-        int num3 = DataSet.GetBuyGold(LocalPlayer.buy_gold_count_today).cost * num1;
-        this.tips.text = string.Format("{0}", num3);
+        this.buycount.text = string.Format(DataSet.text("ui_buy_count_1"), samePriceCount);
+        int totalCost = DataSet.GetBuyGold(LocalPlayer.buy_gold_count_today).cost * samePriceCount;
+        this.tips.text = string.Format("{0}", totalCost);
       }
     }
   }

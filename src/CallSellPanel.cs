@@ -62,8 +62,8 @@ public class CallSellPanel : MonoBehaviour
     this.image[1].gameObject.SetActive(false);
     this.image[2].gameObject.SetActive(false);
     // Total = sum of count × unit price. For example, 2 × 10 + 3 × 5 + 0 = 35.
-    int num1 = 0 + CallSellPanel.s1 * DataSet.GetItem(45).price + CallSellPanel.s2 * DataSet.GetItem(46).price + CallSellPanel.s3 * DataSet.GetItem(47).price;
-    this.sellprice.text = string.Format(DataSet.text("ui_sale_q1"), num1);
+    int totalPrice = 0 + CallSellPanel.s1 * DataSet.GetItem(45).price + CallSellPanel.s2 * DataSet.GetItem(46).price + CallSellPanel.s3 * DataSet.GetItem(47).price;
+    this.sellprice.text = string.Format(DataSet.text("ui_sale_q1"), totalPrice);
     // Non-zero items fill the slots from the front, so the shown slots stay together with no gaps.
     int index = 0;
     if (CallSellPanel.s1 != 0)

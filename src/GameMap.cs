@@ -275,11 +275,11 @@ public abstract class GameMap : ObjectBase
 
 	public Transform PlayFx(string fx)
 	{
-		GameObject gameObject = BattleResourceCache.LoadResource<GameObject>("fx/" + fx);
-		if (null != gameObject)
+		GameObject prefab = BattleResourceCache.LoadResource<GameObject>("fx/" + fx);
+		if (null != prefab)
 		{
-			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject);
-			return gameObject2.transform;
+			GameObject instance = (GameObject)UnityEngine.Object.Instantiate(prefab);
+			return instance.transform;
 		}
 		return null;
 	}
@@ -301,24 +301,24 @@ public abstract class GameMap : ObjectBase
 	/// </summary>
 	public Transform PlayFx(string fx, int x, int y)
 	{
-		Transform transform = PlayFx(fx);
-		if (transform != null)
+		Transform fxTransform = PlayFx(fx);
+		if (fxTransform != null)
 		{
 			GameBattler gameBattler = FindBattler(Group.id1);
 			GameBattler gameBattler2 = FindBattler(Group.id2);
-			if (transform.GetComponent<WaitDestroyThisTimed>() != null)
+			if (fxTransform.GetComponent<WaitDestroyThisTimed>() != null)
 			{
 				if (gameBattler != null && gameBattler2 != null && !Group.state_eva)
 				{
-					int num = gameBattler.x - gameBattler2.x;
-					int num2 = gameBattler.y - gameBattler2.y;
+					int dx = gameBattler.x - gameBattler2.x;
+					int dy = gameBattler.y - gameBattler2.y;
 					// Example: battlers at (2,3) and (5,7) are 5 tiles apart, which gives a z
 					// offset of 4.5.
-					float num3 = Mathf.Sqrt(num * num + num2 * num2) - 0.5f;
-					int b = transform.GetComponent<WaitDestroyThisTimed>().board.Length;
+					float distance = Mathf.Sqrt(dx * dx + dy * dy) - 0.5f;
+					int b = fxTransform.GetComponent<WaitDestroyThisTimed>().board.Length;
 					for (int i = 0; i < b; i++)
 					{
-						transform.GetComponent<WaitDestroyThisTimed>().board[i].transform.localPosition = new Vector3(0f, 0f, num3);
+						fxTransform.GetComponent<WaitDestroyThisTimed>().board[i].transform.localPosition = new Vector3(0f, 0f, distance);
 					}
 					Group.id1 = 0;
 					Group.id2 = 0;
@@ -327,10 +327,10 @@ public abstract class GameMap : ObjectBase
 			}
 			// The effect is parented to the map before it is placed, so the tile position is in
 			// map-local space, then raised by 0.5.
-			transform.parent = base.transform;
-			transform.localPosition = GetPosition(x, y);
-			transform.localPosition += new Vector3(0f, 0.5f, 0f);
-			return transform;
+			fxTransform.parent = base.transform;
+			fxTransform.localPosition = GetPosition(x, y);
+			fxTransform.localPosition += new Vector3(0f, 0.5f, 0f);
+			return fxTransform;
 		}
 		return null;
 	}
@@ -497,12 +497,12 @@ public abstract class GameMap : ObjectBase
 		}
 		// One child node per queued action, written in queue order so replay keeps the same
 		// sequence.
-		Document.SNode[] array = node.putChildren("actions", actions.Count);
-		int num = 0;
+		Document.SNode[] actionNodes = node.putChildren("actions", actions.Count);
+		int index = 0;
 		foreach (Action action in actions)
 		{
-			Document.SNode node2 = array[num++];
-			action.OnSerialize(load, node2);
+			Document.SNode actionNode = actionNodes[index++];
+			action.OnSerialize(load, actionNode);
 		}
 	}
 
@@ -662,13 +662,13 @@ public abstract class GameMap : ObjectBase
 			// so width and height must be read first.
 			aStar.PassTable = node.get("passtable", new int[aStar.width * aStar.height]);
 			Debug.Log(PlayCamp);
-			long[] array = node.get("actors", new long[0]);
+			long[] actorIds = node.get("actors", new long[0]);
 			aStar._actors = new List<GameActor>();
 			// Actor ids that do not resolve are dropped, so the loaded list can be shorter than
 			// the saved one.
-			for (int j = 0; j < array.Length; j++)
+			for (int j = 0; j < actorIds.Length; j++)
 			{
-				GameActor gameActor = (GameActor)owner.ResolveLinkID(array[j]);
+				GameActor gameActor = (GameActor)owner.ResolveLinkID(actorIds[j]);
 				if (gameActor != null)
 				{
 					aStar._actors.Add(gameActor);
@@ -677,22 +677,22 @@ public abstract class GameMap : ObjectBase
 		}
 		else
 		{
-			Document.SNode[] array2 = node.putChildren("groups", groups.Count);
-			for (int k = 0; k < array2.Length; k++)
+			Document.SNode[] groupNodes = node.putChildren("groups", groups.Count);
+			for (int k = 0; k < groupNodes.Length; k++)
 			{
-				groups[k].OnSerialize(load, owner, array2[k]);
+				groups[k].OnSerialize(load, owner, groupNodes[k]);
 			}
 			node.put("Tuns", Tuns);
 			node.put("width", aStar.width);
 			node.put("height", aStar.height);
 			node.put("passtable", aStar.PassTable);
 			node.put("PlayCamp", PlayCamp);
-			long[] array3 = new long[aStar._actors.Count];
-			for (int l = 0; l < array3.Length; l++)
+			long[] actorIds = new long[aStar._actors.Count];
+			for (int l = 0; l < actorIds.Length; l++)
 			{
-				array3[l] = owner.SaveLinkID(aStar._actors[l]);
+				actorIds[l] = owner.SaveLinkID(aStar._actors[l]);
 			}
-			node.put("actors", array3);
+			node.put("actors", actorIds);
 		}
 	}
 
