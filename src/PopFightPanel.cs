@@ -946,10 +946,6 @@ public class PopFightPanel : MonoBehaviour
 			{
 				Starset(i,Newcard);	
 			}
-			else
-			{
-				SetAllStarHide(i);
-			}
 			
 			RobotSetShow(i, Newcard);
 		}

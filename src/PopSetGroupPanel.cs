@@ -390,14 +390,10 @@ public class PopSetGroupPanel : MonoBehaviour
         {
             Debug.Log(rtid[i]);
             GameCard card = ObjectManager.Find<GameCard>(rtid[i]);
+            SetAllStarHide(i);
             if (card != null)
             {
-                SetAllStarHide(i);
                 Starset(i, card);
-            }
-            else
-            {
-                SetAllStarHide(i);
             }
             RobotSetShow(i,card);
         }

@@ -538,14 +538,10 @@ public class PopVFightingSetGroup6 : MonoBehaviour {
 
             GameCard card = ObjectManager.Find<GameCard>(rtid[i]);
             
+            SetAllStarHide(i);
             if (card != null)
             {
-                SetAllStarHide(i);
                 Starset(i, card);
-            }
-            else
-            {
-                SetAllStarHide(i);
             }
 
             RobotSetShow(i, card);
