@@ -34,10 +34,7 @@ public class EquipToBroken : MonoBehaviour
 						if (time > 1f + speed && selectnum < GamePlayer.LocalPlayer.Package.ItemNumber (index)) {
 								EquipBroken.Instance.cangetkn += DataSet.GetEquip (equipid).kn;
 								selectnum ++;
-								if (!EquipBroken.Instance.eq2brokdic.ContainsKey (index))
-										EquipBroken.Instance.eq2brokdic.Add (index, selectnum);
-								else
-										EquipBroken.Instance.eq2brokdic [index] = selectnum;
+								EquipBroken.Instance.eq2brokdic [index] = selectnum;
 								Commom.Debug (EquipBroken.Instance.cangetkn);
 								time = 1f;
 						}

@@ -71,7 +71,7 @@ public abstract class GameMapHand2 : GameMapHand
                     GameBattler bt1 = (GameBattler)o1;
                     GameBattler bt2 = (GameBattler)o2;
                     // Equal speeds compare as equal; lower speed comes first.
-                    return (bt1.speed() < bt2.speed()) ? -1 : ((bt1.speed() > bt2.speed()) ? 1 : 0);
+                    return bt1.speed().CompareTo(bt2.speed());
                 }
                 if (o1 is GameBattler)
                 {
