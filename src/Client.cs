@@ -131,7 +131,17 @@ public class Client
 	private static void SendThread(IAsyncResult ar)
 	{
 		Client that = (Client)ar.AsyncState;
-		that.client.GetStream().EndWrite(ar);
+		TcpClient c = that.client;
+		// Disconnect may have closed the client, or dropped it, while the write was pending.
+		try
+		{
+			if (c != null)
+				c.GetStream().EndWrite(ar);
+		}
+		catch (Exception e)
+		{
+			Debug.Log(e.Message);
+		}
 	}
 
 	private static void RecvThread(IAsyncResult ar)
@@ -140,14 +150,24 @@ public class Client
 		lock (that)
 		{
 			TcpClient c = that.client;
-			int size = c.GetStream().EndRead(ar);
-			if (size > 0)
+			// Disconnect may have closed the client, or dropped it, while the read was pending.
+			if (c == null)
+				return;
+			try
 			{
-				that.RecvOk(size);
-				c.GetStream().BeginRead(that.recvBuffer, 0, MAX_NET_BUFFER_SIZE, RecvThread, that);
+				int size = c.GetStream().EndRead(ar);
+				if (size > 0)
+				{
+					that.RecvOk(size);
+					c.GetStream().BeginRead(that.recvBuffer, 0, MAX_NET_BUFFER_SIZE, RecvThread, that);
+				}
+				else
+				{
+				}
 			}
-			else
+			catch (Exception e)
 			{
+				Debug.Log(e.Message);
 			}
 		}
 	}
@@ -216,13 +236,16 @@ public class Client
 
 	public void Disconnect()
 	{
-		if (client == null)
-			return;
+		lock (this)
+		{
+			if (client == null)
+				return;
 
-		client.Close();
-		client = null;
-		mStreamToGame = new BinaryStream();
-		mStreamToNet = new BinaryStream();
+			client.Close();
+			client = null;
+			mStreamToGame = new BinaryStream();
+			mStreamToNet = new BinaryStream();
+		}
 	}
 
 	public void SendMessage(Msg msg)
