@@ -608,7 +608,7 @@ public abstract class GameBattler : GameActor
 
     /// <summary>
     /// Turn upkeep for living battlers only. States tick before regeneration, so a DoT can kill
-    /// before hp_recover is added, and the dead are not revived since hp == 0 is skipped next turn.
+    /// before hp_recover is added; a battler that it kills gets no regeneration and stays dead.
     /// </summary>
     public void OnNewTun()
     {
@@ -617,6 +617,8 @@ public abstract class GameBattler : GameActor
             _actionEnd = false;
             _moveEnd = false;
             UpdateState();
+            if (hp == 0)
+                return;
             rage += DataSet.world.battler_default_get_rage;
             hp += hp_recover();
             rage += rage_recover();
