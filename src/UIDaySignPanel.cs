@@ -267,9 +267,9 @@ public class UIDaySignPanel : MonoBehaviour
     }
     public void OnGetRewardAck(Msg msg){
         GamePlayer.Msg_s2c_GetTaskRewardAck ack = msg.BodyToObject<GamePlayer.Msg_s2c_GetTaskRewardAck>();
-        // Any other result leaves the waiting UI shown and the grid unchanged.
+        Engine.HideWaitingUI();
+        // Any other result leaves the grid unchanged.
         if (ack.result == 1) {
-            Engine.HideWaitingUI();
             GamePlayer.Msg_c2s_GetTaskList msg1 = new GamePlayer.Msg_c2s_GetTaskList();
             msg1.show_type = (int)TaskShowType.ONLY_1;
             msg1.all = true;

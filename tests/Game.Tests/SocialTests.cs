@@ -129,6 +129,11 @@ public class SocialTests
 		Play.Do("click TaskPanel/backbtn");
 		Play.Do("click MainTable/signupbtn");
 		Play.UntilShown("UIDaySignPanel/days/day/canmark = today");
+		// Signed in elsewhere today: the server refuses the claim, and the wait ends all the same.
+		lock (GameServer.Program.World) ServerPlayer().LastSign = DateTime.Now;
+		Play.Do("click UIDaySignPanel/days/day");
+		Play.Until(() => !UIWaiting.Instance.gameObject.activeSelf, "the refused claim's wait ended");
+		lock (GameServer.Program.World) ServerPlayer().LastSign = default(DateTime);
 		Play.Do("click UIDaySignPanel/days/day");
 		Play.UntilShown("UIDaySignPanel/days/day/signedmark = signed");
 		Assert.Equal(gold + DataSet.GetTask(101).num1, GamePlayer.LocalPlayer.gold);
