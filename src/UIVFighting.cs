@@ -51,9 +51,9 @@ public class UIVFighting : MonoBehaviour
         {
             MapInfo.LoadFromFile();
         }
-        // If the saved battle differs from batl, the saved team and progress are discarded and
-        // replaced with a fresh record for batl.
-        if (MapInfo.Info == null || MapInfo.Info.defense != batl)
+        // If the saved battle differs from a chosen batl, the saved team and progress are
+        // discarded and replaced with a fresh record for batl. With batl 0 the saved one is kept.
+        if (MapInfo.Info == null || (batl != 0 && MapInfo.Info.defense != batl))
         {
             MapInfo.Info = new MapInfo();
             MapInfo.Info.defense = batl;
