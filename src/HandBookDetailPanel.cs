@@ -270,7 +270,7 @@ public class HandBookDetailPanel : MonoBehaviour {
             {
                 _tips += DataSet.text("client_gamecard_skill_18") + "\n";
             }
-            if (DataSet.GetSkill(skillid).cant_use_after_move > 0)
+            if (DataSet.GetSkill(skillid).cant_counterattack > 0)
             {
                 _tips += DataSet.text("client_gamecard_skill_19") + "\n";
             }

@@ -313,6 +313,12 @@ public class RobotTests
 		Play.Do("click HandBookPanel/list/Grid/Card");
 		Play.UntilShown("HandBookDetailPanel/robotname = Striker");
 		Assert.Contains("HandBookDetailPanel/pilot/name = Ray", Play.Screen());
+		// A weapon that leaves its target no counterattack says so in its tip, and no more.
+		DataSet.GetSkill(DataSet.GetCard(1).skill1).cant_counterattack = 1;
+		Play.Do("press HandBookDetailPanel/weapons/skill1");
+		Play.UntilShown("PanelTip/labelText = Missile Barrage");
+		Assert.Contains(DataSet.text("client_gamecard_skill_19"), Play.Screen());
+		Assert.DoesNotContain(DataSet.text("client_gamecard_skill_18"), Play.Screen());
 	}
 
 	/// <summary>
